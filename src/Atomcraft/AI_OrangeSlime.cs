@@ -1,0 +1,93 @@
+using Godot;
+
+namespace Atomcraft;
+public partial class AI_OrangeSlime : Actor
+{
+    private AnimatedSprite2D Body;
+    private AnimatedSprite2D Eye;
+    private SlimeMovementComponent MovementComponent;
+    private string DisplayString;
+    private short SlimeMaterialTypeId;
+
+    public override void Init(ActorType type)
+    {
+        Body = GetNode<AnimatedSprite2D>("Body");
+        Eye = GetNode<AnimatedSprite2D>("Eye");
+
+        SlimeMaterialTypeId = Materials.SLIME_ORANGE;
+        BaseMaterial mat = Utils.ToMaterial(SlimeMaterialTypeId);
+        MovementComponent = new SlimeMovementComponent(this);
+
+        // Opaque tint from the material colour, regardless of the material's own alpha.
+        Color c = mat.Color;
+        c.A = 1f;
+        Body.Modulate = c;
+        DisplayString = mat.Name;
+        base.Init(type);
+    }
+
+    private void SetEyeDirection(InputFrame inputFrame)
+    {
+        if (inputFrame.Left) { Eye.Play("idle down left"); }
+        if (inputFrame.Right) { Eye.Play("idle down right"); }
+    }
+
+    public override void Process(float elapsed)
+    {
+        if (!IsAliveAndValid()) { return; }
+
+        // InputFrame must be set before base.Process runs so this frame's movement uses fresh
+        // input.
+        InputFrame = MovementComponent.Process(elapsed);
+        SetEyeDirection(InputFrame);
+        // Sound plays once per jump, on the frame it begins.
+        if (InputFrame.JumpJustPressed)
+        {
+            PlayPositionalSound(AudioCueTypes.SLIME_JUMP);
+        }
+
+        base.Process(elapsed);
+    }
+
+    public override void OnDamaged(DamageEvent damageEvent)
+    {
+        if (Game.VERBOSE)
+        {
+            GD.Print("Slime has been damaged");
+        }
+
+        PlayPositionalSound(AudioCueTypes.SLIME_DAMAGED);
+        base.OnDamaged(damageEvent);
+    }
+
+    public override void OnDeath(CauseOfHealthChange cause, short materialIndex = -1)
+    {
+        if (Game.VERBOSE)
+        {
+            GD.Print("Slime has died");
+        }
+
+        PlayPositionalSound(AudioCueTypes.ALIEN_CALL_5);
+        GridFXSettings settings = new ()
+        {
+            TilePos = Utils.GlobalToTileposI(GlobalPosition),
+            ParticleCount = 200,
+            MaxLifetime = 1f,
+            VelocityMagnitude = 64,
+            MinVelocityScale = 0.75f,
+            MaxVelocityScale = 1.25f,
+            ParticleColor = Colors.Orange
+        };
+
+        ServerMsg_GridFX.SendMessageToAll(settings, AudioCueTypes.PICKAXE_SUCCESS, Simulation.CurrentState.Tick);
+        // Orange slime pixels are spilled at the death tile before the node is queued for removal.
+        Simulation.PutPixels(Simulation.CurrentState.Field, SlimeMaterialTypeId, 44, 128, Utils.GlobalToTilepos(GlobalPosition));
+
+        QueueFree();
+    }
+
+    public override string GetDisplayString()
+    {
+        return DisplayString;
+    }
+}

@@ -1,0 +1,61 @@
+using System;
+using Godot;
+using MessagePack;
+using Newtonsoft.Json;
+
+namespace Atomcraft
+{
+    [MessagePackObject(true)]
+    [Serializable]
+    public class ClientMsg_Movement : NetMsg
+    {
+        public int PlayerId;
+        public InputFrame InputFrame;
+        public Vector2 GlobalPosition;
+
+        public ClientMsg_Movement()
+        {
+            OP = NetOp.Movement;
+        }
+
+        public ClientMsg_Movement(int playerId, InputFrame inputFrame, Vector2 globalPosition)
+        {
+            OP = NetOp.Movement;
+            PlayerId = playerId;
+            InputFrame = inputFrame;
+            GlobalPosition = globalPosition;
+        }
+
+        public static void SendMessage(InputFrame inputFrame, Vector2 globalPosition)
+        {
+            Client.SendMessage(new ClientMsg_Movement(Avatars.LocalPlayerId, inputFrame, globalPosition), isUnreliable: true);
+        }
+
+        //Can be received by server and clients
+        public static void Receive(NetMsg msg, int connectionID)
+        {
+            var thisMsg = (ClientMsg_Movement)msg;
+            if (thisMsg == null)
+            {
+                GD.PrintErr("ClientMsg_Movement->Receive: couldn't deserialize!");
+                return;
+            }
+            int avatarId = thisMsg.PlayerId;
+            Avatar avatar = Avatars.GetAvatar(avatarId);
+            if (!Godot.GodotObject.IsInstanceValid(avatar))
+            {
+                GD.PrintErr($"ClientMsg_Movement->Receive: couldn't get avatar by connection id {connectionID}!");
+                return;
+            }
+
+            avatar.SetInputFrame(thisMsg.InputFrame);
+
+            if (Game.Session.SessionType == SessionType.Server)
+            {
+                avatar.GlobalPosition = thisMsg.GlobalPosition; //only server updates avatar position through network
+                ServerMsg_Movement.RelayToClients(thisMsg.InputFrame, avatar.GlobalPosition, avatarId, connectionID);
+            }
+        }
+
+    }
+}

@@ -1,0 +1,54 @@
+namespace Atomcraft;
+
+using Godot;
+
+public partial class CraftingWindow : Control, IHubTabWindow
+{
+    public CraftablesPanel CraftablesPanel { get; private set; }
+    public CurrentCraftablePanel CurrentCraftablePanel { get; private set; }
+
+    /// <summary>
+    /// Both child panels must be initialized here before any open, refresh or process call, since
+    /// those dereference the panel properties without null checks.
+    /// </summary>
+    public CraftingWindow Init()
+    {
+        CurrentCraftablePanel = GetNode<CurrentCraftablePanel>("CurrentCraftablePanel").Init();
+        CraftablesPanel = GetNode<CraftablesPanel>("CraftablesPanel").Init();
+        return this;
+    }
+
+    public void OnOpen()
+    {
+        GD.Print("CraftingWindow->OnOpen");
+        // Localization is applied before the refresh so refreshed content uses the current
+        // language.
+        OnLocalizationChanged();
+        Refresh();
+    }
+
+    public void OnLocalizationChanged()
+    {
+        CraftablesPanel.OnLocalizationChanged();
+        CurrentCraftablePanel.OnLocalizationChanged();
+    }
+
+    public void Refresh()
+    {
+        CurrentCraftablePanel.Refresh();
+        CraftablesPanel.Refresh();
+    }
+
+    public void Process(float delta)
+    {
+        CurrentCraftablePanel.Process(delta);
+        CraftablesPanel.Process(delta);
+    }
+
+    /// <summary>
+    /// Explicit interface members route the hub's show and hide calls to the node's own visibility
+    /// methods.
+    /// </summary>
+    void IHubTabWindow.Show() => Show();
+    void IHubTabWindow.Hide() => Hide();
+}

@@ -1,0 +1,95 @@
+using Godot;
+
+namespace Atomcraft;
+
+/// <summary>
+/// НАЗНАЧЕНИЕ: экран справки «Пиксель-Крафтинг». Показывает заголовок,
+/// страницу советов и три примера с локализованными текстами.
+/// Кнопка Escape закрывает книгу справки через `HelpGuideSystem.CloseHelpScreen()`.
+/// </summary>
+public partial class HelpPixelCrafting : HelpScreen
+{
+	// ───── Переопределения ─────
+	public override HelpGuideNodeId ID => HelpGuideNodeId.PixelCrafting;
+
+	private TextureRect Dimmer;
+	private Button ButtonEscape;
+	private LocalizedLabel LabelTipsPage;
+	private LocalizedLabel LabelExample1;
+	private LocalizedLabel LabelExample2;
+	private LocalizedLabel LabelExample3;
+	private LocalizedLabel LabelTitle;
+	private string LocIdTitle;
+
+	/// <summary>
+	/// Init must run before OnOpen or OnLocalizationChanged, because both use the labels fetched
+	/// here. It returns this so the call can be chained.
+	/// </summary>
+	public override HelpPixelCrafting Init(string locIdTitle)
+	{
+		LocIdTitle = locIdTitle;
+		Dimmer = GetNode<TextureRect>("Dimmer");
+		LabelTipsPage = GetNode<LocalizedLabel>("TipsPage/Label").Init("HELP_PIXEL_CRAFTING_1");
+		LabelExample1 = GetNode<LocalizedLabel>("Example_1/Label").Init("HELP_PIXEL_CRAFTING_2");
+		LabelExample2 = GetNode<LocalizedLabel>("Example_2/Label").Init("HELP_PIXEL_CRAFTING_3");
+		LabelExample3 = GetNode<LocalizedLabel>("Example_3/Label").Init("HELP_PIXEL_CRAFTING_4");
+		LabelTitle = GetNode<LocalizedLabel>("LabelTitle").Init(LocIdTitle);
+
+		ButtonEscape = GetNode<Button>("ButtonEscape");
+		// The handler is attached once per Init call. Calling Init twice on the same node would
+		// attach it twice, so one press would close the help book twice.
+		ButtonEscape.Pressed += OnButtonEscapePressed;
+		return this;
+	}
+
+	public override void OnOpen()
+	{
+		// All texts are set before the screen becomes visible, so it appears with current text.
+		Refresh();
+		Visible = true;
+	}
+
+	public override void OnLocalizationChanged()
+	{
+		// Each label first re-reads its own key. Refresh then writes all five texts again.
+		LabelTipsPage.OnLocalizationChanged();
+		LabelExample1.OnLocalizationChanged();
+		LabelExample2.OnLocalizationChanged();
+		LabelExample3.OnLocalizationChanged();
+		LabelTitle.OnLocalizationChanged();
+		Refresh();
+	}
+
+	private void OnButtonReturnToTitlePressed()
+	{
+		Refresh();
+		Gameplay.CloseCurrentWindow();
+	}
+
+	public void OnButtonEscapePressed()
+	{
+		GD.Print("HelpPixelCrafting: Escape pressed, closing help book.");
+		HelpGuideSystem.CloseHelpScreen();
+	}
+
+	// Вызывается из OnOpen и OnLocalizationChanged.
+	private void Refresh()
+	{
+		LabelTitle.Text = Tr(LocIdTitle);
+		// These keys must match the ones passed to Init. Otherwise the labels' own updates and
+		// Refresh would overwrite each other with different texts.
+		LabelTipsPage.Text = Tr("HELP_PIXEL_CRAFTING_1");
+		LabelExample1.Text = Tr("HELP_PIXEL_CRAFTING_2");
+		LabelExample2.Text = Tr("HELP_PIXEL_CRAFTING_3");
+		LabelExample3.Text = Tr("HELP_PIXEL_CRAFTING_4");
+	}
+
+	public override void OnClose()
+	{
+		// Focus is released before hiding so input does not stay on a hidden control.
+		ReleaseFocus();
+		Visible = false;
+	}
+
+	public override void Process(float delta) { }
+}

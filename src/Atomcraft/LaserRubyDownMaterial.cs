@@ -1,0 +1,29 @@
+using Godot;
+
+namespace Atomcraft;
+
+/// <summary>
+/// Fixed-direction ruby laser that always fires one cell downward at power 1, with no owning
+/// player.
+/// </summary>
+public class LaserRubyDownMaterial : StaticMaterial
+{
+    public LaserRubyDownMaterial(short materialIndex, MaterialType materialType) : base(materialIndex, materialType)
+    {
+    }
+
+    public override bool Step(int posX, int posY, SimField field, int tick)
+    {
+        Simulation.AddLaserEvent(new LaserEvent
+        {
+            StartX = posX,
+            StartY = posY,
+            EndX = posX,
+            EndY = posY + 1,
+            Power = 1,
+            PlayerId = -1
+        });
+
+        return base.Step(posX, posY, field, tick);
+    }
+}

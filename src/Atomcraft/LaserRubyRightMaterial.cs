@@ -1,0 +1,28 @@
+using Godot;
+
+namespace Atomcraft;
+
+/// <summary>
+/// Fixed-direction ruby laser that always fires one cell right at power 1, with no owning player.
+/// </summary>
+public class LaserRubyRightMaterial : StaticMaterial
+{
+    public LaserRubyRightMaterial(short materialIndex, MaterialType materialType) : base(materialIndex, materialType)
+    {
+    }
+
+    public override bool Step(int posX, int posY, SimField field, int tick)
+    {
+        Simulation.AddLaserEvent(new LaserEvent
+        {
+            StartX = posX,
+            StartY = posY,
+            EndX = posX + 1,
+            EndY = posY,
+            Power = 1,
+            PlayerId = -1
+        });
+
+        return base.Step(posX, posY, field, tick);
+    }
+}

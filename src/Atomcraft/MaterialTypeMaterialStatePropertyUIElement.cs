@@ -1,0 +1,9 @@
+using Godot;
+
+namespace Atomcraft
+{
+    public partial class MaterialTypeMaterialStatePropertyUIElement : Control
+    {
+
+    }
+}

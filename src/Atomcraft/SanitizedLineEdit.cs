@@ -1,0 +1,62 @@
+using Godot;
+using System.Collections.Generic;
+
+namespace Atomcraft;
+
+/// <summary>
+/// A LineEdit that only allows certain characters and keeps track of whether it's focused.
+/// </summary>
+public partial class SanitizedLineEdit : LineEdit
+{
+    /// <summary>
+    /// Never read; only the disallowed set filters input.
+    /// </summary>
+    private readonly HashSet<char> _allowedChars =
+        new("abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789 _-");
+
+    private readonly HashSet<char> _disallowedChars = new("<>:\"/\\|?*\'`$%&;()[]{}#~!^");
+
+    public static SanitizedLineEdit CurrentlyFocused { get; private set; }
+
+    /// <summary>
+    /// IsInstanceValid also covers a focused control that has since been freed.
+    /// </summary>
+    public static bool IsAnyFocused => GodotObject.IsInstanceValid(CurrentlyFocused);
+
+    public override void _Ready()
+    {
+        FocusEntered += OnFocusEntered;
+        FocusExited += OnFocusExited;
+    }
+
+    private void OnFocusEntered()
+    {
+        CurrentlyFocused = this;
+    }
+
+    private void OnFocusExited()
+    {
+        // Clears only if this control still owns focus, so another control that took focus first
+        // is not cleared.
+        if (CurrentlyFocused == this) {
+            CurrentlyFocused = null;
+        }
+    }
+
+    public override void _GuiInput(InputEvent @event)
+    {
+        // Echo is excluded, so a held disallowed key is blocked only on its first press;
+        // characters not typed as keys, such as pasted text, skip this filter.
+        if (@event is InputEventKey { Echo: false, Unicode: > 0 } keyEvent) {
+            var eventCharacter = (char)keyEvent.Unicode;
+
+            if (_disallowedChars.Contains(eventCharacter)) {
+                // Consumes the event so the base control never inserts the character.
+                AcceptEvent();
+                return;
+            }
+        }
+
+        base._GuiInput(@event);
+    }
+}

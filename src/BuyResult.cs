@@ -1,0 +1,9 @@
+public enum BuyResult
+{
+	/// <summary>
+	/// Success is the default value of the enum.
+	/// </summary>
+	Success,
+	NotEnoughMoney,
+	NotEnoughInventorySpace,
+}

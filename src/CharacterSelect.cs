@@ -1,0 +1,5 @@
+using Godot;
+
+public partial class CharacterSelect : Node
+{
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// CrashLanding is the default value.
+/// </summary>
+public enum EndingType
+{
+	CrashLanding,
+	EscapeWithFriends,
+	Party,
+}

@@ -1,0 +1,6 @@
+using Godot;
+using Mivolin;
+
+public partial class HUDToolbar : Node
+{
+}

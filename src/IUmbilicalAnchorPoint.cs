@@ -1,0 +1,9 @@
+using Godot;
+using static Game;
+/// <summary>
+/// Gives the anchor position and the maximum umbilical length.
+/// </summary>
+public interface IUmbilicalAnchorPoint {
+	Vector2 GetPosition();
+	float UmbilicalLength { get; }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Left is the default value.
+/// </summary>
+public enum LeftOrRight
+{
+	Left,
+	Right,
+}

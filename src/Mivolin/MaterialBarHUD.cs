@@ -1,0 +1,9 @@
+using Godot;
+
+namespace Mivolin
+{
+    public partial class MaterialBarHUD : Control
+    {
+
+    }
+}

@@ -1,0 +1,14 @@
+using Steamworks;
+
+namespace Mivolin;
+
+/// <summary>
+/// Idle is 0, so a ship whose state is never set counts as idle.
+/// </summary>
+public enum SpaceshipState
+{
+    Idle,
+    TakingOff,
+    Landing,
+    LocalFlying
+}

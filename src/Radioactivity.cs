@@ -1,0 +1,6 @@
+using Godot;
+
+public partial class Radioactivity : Node
+{
+    
+}

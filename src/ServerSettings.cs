@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds only the player cap for a hosted server.
+/// </summary>
+public class ServerSettings
+{
+    public int MaxPlayers;
+}

@@ -1,0 +1,6 @@
+using Atomcraft;
+using Godot;
+
+public partial class TemperatureGradientControl : Node
+{
+}
