@@ -1,6 +1,6 @@
 using System;
 using Godot;
-using Mivolin;
+using Atomcraft;
 
 public partial class AchievementPopUp : Control
 {
@@ -45,7 +45,7 @@ public partial class AchievementPopUp : Control
         Position = HiddenPosition;
 
         AchievementUnlocked.Text = Tr("ELEMENT_DISCOVERED");
-        TextureRect.Texture = Mivolin.Elements.GetElementIcon(materialTypeId);
+        TextureRect.Texture = Elements.GetElementIcon(materialTypeId);
         // Round-trips through the atomic number table; throws if the material name is not a key in
         // ElementNameToAtomicNumber.
         int atomicNumber = Atoms.ElementNameToAtomicNumber[Utils.ToMaterial(materialTypeId).Name];

@@ -1,6 +1,6 @@
 using System;
 using Godot;
-using static Game;
+using static Atomcraft.Game;
 using static InputHelpers;
 using static CursorManager;
 using System.Runtime.InteropServices.Marshalling;

@@ -1,5 +1,5 @@
 using Godot;
-using Mivolin;
+using Atomcraft;
 
 public partial class HUDToolbar : Node
 {

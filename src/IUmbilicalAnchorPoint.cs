@@ -1,5 +1,5 @@
 using Godot;
-using static Game;
+using static Atomcraft.Game;
 /// <summary>
 /// Gives the anchor position and the maximum umbilical length.
 /// </summary>

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Godot;
-using Mivolin;
+using Atomcraft;
 
 /// <summary>
 /// The start and end positions are in tile coordinates. With Failed_ values they are probably left

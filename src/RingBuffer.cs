@@ -2,12 +2,6 @@ using Godot;
 using System;
 using System.Collections.Generic;
 
-public interface IHasTick
-{
-    int Tick { get; }
-    bool IsComplete { get; set; }
-}
-
 /// <summary>
 /// Keeps the last BufferSize snapshots, overwriting the oldest once full.
 /// </summary>

@@ -26,7 +26,7 @@ public class Serializable_PlayerAddress
         PlayerPlatform = _playerAddress.PlayerPlatform;
         // ID is set only for LocalHost (the IP) and Steam (the SteamId as text). Any other
         // platform leaves ID null.
-        if (_playerAddress.PlayerPlatform == PlayerPlatform.LocalHost) // LocalHost
+        if (_playerAddress.PlayerPlatform == PlayerPlatform.PC) // LocalHost
         {
             ID = _playerAddress.IP;
         }

@@ -1,3 +1,4 @@
+using Atomcraft;
 using MessagePack;
 using System;
 using System.Linq;

@@ -1,3 +1,4 @@
+using Atomcraft;
 using System;
 using System.Threading.Tasks;
 using Godot;

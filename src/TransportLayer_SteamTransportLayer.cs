@@ -1,3 +1,4 @@
+using Atomcraft;
 using Godot;
 using System;
 using System.Threading.Tasks;
@@ -82,7 +83,7 @@ public class SteamTransportClient : ITransportLayerClient
         {
             GD.Print("Client->TryJoinLobby " + lobbyIdStr);
 
-            Game.UI.CallDeferred(nameof(GameUI.ShowConnectingScreen));
+            Game.UI.CallDeferred(nameof(UI.ShowConnectingScreen));
 
             // Attempt to parse the string to a ulong
             ulong lobbyId = ulong.Parse(lobbyIdStr);
@@ -94,7 +95,7 @@ public class SteamTransportClient : ITransportLayerClient
                 GD.Print($"Client->TryJoinLobby: Joined Lobby {lobbyId}");
                 // The lobby owner is taken as the server; every later packet is sent to this id.
                 ServerSteamId = lobby.Value.Owner.Id;
-                Game.UI.CallDeferred(nameof(GameUI.ShowJoiningGameScreen));
+                Game.UI.CallDeferred(nameof(UI.ShowJoiningGameScreen));
 
                 // Falls back to the Steam name when no profile exists.
                 string playerName = Game.LocalProfile != null ? Game.LocalProfile.PlayerName : SteamClient.Name;

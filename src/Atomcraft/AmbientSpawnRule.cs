@@ -41,7 +41,7 @@ public class AmbientSpawnRule
 		float maxSpawnInterval,
 		bool onlySpawnAtNight,
 		GetValidSpawnPositionsDelegate spawnPositionsDelegate,
-		bool isMonster)
+		bool isMonster = false)
 	{
 		ActorTypeName = actorTypeName;
 		MinY = minY;

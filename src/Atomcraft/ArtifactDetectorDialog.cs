@@ -37,7 +37,7 @@ namespace Atomcraft
 			string txt				= Tr("TEXT_CRAWL_SCANNER");
 
 			// Crawl runs at 0.04 seconds per step and calls OnTextCrawlFinished when done.
-			TextCrawl.StartReadingInCrawlText(txt, 0.04f, OnTextCrawlFinished, autoCloseMessageBox: true);
+			TextCrawl.StartReadingInCrawlText(txt, 0.04f, OnTextCrawlFinished, allowSkip: true);
 		}
 
 		public void OnTextCrawlFinished()

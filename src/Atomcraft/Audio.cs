@@ -271,7 +271,7 @@ public partial class Audio : Node2D
 		}
 
 		Vector2I globalPositionTilePos = Utils.GlobalToTileposI(globalPosition);
-		Rect2I windowRect = Utils.GetWindowRect(Avatars.LocalAvatar.TilePos);
+		RectInt windowRect = Utils.GetWindowRect(Avatars.LocalAvatar.TilePos);
 
 		// Sounds whose tile falls outside the screen rectangle around the local avatar are dropped
 		// before a pooled player is used.
@@ -395,7 +395,7 @@ public partial class Audio : Node2D
 	{
 		// Music only rotates while the play page is shown. Otherwise the delay stays expired, and
 		// the next frame tries again.
-		if (UI.CurrentPageId != PageId.Play)
+		if (UI.CurrentPageId != PageId.Gameplay)
 		{
 			return;
 		}

@@ -284,7 +284,7 @@ namespace Atomcraft
         public override void OnDamaged(DamageEvent damageEvent)
         {
             if (!CanTakeDamage()) return;
-            if (this.IsLocalAvatar && (UI.CurrentPageId != UI.PageId.None)) return;
+            if (this.IsLocalAvatar && (UI.CurrentPageId != PageId.Gameplay)) return;
             
             // The multiplier stays 1 unless the cause is Heat or HeatContact, in which case the
             // character type's HeatDamageModifier applies.
@@ -825,10 +825,10 @@ namespace Atomcraft
         public void SetBodyFacingDirection(LeftOrRight direction)
         {
             if (direction == LeftOrRight.Left) {
-                this.CurrentBody.PlayAndStopWalkAnim(fromRight: false, DistAlongLateralAccelerationCurve);
+                this.CurrentBody.PlayAndStopWalkAnim(isRight: false, DistAlongLateralAccelerationCurve);
                 this.AvatarJetpack.Scale = new Vector2(-1f, 1f);
             } else {
-                this.CurrentBody.PlayAndStopWalkAnim(fromRight: true, DistAlongLateralAccelerationCurve);
+                this.CurrentBody.PlayAndStopWalkAnim(isRight: true, DistAlongLateralAccelerationCurve);
                 this.AvatarJetpack.Scale = new Vector2(1f, 1f);
             }
         }
@@ -869,9 +869,9 @@ namespace Atomcraft
                     else if (JustLanded)
                     {
                         if (jetpack_thrust.HasLeftDirection()) {
-                            CurrentBody.PlayAndStopWalkAnim(fromRight: false, DistAlongLateralAccelerationCurve);
+                            CurrentBody.PlayAndStopWalkAnim(isRight: false, DistAlongLateralAccelerationCurve);
                         } else {
-                            CurrentBody.PlayAndStopWalkAnim(fromRight: true, DistAlongLateralAccelerationCurve);
+                            CurrentBody.PlayAndStopWalkAnim(isRight: true, DistAlongLateralAccelerationCurve);
                         }
                     }
                     else {
@@ -1056,7 +1056,7 @@ namespace Atomcraft
                         // Truncated to int, so small ticks become 0. Even so, OnDamaged raises
                         // each one to the 10% MaxHP minimum.
                         int amount = (int)(total_dps * elapsed);
-                        OnDamaged(new DamageEvent(CauseOfHealthChange.Radiation, amount, instigator: null, materialId: Data.NULL_MATERIAL_ID));
+                        OnDamaged(new DamageEvent(CauseOfHealthChange.Radiation, amount, instigator: null, materialIndex: Data.NULL_MATERIAL_ID));
                     }
                 }
             }

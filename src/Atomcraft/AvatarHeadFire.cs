@@ -1,4 +1,3 @@
-using AtomcraftContracts;
 using Godot;
 
 namespace Atomcraft;

@@ -114,7 +114,7 @@ public partial class Avatars : Node
         }
     }
 
-    public static Avatar GetClosestPlayer(Vector2 position, float maxDistance)
+    public static Avatar GetClosestPlayer(Vector2 position, float maxDistance = float.MaxValue)
     {
         Avatar closestPlayer = null;
         float closestDistance = float.MaxValue;

@@ -107,7 +107,7 @@ public partial class Banner : Control
     /// </summary>
     private static BannerId DecideBannerId()
     {
-        if (UI.CurrentPageId != PageId.None)
+        if (UI.CurrentPageId != PageId.Gameplay)
             return BannerId.None;
 
         if (Gameplay.CurrentWindowId == WindowId.HubWindow || Gameplay.CurrentWindowId == WindowId.NpcWindow)

@@ -25,7 +25,7 @@ public partial class BasicButton : Button
 		HoverSystem.UnhoverControl(this);
 	}
 
-	public BasicButton Init(string loc_id)
+	public BasicButton Init(string loc_id = null)
 	{
 		LocId = loc_id;
 		// A node named "Label" may be either a LocalizedLabel or a plain Label. If it is not a

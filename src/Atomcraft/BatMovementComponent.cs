@@ -21,7 +21,7 @@ public class BatMovementComponent
 
     Vector2 Direction = Vector2.Zero;
 
-    BatState CurrentState = BatState.Waiting;
+    BatState CurrentState = BatState.Hovering;
 
     float CurrentStageTimeRemaining = 3;
     /// <summary>
@@ -82,7 +82,7 @@ public class BatMovementComponent
         {
             Direction = Vector2.Up;
         }
-        else if(CurrentState == BatState.Waiting)
+        else if(CurrentState == BatState.Hovering)
         {
             Direction = Vector2.Zero;
         }

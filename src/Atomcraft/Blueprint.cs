@@ -204,7 +204,7 @@ public class Blueprint
 	{
 		List<MaterialCost> materialCost = GetMaterialCost(tilePos, orientation);
 		// A maxSpend of -1 is passed along with the full cost list.
-		return playerSnapshot.TrySpendMaterialCosts(materialCost, maxSpend: -1);
+		return playerSnapshot.TrySpendMaterialCosts(materialCost, numberRequired: -1);
 	}
 
 	/// <summary>

@@ -29,7 +29,7 @@ public partial class CategoryCostUIElement : Control
 		Price.SetPrice(cost);
 
 		// Set the title.
-		MaterialType material = Utils.ToMaterial(cost.MaterialTypeId);
+		BaseMaterial material = Utils.ToMaterial(cost.MaterialTypeId);
 		// On an unknown material the title and checkmark keep their previous values; only the
 		// price has been updated.
 		if (material == null)

@@ -91,7 +91,7 @@ public class ChickenMovementComponent
 		{
 			// The cast relies on Standing through Eating being a contiguous range of ChickenState
 			// values, so reordering the enum changes which states can be rolled.
-			var action = (ChickenState) Utils.RandiRange((int)ChickenState.Standing, (int)ChickenState.Eating);
+			var action = (ChickenState) Utils.RandiRange((int)ChickenState.Idle, (int)ChickenState.Eating);
 			CurrentState = action;
 
 			RollNewDirectionChangeTimer();
@@ -114,7 +114,7 @@ public class ChickenMovementComponent
 		}
 
         // Flip sprite appropriately
-		if (CurrentState == ChickenState.Standing)
+		if (CurrentState == ChickenState.Idle)
 		{
 			Actor.AnimatedSprite2D.Play("stand");
 		}

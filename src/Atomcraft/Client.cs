@@ -43,7 +43,7 @@ namespace Atomcraft
 		private static float LastTimeClearedMessageCount = 0.0f;
 		public const float MESSAGE_COUNTS_CLEAR_TICK = 1f / 1f;
 
-		public static List<Achievement> CachedAchievements { get; private set; }
+		public static List<Steamworks.Data.Achievement> CachedAchievements { get; private set; }
 
 		/// <summary>
 		/// Returns null and logs an error when the local ID is not in the roster, for example
@@ -300,7 +300,7 @@ namespace Atomcraft
 
 			if (result.Type == MineResultType.Failed_MaterialTooHard)
 			{
-				Audio.Play(AudioCueTypes.PICKAXE_FAIL, true, volumeOverride: -1.0f);
+				Audio.Play(AudioCueTypes.PICKAXE_FAIL, true);
 
 				//gamefeel:
 				for (int i = 0; i < 8; i++)
@@ -1006,7 +1006,8 @@ namespace Atomcraft
 		public static void OnPlayerJoined(NetPlayerFullState netPlayerFullState, bool isLocalPlayer)
 		{
 			// add player to the player roster
-			bool success = Players.Add(netPlayerFullState);
+			// Connection 0 marks the player on this machine; a client has no connection to the others.
+			bool success = Players.Add(netPlayerFullState, isLocalPlayer ? 0 : -1);
 			if (!success)
 			{
 				GD.PrintErr($"ServerMsg_PlayerJoined->Receive: failed to add player {netPlayerFullState.Username} with ID {netPlayerFullState.PlayerID}");
@@ -1092,7 +1093,7 @@ namespace Atomcraft
 			GD.Print("Client->OnHostDisconnected: Host has disconnected, resetting client state");
 			Game.StopSession();
 
-			Game.UI.SetUIPage(PageId.SessionStatusScreen, skipAnimation: false);
+			Game.UI.SetUIPage(PageId.SessionStatusScreen);
 			PopUpMenu.Open("Session Ended", PageId.MainMenu);
 		}
 		

@@ -54,7 +54,7 @@ public class ClientMsg_ConsoleCommand_Give : NetMsg
 
         SimCommand simCommand =
             message.GiveType == ConsoleCommandGiveType.Material ?
-            SimCommand.ConsoleCommand_Give_Material : SimCommand.ConsoleCommand_Give_Equipment;
+            SimCommand.ConsoleCommand_GiveMaterial : SimCommand.ConsoleCommand_GiveTool;
 
         short typeId =
             message.GiveType == ConsoleCommandGiveType.Material ?

@@ -47,6 +47,6 @@ public class ClientMsg_Cursor : NetMsg
         Game.Cursors.SetCursor(player.PlayerId, message.Settings);
 
         // Broadcast updated cursor settings to connected clients
-        ServerMsg_Cursor.SendMessageToClients(player.PlayerId, message.Settings, exception: connectionID);
+        ServerMsg_Cursor.SendMessageToClients(player.PlayerId, message.Settings, excludedConnectionId: connectionID);
     }
 }

@@ -53,7 +53,7 @@ public class ClientMsg_Helmet : NetMsg
         avatar.SetHelmetOn(message.IsHelmetOn);
 
         // Broadcast updated helmet status to connected clients
-        if (Game.Session.SessionType == SessionType.Server)
-            ServerMsg_Helmet.SendMessage(message.PlayerID, message.IsHelmetOn, message.Tick, exception: connectionID);
+        if (Game.Session.SessionType != SessionType.Client)
+            ServerMsg_Helmet.SendMessage(message.PlayerID, message.IsHelmetOn, message.Tick, excludeConnectionID: connectionID);
     }
 }

@@ -165,7 +165,7 @@ namespace Atomcraft
                     ServerMsg_WorldHeader.SendMessage(Game.SaveData_World, connectionID);
                 }
 
-                Avatars.LocalAvatar.SetJetpackMode(playerData.IsJetpackOn ? JetpackMode.InUse : JetpackMode.Standby);
+                Avatars.LocalAvatar.SetJetpackMode(playerData.IsJetpackOn ? JetpackMode.Hover : JetpackMode.Impulse);
                 Avatars.LocalAvatar.SetHelmetOn(playerData.IsHelmetOn);
                 Avatars.LocalAvatar.SetWearingRadSuit(playerData.IsRadResistOn);
                 Gameplay.SetVisionMode(playerData.CurrentVisionMode);

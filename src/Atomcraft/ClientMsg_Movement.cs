@@ -28,7 +28,7 @@ namespace Atomcraft
 
         public static void SendMessage(InputFrame inputFrame, Vector2 globalPosition)
         {
-            Client.SendMessage(new ClientMsg_Movement(Avatars.LocalPlayerId, inputFrame, globalPosition), isUnreliable: true);
+            Client.SendMessage(new ClientMsg_Movement(Avatars.LocalPlayerId, inputFrame, globalPosition));
         }
 
         //Can be received by server and clients
@@ -50,7 +50,7 @@ namespace Atomcraft
 
             avatar.SetInputFrame(thisMsg.InputFrame);
 
-            if (Game.Session.SessionType == SessionType.Server)
+            if (Game.Session.SessionType != SessionType.Client)
             {
                 avatar.GlobalPosition = thisMsg.GlobalPosition; //only server updates avatar position through network
                 ServerMsg_Movement.RelayToClients(thisMsg.InputFrame, avatar.GlobalPosition, avatarId, connectionID);

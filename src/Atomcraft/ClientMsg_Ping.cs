@@ -26,7 +26,7 @@ namespace Atomcraft
 
         public static void SendMessage(bool _isInitiating, int _serverPlayerID)
         {
-            Client.SendMessage(new ClientMsg_Ping(_isInitiating, _serverPlayerID), isUnreliable: false);
+            Client.SendMessage(new ClientMsg_Ping(_isInitiating, _serverPlayerID));
             Client.SetLastPingSentAt(Time.GetTicksMsec());
         }
 

@@ -23,13 +23,13 @@ namespace Atomcraft
         }
 
         public static void SendMessage(Vector2 tilePos, bool precision, int bulkSize,
-            int inventorySlotId, int serverPlayerId, int tick, bool dropAll)
+            int inventorySlotId, int serverPlayerId, int tick, bool force)
         {
             short materialTypeIdIfCreativeMode = Game.IsInCreativeMode ? Game.Inventory.CurrentMaterialTypeId : (short)0;
             SimInput simInput = new()
             { Command = SimCommand.PutMultiple, X = (int)tilePos.X, Y = (int)tilePos.Y, Precision = precision,
                 BulkSize = bulkSize, MaterialTypeId = materialTypeIdIfCreativeMode, InventorySlotId = inventorySlotId,
-                PlayerID = serverPlayerId, Tick = tick, Custom1 = dropAll };
+                PlayerID = serverPlayerId, Tick = tick, Custom1 = force };
 
             Client.SendMessage(new ClientMsg_PutMultiple(simInput));
 

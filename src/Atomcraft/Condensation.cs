@@ -16,8 +16,8 @@ public class CondensationRule
 
     public CondensationRule(CondensationSaveData saveData)
     {
-        // Resolves the name once at load. Errors are printed when the name is unknown.
-        TargetMaterialTypeId = Materials.ToMaterialTypeId(saveData.TargetMaterialName, suppressPrintErr: false);
+        // Resolves the name once at load; an unknown name gives -1.
+        TargetMaterialTypeId = Materials.ToMaterialTypeId(saveData.TargetMaterialName);
         Temperature = saveData.Temperature;
         Amount = saveData.Amount;
         Probability = saveData.Probability;

@@ -234,7 +234,7 @@ public partial class Console : Control
 
                 // Materials are checked before tools, so a name that resolves to both gives the
                 // material. -1 means no full match.
-                var materialTypeId = Materials.ToMaterialTypeId(itemString, mustMatchFully: true);
+                var materialTypeId = Materials.ToMaterialTypeId(itemString);
 
                 if (materialTypeId != -1)
                 {

@@ -87,7 +87,7 @@ public class CowMovementComponent
 		{
 			// Assumes Standing through Eating are contiguous CowState values; any state between
 			// them can be chosen.
-			var action = (CowState) Utils.RandiRange((int)CowState.Standing, (int)CowState.Eating);
+			var action = (CowState) Utils.RandiRange((int)CowState.Idle, (int)CowState.Eating);
 			CurrentState = action;
 
 			RollNewDirectionChangeTimer();
@@ -110,7 +110,7 @@ public class CowMovementComponent
 		}
 
         // Flip sprite appropriately
-		if (CurrentState == CowState.Standing)
+		if (CurrentState == CowState.Idle)
 		{
 			Actor.AnimatedSprite2D.Play("stand");
 		}

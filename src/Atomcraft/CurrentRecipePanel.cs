@@ -108,7 +108,7 @@ public partial class CurrentRecipePanel : Control
         IsMidCooking = true;
         foreach (short i in CurrentIngredientMaterialTypeIds)
         {
-            Game.LocalPlayerSnapshot.Remove(i);
+            Game.LocalPlayerSnapshot.Remove(i, 1);
         }
         CookingFlames.TurnOnFlamesStaggered();
         // Removal from the player snapshot must read the list before it is cleared; clearing first

@@ -395,7 +395,7 @@ public partial class Cursors : Node2D
 			}
 		}
 		// Section: cursor is above a worldly tile
-		if (UI.CurrentPageId == PageId.Stage && !Gameplay.WindowIsOpen)
+		if (UI.CurrentPageId == PageId.Gameplay && !Gameplay.WindowIsOpen)
 		{
 			var avatar = Avatars.LocalAvatar;
 			if (avatar == null || avatar.IsDead)

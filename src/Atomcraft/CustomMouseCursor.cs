@@ -126,7 +126,7 @@ public partial class CustomMouseCursor : Control
         BulkSize = settings.BulkSize;
         TilePos = settings.TilePos;
 
-        if (State == CustomMouseCursorState.Default)
+        if (State == CustomMouseCursorState.Bulk)
             RefreshVisual();
 
         else if (State == CustomMouseCursorState.Precision)

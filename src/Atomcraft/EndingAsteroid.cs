@@ -95,12 +95,12 @@ public partial class EndingAsteroid : Control
         {
             TurnRedOverTime(laserEndTime - laserStartTime);
 
-            float newFraction = Mathf.Max(0f, EndingElectricityHUD.Fraction - 0.2f);
-            EndingElectricityHUD.SetFraction(newFraction);
+            float newFraction = Mathf.Max(0f, InterplanetaryTravel.EndingElectricityHUD.Fraction - 0.2f);
+            InterplanetaryTravel.EndingElectricityHUD.SetFraction(newFraction);
             if (newFraction <= 0.1f)
             {
                 GD.Print("Lightning bolt should start blinking now");
-                EndingElectricityHUD.SetLightningBoltVisible(true);
+                InterplanetaryTravel.EndingElectricityHUD.SetLightningBoltVisible(true);
             }
 
 
@@ -109,7 +109,7 @@ public partial class EndingAsteroid : Control
                 int[] shipIndices = Game.SaveData_World.GetIndicesOfFriendlyShips();
                 GD.Print("Activating lasers from friendly ships with indices: " + string.Join(", ", shipIndices));
                 foreach (int index in shipIndices)
-                    EndingLaserOverlay.ActivateLaser(new LaserInfo
+                    InterplanetaryTravel.EndingLaserOverlay.ActivateLaser(new LaserInfo
                     {
                         SourceControl = FriendlyShips.Ships[index].LaserSource,
                         TargetControl = this,
@@ -119,7 +119,7 @@ public partial class EndingAsteroid : Control
             }
             else
             {
-                EndingLaserOverlay.ActivateLaser(new LaserInfo
+                InterplanetaryTravel.EndingLaserOverlay.ActivateLaser(new LaserInfo
                 {
                     SourceControl = InterplanetaryTravel.Spaceship.LaserSource,
                     TargetControl = this,

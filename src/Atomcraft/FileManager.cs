@@ -773,7 +773,7 @@ public static class FileManager {
 	/// Saves the actual state of the game.
 	/// </summary>
 	/// <param name="state"></param>
-	public static void SaveGame(SimSnapshot state, bool forceSaveAllSegments) {
+	public static void SaveGame(SimSnapshot state, bool forceSaveAllSegments = false) {
 		GD.Print("FileManager -> Saving game...");
 		//First, see if Game.CurrentWorld is either saving or loading.
 		//If so, return without saving.
@@ -1772,9 +1772,9 @@ public static class FileManager {
 					if (LoadJsonFile(dirPath + file, out List<ReactionType> reactionTypes)) {
 						LastLoadedTimes[file] = modifiedTime;
 						foreach (var reactionType in reactionTypes) {
-							ReactionTypes.Add(reactionType, hotLoad: true);
+							ReactionTypes.Add(reactionType, overwrite: true);
 
-							var newReaction = Reactions.Add(reactionType, hotload: true);
+							var newReaction = Reactions.Add(reactionType, overwrite: true);
 
 							//Register reaction to material
 							var primaryInputType = Utils.ToMaterial(reactionType.PrimaryInput);
@@ -1862,7 +1862,7 @@ public static class FileManager {
 							var materialType = new MaterialType(serializable_materialType);
 							// The type is registered before the base material is looked up by
 							// name, so both stay in step.
-							Materials.AddMaterialType(materialType, hotLoad: true);
+							Materials.AddMaterialType(materialType, overwrite: true);
 							if (verbose)
 								GD.Print("Loaded material type: " + materialType.Name);
 							
@@ -1907,7 +1907,7 @@ public static class FileManager {
 						LastLoadedTimes[file] = modifiedTime;
 						foreach (var serializable_materialType in materialTypes) {
 							var materialType = new MaterialType(serializable_materialType);
-							Materials.AddMaterialType(materialType, hotLoad: true);
+							Materials.AddMaterialType(materialType, overwrite: true);
 							if (verbose)
 								GD.Print("Loaded material type: " + materialType.Name);
 							if (doesExist && isModified) {
@@ -1961,7 +1961,7 @@ public static class FileManager {
 					if (LoadJsonFile(dirPath + file, out Serializable_Blueprint serializable_Blueprint)) {
 						LastLoadedTimes[file] = modifiedTime;
 						var blueprint = new Blueprint(serializable_Blueprint);
-						Blueprints.AddOnDiskBlueprint(blueprint, hotLoad: true);
+						Blueprints.AddOnDiskBlueprint(blueprint, overwrite: true);
 
 						if (verbose) {
 							GD.Print("Loaded blueprint: " + file);

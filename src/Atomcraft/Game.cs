@@ -88,7 +88,7 @@ public partial class Game : Node2D
         Session.Start();
     }
 
-    public static void StartClientSession(string lobbyId, string password)
+    public static void StartClientSession(string lobbyId, string password = "")
     {
         var sessionSettings = new SessionSettings(SessionType.Client, TransportLayer.SteamWorks, password, lobbyId);
         StartSession(sessionSettings);
@@ -98,9 +98,9 @@ public partial class Game : Node2D
     /// An offline host uses no transport layer, so IsOnline is expected to be false for it and no
     /// session messages are sent when it stops.
     /// </summary>
-    public static void StartHostSession(string lobbyId, string password, bool isOnline)
+    public static void StartHostSession(string lobbyId = "", string password = "", bool isOnline = false)
     {
-        var transportLayer = isOnline ? TransportLayer.SteamWorks : TransportLayer.None;
+        var transportLayer = isOnline ? TransportLayer.SteamWorks : TransportLayer.Offline;
         var sessionSettings = new SessionSettings(SessionType.Host, transportLayer, password, lobbyId);
         StartSession(sessionSettings);
     }

@@ -1533,7 +1533,7 @@ public partial class Gameplay : UIPage
 				// A Lerp from 0 to 1 returns the fraction unchanged. The click chance per server
 				// tick equals the meter fraction.
 				float prob = Mathf.Lerp(0, 1f, fraction);
-				if (GD.Randf() < prob) Audio.Play(AudioCueTypes.GEIGER_CLICK, true, ignoreDefaultCooldown:true);
+				if (GD.Randf() < prob) Audio.Play(AudioCueTypes.GEIGER_CLICK, true, allowDuplicates: true);
 			}
 		}
 		SetRadiationScreenFXAmount(fraction);

@@ -151,7 +151,7 @@ public partial class HelpGuideNode : Control
         );
         if(IsHovered &&  State == HelpGuideNodeState.Available)
         {
-            if (Upgrade.CanBuy == YesOrNo.Yes)
+            if (Upgrade.CanBuy == CanBuyTestResult.CanBuy)
             {
                 BG.Texture = HoveredCanBuyBG;
             }
@@ -187,7 +187,7 @@ public partial class HelpGuideNode : Control
         
         // The purchase is only sent to the game here. State changes when RefreshState later sees
         // it in the save data.
-        if (Upgrade.CanBuy == YesOrNo.Yes)
+        if (Upgrade.CanBuy == CanBuyTestResult.CanBuy)
         {
             GD.Print("HelpGuideNode: Attempting to purchase upgrade " + Upgrade.Name);
             Achievements.Grant(Achievements.HELP_SINGLE);

@@ -4,29 +4,6 @@ using System.Collections.Generic;
 
 namespace Atomcraft;
 
-/// <summary>
-/// Values double as indices into Tabs and Pages in HubWindow, so the declaration order must match
-/// the order both lists are filled in Init.
-/// </summary>
-public enum HubTab
-{
-	Upgrades,
-	Inventory,
-	Cooking,
-	Toolbox,
-	Crafting,
-	Spaceship,
-	Guide,
-	Achievements,
-	PeriodicTable,
-	Blueprint,
-	Progression,
-	Map,
-    NuclideChart,
-    Social,
-    Help,
-}
-
 public partial class HubWindow : UIWindow
 {
 	/// <summary>
@@ -226,7 +203,7 @@ public partial class HubWindow : UIWindow
 		Pages.Add(GetNode<Control>("Blueprints") as IHubTabWindow);		// HubTab.Blueprint
 		Pages.Add(GetNode<Control>("Progression") as IHubTabWindow);	// HubTab.Progression
 		Pages.Add(GetNode<Control>("Map") as IHubTabWindow);			// HubTab.Map
-		Pages.Add(GetNode<Control>("UpgradeTree") as IHubTabWindow);	// HubTab.NuclideChart
+		Pages.Add(GetNode<Control>("UpgradeTree") as IHubTabWindow);	// HubTab.UpgradeTree
 		Pages.Add(GetNode<Control>("Social") as IHubTabWindow);			// HubTab.Social
 		Pages.Add(GetNode<Control>("Help") as IHubTabWindow);			// HubTab.Help
 

@@ -64,9 +64,9 @@ public class IgniterMaterial : StaticMaterial
             GridFX.AddParticle(
                 position: new Vector2I(posX, posY),
                 velocity: randVelocity,
-                acceleration: Vector2.Zero,
+                gravity: Vector2.Zero,
                 color: color,
-                scale: randScale
+                maxLifetime: randScale
             );
         }
 

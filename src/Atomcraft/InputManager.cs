@@ -572,7 +572,7 @@ public static class InputManager
                     CursorPosition += dir * cursorSpeedModifier * speedMod * 75.0f * elapsed;
                     Input.WarpMouse(CursorPosition);
                 }
-                else if (ToolbarHUD.CurrentToolType.TargetingType == ToolTargetingType.Tilepos)
+                else if (ToolbarHUD.CurrentToolType.TargetingType == ToolTargetingType.Position)
                 {
                     var avatarScreenPos = GetAvatarScreenPosition();
                     // Tile-targeting tools pin the cursor to a ring 64 pixels from the avatar in
@@ -620,7 +620,7 @@ public static class InputManager
             var hoveredMaterialIndex = Simulation.CurrentState.Field.Get(tilePos);
             ClientMsg_Cursor.SendMessage(new CustomMouseCursorSettings()
             {
-                State = cursor.IsPrecision ? CustomMouseCursorState.Precision : CustomMouseCursorState.Normal,
+                State = cursor.IsPrecision ? CustomMouseCursorState.Precision : CustomMouseCursorState.Bulk,
                 TilePos = tilePos,
                 HoveredMaterialIndex = hoveredMaterialIndex,
                 IsSpecific = cursor.IsSpecific,
@@ -637,7 +637,7 @@ public static class InputManager
             var hoveredMaterialIndex = Simulation.CurrentState.Field.Get(tilePos);
             ServerMsg_Cursor.SendMessageToClients(Players.LocalPlayerId, new CustomMouseCursorSettings()
             {
-                State = cursor.IsPrecision ? CustomMouseCursorState.Precision : CustomMouseCursorState.Normal,
+                State = cursor.IsPrecision ? CustomMouseCursorState.Precision : CustomMouseCursorState.Bulk,
                 TilePos = tilePos,
                 HoveredMaterialIndex = hoveredMaterialIndex,
                 IsSpecific = cursor.IsSpecific,
@@ -1109,7 +1109,7 @@ public static class InputManager
         // Runs before the page check, so the gamepad virtual cursor still moves on menu pages.
         UpdateCursorPosition(elapsed);
 
-        if (UI.CurrentPageId is not PageId.Overworld)
+        if (UI.CurrentPageId is not PageId.Gameplay)
         {
             return;
         }
@@ -1834,7 +1834,7 @@ public static class InputManager
                 }
                 else if (IsActionPressed("KB_Grab", "Joypad_Grab") || Input.IsActionPressed("Joypad_ActionLeft"))
                 {
-                    ClientMsg_GetMultiple.SendMessage(mTilePos, false, Game.LocalPlayerSaveData.HandBrushSize, Game.Inventory.CurrentInventorySlotId, false, playerId, Game.Tick, force: true);
+                    ClientMsg_GetMultiple.SendMessage(mTilePos, false, Game.LocalPlayerSaveData.HandBrushSize, Game.Inventory.CurrentInventorySlotId, false, playerId, Game.Tick, 0, grabAllConnected: true, invertSpecificMaterialTypeId: false);
                 }
             }
 
@@ -2096,7 +2096,7 @@ public static class InputManager
                             radius,
                             playerId,
                             isSpecific: specificTypeId != -1,
-                            specificTypeId: specificTypeId,
+                            specificMaterialTypeId: specificTypeId,
                             tick: Game.Tick);
 
                         // Mine tile in front of avatar
@@ -2107,7 +2107,7 @@ public static class InputManager
                             radius,
                             playerId,
                             isSpecific: specificTypeId != -1,
-                            specificTypeId: specificTypeId,
+                            specificMaterialTypeId: specificTypeId,
                             tick: Game.Tick);
 
                         // Reset delay
@@ -2162,7 +2162,7 @@ public static class InputManager
                     var specificTypeId = specific ? SpecificMaterialTypeId : (short)-1;
                     // The teledrill mines at the cursor every frame it is held, with no delay
                     // gate.
-                    ClientMsg_Mine.SendMessage(mTilePos, precision, radius, playerId, isSpecific: specificTypeId != -1, specificTypeId: specificTypeId, tick: Game.Tick);
+                    ClientMsg_Mine.SendMessage(mTilePos, precision, radius, playerId, isSpecific: specificTypeId != -1, specificMaterialTypeId: specificTypeId, tick: Game.Tick);
 
                     avatar.TeleDrillAnim.Play("Drill");
                     CurrentDrillSpeed = Mathf.Lerp(CurrentDrillSpeed, MaxDrillSpeed, DRILL_LERP_RATE);
@@ -2490,8 +2490,8 @@ public static class InputManager
                         mTilePos,
                         Game.Tick,
                         ProjectileType.WaterBalloon,
-                        carriedMaterialTypeId: materialTypeId,
-                        amountOfCarriedMaterial: WaterBalloonAmount);
+                        materialTypeId: materialTypeId,
+                        bulkSize: WaterBalloonAmount);
 
                     WaterBalloonAmount = WATER_BALLOON_BASE_AMOUNT;
                     RefreshWaterBalloonSize();
@@ -2571,9 +2571,9 @@ public static class InputManager
                     {
                         if (!blueprintExists)
                         {
-                            if (Blueprint.DoValidPixelsExistInPotentialCaptureRegion((Vector2I)LineStartPos.Value, (Vector2I)LineEndPos.Value, ignoreProtection: false))
+                            if (Blueprint.DoValidPixelsExistInPotentialCaptureRegion((Vector2I)LineStartPos.Value, (Vector2I)LineEndPos.Value, isEditor: false))
                             {
-                                var newBlueprint = new Blueprint((Vector2I)LineStartPos.Value, (Vector2I)LineEndPos.Value, ignoreProtection: false);
+                                var newBlueprint = new Blueprint((Vector2I)LineStartPos.Value, (Vector2I)LineEndPos.Value, isEditor: false);
                                 Blueprints.AddNewLocalBlueprint(newBlueprint);
                                 Game.Inventory.AssignBlueprintToCurrentSlot(newBlueprint);
                             }
@@ -2610,7 +2610,7 @@ public static class InputManager
 
                     if (built)
                     {
-                        blueprint.Build(pos, BlueprintStateHUD.CurrentOrientation, forceErase: false);
+                        blueprint.Build(pos, BlueprintStateHUD.CurrentOrientation, overwrite: false);
                     }
                 }
                 else if (Input.IsActionPressed("RMB"))

@@ -39,7 +39,7 @@ public partial class InteractSigil : TextureRect
     /// </summary>
     public static void OnInputDeviceChanged()
     {
-        if (InputManager.Device == InputDevice.KeyboardMouse)
+        if (InputManager.Device == InputDevice.MouseAndKeyboard)
         {
             Instance.Texture = SigilTextureKB;
         }

@@ -125,7 +125,7 @@ public class KelpStalkMaterial : BaseMaterial
         // it would otherwise move.
         if (IsKelpUnsupported(posX, posY, field))
         {
-            Simulation.Mine(field, posX, posY, int.MaxValue);
+            Simulation.Mine(field, posX, posY, int.MaxValue, false, -1);
             return true;
         }
         if (base.Step(posX, posY, field, tick))

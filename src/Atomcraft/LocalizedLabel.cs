@@ -22,7 +22,7 @@ public partial class LocalizedLabel : global::Godot.Label
 
     private int CurrentFontSize;
 
-    public LocalizedLabel Init(string locId)
+    public LocalizedLabel Init(string locId = null)
 	{
 		LocId = locId;
 

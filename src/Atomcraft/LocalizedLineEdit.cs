@@ -8,7 +8,7 @@ namespace Atomcraft;
 public partial class LocalizedLineEdit : global::Godot.LineEdit
 {
 
-    [Export] public Dictionary<string, int> FontSizes { get; set; } = new Godot.Collections.Dictionary<string, int>();
+    [Export] public Godot.Collections.Dictionary<string, int> FontSizes { get; set; } = new Godot.Collections.Dictionary<string, int>();
 
     [Export] public int MinFontSize { get; set; } = 8;
 
@@ -76,7 +76,7 @@ public partial class LocalizedLineEdit : global::Godot.LineEdit
         base._GuiInput(@event);
     }
     
-    public LocalizedLineEdit Init(string locId)
+    public LocalizedLineEdit Init(string locId = null)
     {
         LocId = locId;
 

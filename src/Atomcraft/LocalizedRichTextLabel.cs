@@ -35,7 +35,7 @@ public partial class LocalizedRichTextLabel : RichTextLabel
 
 	int CurrentFontSize = 0;
 
-	public LocalizedRichTextLabel Init(string locId)
+	public LocalizedRichTextLabel Init(string locId = null)
 	{
 		LocId = locId;
 		this.OnLocalizationChanged();

@@ -109,7 +109,7 @@ public partial class LocalizedTextCrawl : Label
 		ResetAudioPlayer();
 		// The returned player replaces the one stopped above, so only one read-out sound plays per
 		// crawl.
-		ReadOutLineAudioPlayer = Audio.Play(AudioCueTypes.READ_OUT_LINE, loop: false);
+		ReadOutLineAudioPlayer = Audio.Play(AudioCueTypes.READ_OUT_LINE);
 	}
 
 	void ResetAudioPlayer()

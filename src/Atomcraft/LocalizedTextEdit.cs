@@ -69,7 +69,7 @@ public partial class LocalizedTextEdit : TextEdit {
 		base._GuiInput(@event);
 	}
 
-	public LocalizedTextEdit Init(string locId) {
+	public LocalizedTextEdit Init(string locId = null) {
 		LocId = locId;
 		OnLocalizationChanged();
 		return this;

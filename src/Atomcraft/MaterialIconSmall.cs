@@ -146,7 +146,7 @@ public partial class MaterialIconSmall : Control
 		}
 	}
 
-	public void SetBaseMaterial(short baseMaterialTypeId, int amount)
+	public void SetBaseMaterial(short baseMaterialTypeId, int amount = 0)
 	{
 		BaseMaterialTypeId = baseMaterialTypeId;
 		BaseMaterial = Materials.TryGetBaseMaterial(BaseMaterialTypeId);

@@ -98,12 +98,12 @@ public partial class MaterialInfoPanel : Control
 		for (var i = 0; i < MAX_REACTION_TYPE_UI_ELEMENTS; i++)
 		{
 			var reactionTypeUIElement = Prefabs.ReactionTypeUIElement.Instantiate<ReactionTypeUIElement>();
-			reactionTypeUIElement.Init(interactable: false);
+			reactionTypeUIElement.Init(isPinnedReactionTypeUIElement: false);
 			ReactionsVBoxInput.AddChild(reactionTypeUIElement);
 			ReactionTypeUIElements.Add(reactionTypeUIElement);
 
 			reactionTypeUIElement = Prefabs.ReactionTypeUIElement.Instantiate<ReactionTypeUIElement>();
-			reactionTypeUIElement.Init(interactable: false);
+			reactionTypeUIElement.Init(isPinnedReactionTypeUIElement: false);
 			ReactionsVBoxOutput.AddChild(reactionTypeUIElement);
 			ReactionTypeUIElements.Add(reactionTypeUIElement);
 		}

@@ -49,17 +49,13 @@ public class MiteHungryMaterial : BaseMaterial
         // Materials a hungry mite eats and turns fed on.
         bool IsMiteFood()
         {
-            switch (contactedMaterialTypeId)
-            {
-                case Materials.FLOUR:
-                case Materials.SUGAR:
-                case Materials.GRASS_ROOTS:
-                case Materials.GRASS2_ROOTS:
-                case Materials.WHEAT_GRAIN:
-                case Materials.SUGAR_CANE:
-                    return true;
-                default: return false;
-            }
+            // The ids are set at load time, so they can't be case labels.
+            return contactedMaterialTypeId == Materials.FLOUR
+                || contactedMaterialTypeId == Materials.SUGAR
+                || contactedMaterialTypeId == Materials.GRASS_ROOTS
+                || contactedMaterialTypeId == Materials.GRASS2_ROOTS
+                || contactedMaterialTypeId == Materials.WHEAT_GRAIN
+                || contactedMaterialTypeId == Materials.SUGAR_CANE;
         }
 
         // Empty space: the mite moves and leaves emptiness behind.

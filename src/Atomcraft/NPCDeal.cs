@@ -101,7 +101,7 @@ namespace Atomcraft {
             // different deal type never shows stale content. An input or output type outside these
             // cases leaves the previous visuals in place.
             switch (Settings.InputType) {
-                case NPCDealInputType.MaterialCost:
+                case NPCDealInputType.Material:
                     InputTextureRect.Visible = false;
                     var materialCost = Settings.InputMaterialCost;
                     InputPrice.SetPrice(materialCost);
@@ -120,7 +120,7 @@ namespace Atomcraft {
                     break;
             }
             switch (Settings.OutputType) {
-                case NPCDealOutputType.MaterialCost:
+                case NPCDealOutputType.Material:
                     OutputTextureRect.Visible = false;
                     var materialCost = Settings.OutputMaterialCost;
                     OutputPrice.SetPrice(materialCost);
@@ -160,7 +160,7 @@ namespace Atomcraft {
                 if (DealState.TimeUntilDealIsSet <= 0) {
                     if (IsHoveringInput) {
                         switch (Settings.InputType) {
-                            case NPCDealInputType.MaterialCost:
+                            case NPCDealInputType.Material:
                                 string priceText = InputPrice.GetCostStringForTooltip();
                                 // The cost string is passed through Tr, so GetCostStringForTooltip
                                 // is expected to return a key or text that Tr can pass through
@@ -175,7 +175,7 @@ namespace Atomcraft {
                     }
                     if (IsHoveringOutput) {
                         switch (Settings.OutputType) {
-                            case NPCDealOutputType.MaterialCost:
+                            case NPCDealOutputType.Material:
                                 string priceText = OutputPrice.GetCostStringForTooltip();
                                 Gameplay.Tooltip.Show(Tr(priceText), GetGlobalMousePosition() + HubWindow.TOOLTIP_OFFSET);
                                 break;
@@ -206,7 +206,7 @@ namespace Atomcraft {
         public bool CanBuy() {
             bool inputSatisfied = false;
             switch (InputType) {
-                case NPCDealInputType.MaterialCost:
+                case NPCDealInputType.Material:
                     var materialCost = InputMaterialCost;
                     // The check covers only a single material type and amount. For example, an
                     // Amount of 5 passes when the player holds 5 or more of that material.
@@ -224,7 +224,7 @@ namespace Atomcraft {
 
             bool outputSatisfied = false;
             switch (OutputType) {
-                case NPCDealOutputType.MaterialCost:
+                case NPCDealOutputType.Material:
                     outputSatisfied = true; // Always satisfied, just execute deal
                     break;
                 case NPCDealOutputType.Tool:

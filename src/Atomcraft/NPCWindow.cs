@@ -1,4 +1,3 @@
-using AtomcraftSavegame;
 using Godot;
 using System;
 using System.Collections.Generic;

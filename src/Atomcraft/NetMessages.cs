@@ -182,6 +182,9 @@ public static class NetUtils
         return result;
     }
 
+    // MessagePack's extension code for typeless values (its own constant is internal).
+    private const sbyte TypelessFormatterTypeCode = 100;
+
     private static NetMsg DeserializeNetMsg(byte[] _data)
     {
         var reader = new MessagePackReader(_data);
@@ -193,7 +196,7 @@ public static class NetUtils
         ExtensionHeader header = reader.ReadExtensionFormatHeader();
         // Only the typeless extension code yields a type name; any other code leaves type null and
         // is rejected below.
-        Type type = header.TypeCode == ThisLibraryExtensionTypeCodes.TypelessFormatter ? Type.GetType(reader.ReadString(), false) : null;
+        Type type = header.TypeCode == TypelessFormatterTypeCode ? Type.GetType(reader.ReadString(), false) : null;
         // Only concrete NetMsg subclasses are built, so a payload cannot name an arbitrary type to
         // construct.
         if (type == null || type.IsAbstract || !typeof(NetMsg).IsAssignableFrom(type))

@@ -29,7 +29,7 @@ public class NitroglycerinMaterial : BaseMaterial
                     if (material != null)
                     {
                         // Landing on solid or static material can ignite the liquid's new cell.
-                        if (material.State == MaterialState.Soild || material.State == MaterialState.Static)
+                        if (material.State == MaterialState.Solid || material.State == MaterialState.Static)
                         {
                             int decision = RNG.Roll(posX, posY + 1, tick);
                             if ((decision % CHANCE_TO_EXPLODE_ON_IMPACT) == 0)
@@ -116,7 +116,7 @@ public class NitroglycerinMaterial : BaseMaterial
             BaseMaterial? material = Utils.ToMaterial(field.Get(posX, posY));
             if (material != null)
             {
-                if (material.State == MaterialState.Soild)
+                if (material.State == MaterialState.Solid)
                 {
                     int decision = RNG.Roll(posX, posY + 1, tick);
                     if ((decision % CHANCE_TO_EXPLODE_ON_IMPACT) == 0)

@@ -166,7 +166,7 @@ public partial class PickupLog : Control
 		{
 			// Follows the avatar only when one exists; otherwise it falls back to tracking the
 			// mouse even if the avatar was requested.
-			if (Target == PickupLogTarget.GameAvatar && Game.LocalAvatar != null)
+			if (Target == PickupLogTarget.Avatar && Game.LocalAvatar != null)
 			{
 				GlobalPosition = Utils.ToScreenPosition(Game.LocalAvatar.PickupLogPosition.GetGlobalPosition());
 			}

@@ -49,12 +49,12 @@ public partial class PinnedReactions : Control
             var child = vBoxContainer.GetChild(i);
             if (child is TrackedMaterialUIElement trackedMaterialUIElement)
             {
-                trackedMaterialUIElement.Init(isRemovable: true);
+                trackedMaterialUIElement.Init(isPinnedTrackedMaterial: true);
                 TrackedMaterialUIElements.Add(trackedMaterialUIElement);
             }
             if (child is ReactionTypeUIElement reactionTypeUIElement)
             {
-                reactionTypeUIElement.Init(isRemovable: true);
+                reactionTypeUIElement.Init(isPinnedReactionTypeUIElement: true);
                 ReactionTypeUIElements.Add(reactionTypeUIElement);
             }
         }

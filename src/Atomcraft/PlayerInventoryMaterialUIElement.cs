@@ -62,15 +62,15 @@ public partial class PlayerInventoryMaterialUIElement : Control
 			return;
 		}
 		Game.Inventory.ApplyMaterialTypeIdToInventorySlot(
-			slotIndex:			Inventory.CurrentSlotIndex,
+			hudSlotIndex:		Inventory.CurrentSlotIndex,
 			materialTypeId:		MaterialTypeId,
-			origin:				Icon.GlobalPosition
+			flyInFromPosition:	Icon.GlobalPosition
 		);
 		// A result of -1 means the material has no pickup sound, so nothing is played.
 		int pickupSound = AudioCueTypes.GetPickupSound(MaterialTypeId);
 		if (pickupSound != -1)
 		{
-			Audio.Play(cueID: pickupSound);
+			Audio.Play(index: pickupSound);
 		}
 	}
 	public void Show(short materialTypeId)

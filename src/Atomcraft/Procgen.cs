@@ -4,8 +4,17 @@ using Godot;
 
 namespace Atomcraft;
 
-public static class Procgen
+public static class ProcGen
 {
+    // The strata bounds and room settings of the default generator, ProcGen_3.
+    public static float TOP_OF_ATMOSPHERE_IN_GLOBALPOSITION => ProcGen_3.TOP_OF_ATMOSPHERE_IN_GLOBALPOSITION;
+    public static float TOP_OF_SURFACE_IN_GLOBALPOSITION => ProcGen_3.TOP_OF_SURFACE_IN_GLOBALPOSITION;
+    public static float TOP_OF_CAVES_IN_GLOBALPOSITION => ProcGen_3.TOP_OF_CAVES_IN_GLOBALPOSITION;
+    public static float TOP_OF_CITY_IN_GLOBALPOSITION => ProcGen_3.TOP_OF_CITY_IN_GLOBALPOSITION;
+    public static float TOP_OF_DARK_IN_GLOBALPOSITION => ProcGen_3.TOP_OF_DARK_IN_GLOBALPOSITION;
+    public static float TOP_OF_LAVA_IN_GLOBALPOSITION => ProcGen_3.TOP_OF_LAVA_IN_GLOBALPOSITION;
+    public static ProcGenPlanetSettings CurrentPlanetSettings => ProcGen_3.CurrentPlanetSettings;
+
     private static string BaseName;
     private static Dictionary<EightWayDirection, List<short[,]>> ChunksByDirection;
     public const int MAP_TILE_TO_MAP_PIXEL = 128;

@@ -7,6 +7,9 @@ namespace Atomcraft
 {
 	public static class Recipes
 	{
+		// An extension method can't be called by its simple name through `using static`.
+		private static short ToMaterialTypeId(string name) => Materials.ToMaterialTypeId(name);
+
 		/// <summary>
 		/// These strings serve both as recipe keys and as the names looked up in Data.ToolTypes.
 		/// Some are also reused as material names, such as NUTS, BEER and CHEESE.

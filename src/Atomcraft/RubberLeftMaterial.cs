@@ -1,5 +1,4 @@
 using Godot;
-using Atom;
 using System.Runtime.CompilerServices;
 
 namespace Atomcraft

@@ -27,7 +27,7 @@ public partial class SavingGameMessage : Control
     {
         // The countdown text is only set while seconds remain; at zero the label keeps its last
         // text.
-        if (SavingGameMessageType == SavingGameMessageType.ToSave && SecondsRemaining > 0)
+        if (SavingGameMessageType == SavingGameMessageType.AboutToSaveGame && SecondsRemaining > 0)
             Label.Text = Tr("NOTE_ABOUT_TO_SAVE_GAME").Replace("%1", SecondsRemaining.ToString());
         else if(SavingGameMessageType == SavingGameMessageType.Saved)
             Label.Text = Tr("NOTE_SAVED_GAME");

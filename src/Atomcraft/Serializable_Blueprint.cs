@@ -56,7 +56,7 @@ public class Serializable_Blueprint
         {
             for (int y = 0; y < height; y++)
             {
-                uint uintMat = blueprint.Pixels[x, y];
+                short uintMat = blueprint.Pixels[x, y];
 
                 BaseMaterial mat = uintMat.ToMaterial();
 

@@ -68,7 +68,7 @@ public partial class ServerSettingsMenu : UIPage
             PopUpMenu.ApplySettings("Local profile is null", PageId.ServerSettingsMenu);
             return;
         }
-        Game.StartHostSession(hosting: true);
+        Game.StartHostSession(isOnline: true);
 
     }
 

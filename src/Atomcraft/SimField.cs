@@ -23,10 +23,10 @@ public class SimField
     /// Reassigning the map outside a world load is logged with thread and stack, because other code
     /// may hold the old array.
     /// </summary>
-    public short[] MaterialTypeIdMap { get { return _materialTypeIdMap; } set { if (_materialTypeIdMap != null && !Simulation.IsWorldLoading) { GD.PrintErr($"MaterialTypeIdMap reassigned outside a protected load! Thread {Environment.CurrentManagedThreadId}\n{Environment.StackTrace}"); } _materialTypeIdMap = value; } }
+    public short[] MaterialTypeIdMap { get { return _materialTypeIdMap; } set { if (_materialTypeIdMap != null && !Simulation.IsWorldLoading) { GD.PrintErr($"MaterialTypeIdMap reassigned outside a protected load! Thread {System.Environment.CurrentManagedThreadId}\n{System.Environment.StackTrace}"); } _materialTypeIdMap = value; } }
 
     private short[] _heatMap;
-    public short[] HeatMap { get { return _heatMap; } set { if (_heatMap != null && !Simulation.IsWorldLoading) { GD.PrintErr($"HeatMap reassigned outside a protected load! Thread {Environment.CurrentManagedThreadId}\n{Environment.StackTrace}"); } _heatMap = value; } }
+    public short[] HeatMap { get { return _heatMap; } set { if (_heatMap != null && !Simulation.IsWorldLoading) { GD.PrintErr($"HeatMap reassigned outside a protected load! Thread {System.Environment.CurrentManagedThreadId}\n{System.Environment.StackTrace}"); } _heatMap = value; } }
 
     public int Width;
     public int Height;

@@ -1,5 +1,4 @@
 using Godot;
-using Atom;
 
 namespace Atomcraft
 {

@@ -42,7 +42,7 @@ public partial class TextCrawlWithSizeFitter : Godot.Label
 		}
 	}
 
-	public void StartReadingInCrawlText(string text, float speed, Action onFinished, bool allowSkip)
+	public void StartReadingInCrawlText(string text, float speed = 0.04f, Action onFinished = null, bool allowSkip = true)
 	{
 		// Re-read on every start so a language change made between lines takes effect.
 		UpdateFontSize();

@@ -1,5 +1,4 @@
 using Godot;
-using static Atomcraft.Item;
 
 namespace Atomcraft;
 

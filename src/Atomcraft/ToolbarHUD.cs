@@ -203,7 +203,7 @@ public partial class ToolbarHUD : Control
     /// </summary>
     public static void Refresh()
     {
-        if (UI.CurrentPageId != UI.Page.Hud)
+        if (UI.CurrentPageId != PageId.Gameplay)
         {
             return;
         }

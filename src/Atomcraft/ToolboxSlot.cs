@@ -9,7 +9,7 @@ public partial class ToolboxSlot : Control, IToolSlot
     /// </summary>
     TextureRect Slot = null!;
     ToolIcon ToolIcon = null!;
-    public ToolboxSlotId SlotId { get; private set; } = null!;
+    public ToolboxSlotId SlotId { get; private set; }
     public EquipmentSlotType EquipmentSlotType { get; private set; }
     public ToolType ToolType { get; set; } = null!;
     public bool IsSelected { get; private set; }

@@ -1,6 +1,5 @@
 using Godot;
 using System;
-using Atom;
 
 namespace Atomcraft 
 {

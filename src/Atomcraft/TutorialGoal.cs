@@ -72,7 +72,7 @@ public partial class TutorialGoal : Control
 			// slot that has it.
 			if (CurrentGoal.Subgoals[i].Id == subgoalId && !Subgoals[i].IsComplete)
 			{
-				Subgoals[i].SetCompleted();
+				Subgoals[i].SetCompleted(true);
 				if (Subgoals[i].CompletesGoal)
 					endGoal = true;
 				anySubgoalCompleted = true;

@@ -1,4 +1,4 @@
-using Atomcraft.Gameplay;
+using static Atomcraft.Gameplay;
 using Godot;
 using static Godot.Control;
 using static Godot.TextureRect;
@@ -282,10 +282,10 @@ public partial class UpgradeTreeNode : Control
         if (!UpgradeLevelIsValidToBuy())
             return;
 
-        if (Upgrade.CanBuy == CanBuyTestResult.Ok)
+        if (Upgrade.CanBuy == CanBuyTestResult.CanBuy)
             ClientMsg_Upgrade.SendMessage(Upgrade.Name, Avatars.LocalAvatar.PlayerId, Simulation.CurrentState.Tick);
         else if (Upgrade.CanBuy == CanBuyTestResult.ToolboxFull)
-            UpgradeTooltip.SetTimedOverride("TOOLBOX_IS_FULL", 1f);
+            Gameplay.UpgradeTooltip.SetTimedOverride("TOOLBOX_IS_FULL", 1f);
 
         // Tooltips are rebuilt because Rocket, Nuke and category nodes describe the next level to
         // buy.
@@ -303,7 +303,7 @@ public partial class UpgradeTreeNode : Control
         // their state texture.
         if (IsHovered && State == UpgradeTreeNodeState.Available)
         {
-            if (Upgrade.CanBuy == CanBuyTestResult.Ok)
+            if (Upgrade.CanBuy == CanBuyTestResult.CanBuy)
                 BG.Texture = HoveredCanBuyBG;
             else
                 BG.Texture = HoveredCannotBuyBG;

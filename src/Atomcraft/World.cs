@@ -1,6 +1,6 @@
 #region Using Directives
 using Godot;
-using Facepunch.Steamworks;
+using Steamworks;
 using System;
 using System.Linq.Expressions;
 using System.Runtime;

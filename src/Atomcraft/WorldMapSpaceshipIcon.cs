@@ -48,7 +48,7 @@ public partial class WorldMapSpaceshipIcon : Control {
 		
 		// Clicks on unrepaired ships do nothing, with no sound and the window left open.
 		if (Utils.IsSpaceshipRepaired(Index)) {
-			if (Index == CharacterTypeIndex.Mizukoshi) { //          Player Spaceship
+			if (Index == CharacterTypeIndex.Human) { //          Player Spaceship
 				Game.LocalAvatar.GlobalPosition = Game.World.Spaceship.GlobalPosition;
 			} else { //                                              NPC Spaceship
 				NPCSpaceship spaceship          = Game.World.Spaceships.GetSpaceship(Index);

@@ -1,7 +1,7 @@
 using Godot;
 using System;
 using System.Diagnostics;
-using static Game;
+using static Atomcraft.Game;
 using static InputHelpers;
 using static CursorManager;
 

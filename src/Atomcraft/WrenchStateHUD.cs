@@ -1,5 +1,5 @@
 using Godot;
-using static Game;
+using static Atomcraft.Game;
 using static CursorManager;
 using static InputHelpers;
 

@@ -42,7 +42,7 @@ namespace Atomcraft
         /// </summary>
         public static void RefreshRespawnLabel()
         {
-            if (InputManager.Device == InputMethodType.MouseKeyboard)
+            if (InputManager.Device == InputDevice.MouseAndKeyboard)
             {
                 string newText = TranslationServer.Translate("BANNER_RESPAWN");
                 newText = newText.Replace("%1", Game.DeviceSettings.GetKeyBindingString("KB_Respawn"));

@@ -1,12 +1,11 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using FPUtils;
 using Godot;
 using Array = Godot.Collections.Array;
 using Dictionary = Godot.Collections.Dictionary;
 
-namespace Mivolin;
+namespace Atomcraft;
 
 public partial class Actor : Entity
 {

@@ -1,9 +1,11 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
 using MessagePack;
 using Godot;
 using Steamworks;
 
-namespace Mivolin;
+namespace Atomcraft;
 
 /// <summary>
 /// The call returns nothing, so a caller cannot tell from the return value whether the interaction
@@ -217,6 +219,10 @@ public interface IHubTabWindow
     void Hide();
 }
 
+/// <summary>
+/// Values double as indices into Tabs and Pages in HubWindow, so the declaration order must match
+/// the order both lists are filled in Init.
+/// </summary>
 public enum HubTab
 {
     Upgrades,

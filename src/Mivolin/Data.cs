@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Mivolin;
+namespace Atomcraft;
 
 public static partial class Data
 {

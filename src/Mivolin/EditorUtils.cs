@@ -2,7 +2,7 @@ using Godot;
 using System;
 using System.Collections.Generic;
 
-namespace Mivolin;
+namespace Atomcraft;
 
 public static class EditorUtils
 {
@@ -481,7 +481,7 @@ public static class EditorUtils
 		// Clearing first means a Single brush leaves every other slot at (0,0). Brush would then
 		// stamp the centre once per slot, unless a visited set filters the duplicates.
 		offsets.Clear();
-		if (brushSettings.BrushType == EditorToolBrushType.Single)
+		if (brushSettings.BrushType == EditorToolBrushType.OnePixel)
 		{
 			offsets[0] = Vector2I.Zero;
 			return;

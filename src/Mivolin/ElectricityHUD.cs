@@ -1,7 +1,7 @@
 using Godot;
 using System.Collections.Generic;
 
-namespace Mivolin;
+namespace Atomcraft;
 
 // Displays the stored electricity and its rate of change.
 public partial class ElectricityHUD : Control

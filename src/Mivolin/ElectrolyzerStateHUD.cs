@@ -1,6 +1,6 @@
 using Godot;
 
-namespace Mivolin;
+namespace Atomcraft;
 
 public partial class ElectrolyzerStateHUD : Control, IToolStateHUD
 {

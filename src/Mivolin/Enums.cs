@@ -1,4 +1,4 @@
-namespace Mivolin
+namespace Atomcraft
 {
     /// <summary>
     /// The members take implicit values 0 to 6. Moving or inserting a member changes the values of

@@ -1,4 +1,4 @@
-namespace Mivolin;
+namespace Atomcraft;
 
 /// <summary>
 /// This has the same fields as LaserEvent, but it is its own type, so the two events cannot be

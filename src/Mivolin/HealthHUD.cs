@@ -1,7 +1,7 @@
 using Godot;
 using System.Collections.Generic;
 
-namespace Mivolin;
+namespace Atomcraft;
 
 // Hud which can be hovered over to display extra info
 public partial class HealthHUD : Control

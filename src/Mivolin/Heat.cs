@@ -4,7 +4,7 @@ using Godot;
 using Godot.NativeInterop;
 using MessagePack;
 
-namespace Mivolin;
+namespace Atomcraft;
 
 public static class Heat
 {

@@ -1,4 +1,4 @@
-namespace Mivolin;
+namespace Atomcraft;
 
 /// <summary>
 /// Power and Width shape the beam that is drawn from the start point to the end point.

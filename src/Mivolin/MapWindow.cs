@@ -2,7 +2,7 @@ using Godot;
 using System;
 using System.Collections.Generic;
 
-namespace Mivolin;
+namespace Atomcraft;
 
 [ScriptPath("res://Scripts/UI/MapWindow.cs")]
 public partial class MapWindow : Control, IHubTabWindow

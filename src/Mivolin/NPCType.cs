@@ -2,7 +2,7 @@ using Godot;
 using MessagePack;
 using System.Collections.Generic;
 
-namespace Mivolin;
+namespace Atomcraft;
 
 // Editable data structure
 public class NPCType

@@ -1,4 +1,4 @@
-namespace Mivolin;
+namespace Atomcraft;
 
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,7 @@
 using Godot;
 using System;
 
-namespace Mivolin;
+namespace Atomcraft;
 
 public partial class NpcTradeWindow : Control, INpcTabWindow
 {
@@ -56,7 +56,7 @@ public partial class NpcTradeWindow : Control, INpcTabWindow
         // Only the first buyable and sellable are shown; each list needs one entry.
         BuyItem.SetItem(npcType.Buyables[0], npcType.NPCActorTypeName);
         // Any purchase marks the one buyable out of stock.
-        BuyItem.SetState(npcState.ItemsBought > 0 ? NPCBuyItemState.OutOfStock : NPCBuyItemState.Buy);
+        BuyItem.SetState(npcState.ItemsBought > 0 ? NPCBuyItemState.OutOfStock : NPCBuyItemState.Open);
         SellItem.SetItem(npcType.Sellables[0], npcType.NPCActorTypeName, npcState);
     }
 

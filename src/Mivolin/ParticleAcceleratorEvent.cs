@@ -1,4 +1,4 @@
-namespace Mivolin;
+namespace Atomcraft;
 
 /// <summary>
 /// The beam runs from the start point to the end point in integer coordinates, and PlayerId names

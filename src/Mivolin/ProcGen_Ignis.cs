@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using System.Numerics;
 using System.Diagnostics;
 
-namespace Mivolin;
+namespace Atomcraft;
 
 /// <summary>
 /// Static world generator: lays room template names into a RoomsTall x RoomsWide matrix, then

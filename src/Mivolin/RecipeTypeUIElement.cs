@@ -1,9 +1,9 @@
 using MessagePack;
 using System;
 using Godot;
-using Facepunch.Steamworks;
+using Steamworks;
 
-namespace Mivolin
+namespace Atomcraft
 {
     public partial class RecipeTypeUIElement : Control
     {

@@ -2,7 +2,7 @@ using MessagePack;
 using System.Collections.Generic;
 using Godot;
 
-namespace Mivolin
+namespace Atomcraft
 {
     public partial class RepairShipUIElement : Control
     {

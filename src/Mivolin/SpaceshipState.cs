@@ -1,6 +1,6 @@
 using Steamworks;
 
-namespace Mivolin;
+namespace Atomcraft;
 
 /// <summary>
 /// Idle is 0, so a ship whose state is never set counts as idle.

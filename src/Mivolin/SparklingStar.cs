@@ -1,6 +1,6 @@
 using Godot;
 
-namespace Mivolin;
+namespace Atomcraft;
 
 public partial class SparklingStar : AnimatedSprite2D
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Godot;
 
-namespace Mivolin;
+namespace Atomcraft;
 
 public static class SpawnManager
 {
