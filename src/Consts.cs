@@ -112,6 +112,11 @@ public static class Consts
     public const int MAX_HARDNESS = 10;
 
     public const int DROP_TABLE_SIZE = 10000;
+    /// <summary>
+    /// Drop rates are whole numbers out of this, so 10000 = 100% and 1 = 0.01%; a drop table has one
+    /// entry per unit.
+    /// </summary>
+    public const int ONE_HUNDRED_PERCENT = DROP_TABLE_SIZE;
 
     public const int ELEMENT_COUNT = 118;
 

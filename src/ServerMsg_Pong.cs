@@ -15,8 +15,8 @@ public class ServerMsg_Pong : NetMsg
     public int ServerPlayerID;
     public bool IsInitiating;
 
-    public ServerMsg_Pong() { OP = ServerOpCode.Pong; }
-    public ServerMsg_Pong(bool _isInitiating, int _serverPlayerID) { OP = ServerOpCode.Pong; IsInitiating = _isInitiating; ServerPlayerID = _serverPlayerID; }
+    public ServerMsg_Pong() { OP = NetOP.SV_Pong; }
+    public ServerMsg_Pong(bool _isInitiating, int _serverPlayerID) { OP = NetOP.SV_Pong; IsInitiating = _isInitiating; ServerPlayerID = _serverPlayerID; }
 
     public static void SendMessage(int _connectionID, bool _isInitiating, int _serverPlayerID) => Server.SendMessage(new ServerMsg_Pong(_isInitiating, _serverPlayerID), _connectionID);
 

@@ -14,8 +14,8 @@ public class ServerMsg_RocketSpawned : NetMsg
 {
     public SimInput SimInput;
 
-    public ServerMsg_RocketSpawned() { OP = ServerOpCode.RocketSpawned; }
-    public ServerMsg_RocketSpawned(SimInput simInput) { this.OP = ServerOpCode.RocketSpawned; this.SimInput = simInput; }
+    public ServerMsg_RocketSpawned() { OP = NetOP.SV_RocketSpawned; }
+    public ServerMsg_RocketSpawned(SimInput simInput) { this.OP = NetOP.SV_RocketSpawned; this.SimInput = simInput; }
 
     /// <summary>
     /// Send a message to all clients except the one that fired the rocket

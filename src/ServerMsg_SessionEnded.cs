@@ -11,7 +11,7 @@ using Godot;
 [Serializable]
 public class ServerMsg_SessionEnded : NetMsg
 {
-    public ServerMsg_SessionEnded() { OP = ServerOpCode.SessionEnded; }
+    public ServerMsg_SessionEnded() { OP = NetOP.SV_SessionEnded; }
 
     public static void SendMessageToClients() => Server.SendMessageToClients(new ServerMsg_SessionEnded(), null);
 

@@ -13,12 +13,12 @@ public class ServerMsg_Unpause : NetMsg
 {
     public int Tick;
 
-    public ServerMsg_Unpause() { OP = ServerOpCode.Unpause; }
+    public ServerMsg_Unpause() { OP = NetOP.SV_Unpause; }
     /// <summary>
     /// The flag only picks this overload; it snapshots the server's current tick, which the
     /// parameterless one used for deserialization must not do.
     /// </summary>
-    public ServerMsg_Unpause(bool notForDeserialization) { OP = ServerOpCode.Unpause; Tick = Simulation.CurrentState.Tick; }
+    public ServerMsg_Unpause(bool notForDeserialization) { OP = NetOP.SV_Unpause; Tick = Simulation.CurrentState.Tick; }
 
     public static void SendMessage(int _connectionID) => Server.SendMessageToClients(new ServerMsg_Unpause(true), _connectionID);
 

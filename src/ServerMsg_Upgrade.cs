@@ -18,8 +18,8 @@ public class ServerMsg_Upgrade : NetMsg
     public int Level;
     public int Tick;
 
-    public ServerMsg_Upgrade() { OP = ServerOpCode.Upgrade; }
-    public ServerMsg_Upgrade(bool upgradeApplied, string upgradeName, int level, int tick) { OP = ServerOpCode.Upgrade; UpgradeApplied = upgradeApplied; UpgradeName = upgradeName; Level = level; Tick = tick; }
+    public ServerMsg_Upgrade() { OP = NetOP.SV_Upgrade; }
+    public ServerMsg_Upgrade(bool upgradeApplied, string upgradeName, int level, int tick) { OP = NetOP.SV_Upgrade; UpgradeApplied = upgradeApplied; UpgradeName = upgradeName; Level = level; Tick = tick; }
 
     public static void SendMessage(bool upgradeApplied, string upgradeName, int level, int tick, int connectionId)
     {

@@ -14,7 +14,7 @@ public class ServerMsg_WorldHeader : NetMsg
 {
     public int PlanetTypeId;
 
-    public ServerMsg_WorldHeader() { OP = ServerOpCode.WorldHeader; }
+    public ServerMsg_WorldHeader() { OP = NetOP.SV_WorldHeader; }
 
     public static void SendMessage(SaveData_World worldHeader, int _connectionID)
     {

@@ -135,7 +135,7 @@ public class SteamTransportClient : ITransportLayerClient
                 P2Packet? packet = SteamNetworking.ReadP2PPacket();
                 if (packet.HasValue)
                 {
-                    GlobalUtils.Client.ReceiveMessage(packet.Value.Data);
+                    Client.ReceiveMessage(packet.Value.Data);
                 }
             }
         }
@@ -330,7 +330,7 @@ public class SteamTransportServer : ITransportLayerServer
                 // Packets from SteamIds without a connection id are dropped.
                 if (ConnectionAndSteamIds.TryGetValue(p2packet.SteamId, out int connectionId))
                 {
-                    GlobalUtils.Server.ReceiveMessage(p2packet.Data, connectionId);
+                    Server.ReceiveMessage(p2packet.Data, connectionId);
                 }
             }
         }

@@ -62,6 +62,14 @@ public partial class UIPrice : Control
         Visible = true;
     }
 
+    /// <summary>
+    /// True while the mouse is over Region, whose rect is in this control's coordinates.
+    /// </summary>
+    public bool IsHovered()
+    {
+        return Region.GetRect().HasPoint(GetLocalMousePosition());
+    }
+
     public void ShowCheckmark(bool show)
     {
         // Checkmark and X are always set opposite, so exactly one shows.

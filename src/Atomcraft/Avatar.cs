@@ -109,6 +109,7 @@ namespace Atomcraft
         public Sprite2D MegaCrowbarSprite {get; private set;}
 
         // jetpack support
+        private Vector2 jetpack_thrust;
         public bool IsJetpackOn => AvatarJetpack.IsOn;
         public JetpackMode CurrentJetpackMode => AvatarJetpack.Mode;
         public AvatarJetpack AvatarJetpack { get; private set; }

@@ -578,6 +578,89 @@ namespace Atomcraft
 		}
 
 		/// <summary>
+		/// Applies a reaction that IsReactionValid accepted at this cell. The cells are walked in
+		/// the same order and matched by the same rules as the check, so the inputs used up are the
+		/// ones it counted. The outputs fill this cell first, then the other used-up cells, then
+		/// air cells; used-up cells left without an output become air. Catalysts are not touched.
+		/// Every output takes this cell's heat plus the reaction's change in temperature.
+		/// </summary>
+		private void DoReaction(int posX, int posY, SimField field, int tick, Reaction reaction)
+		{
+			short outputHeat = ShortMath.Add(field.GetHeatmap(posX, posY), reaction.ChangeInTemperature ?? 0);
+
+			// Units still to be taken for each input slot
+			Span<int> amountsLeft = stackalloc int[reaction.InputTypeCount];
+			for (int i = 0; i < amountsLeft.Length; i++)
+			{
+				amountsLeft[i] = i < reaction.InputAmounts.Length ? reaction.InputAmounts[i] : 0;
+			}
+
+			// This cell is always used up, so it comes first
+			Span<Vector2I> usedUp = stackalloc Vector2I[NEIGHBOR_OFFSETS.Length];
+			Span<Vector2I> air = stackalloc Vector2I[NEIGHBOR_OFFSETS.Length];
+			int usedUpCount = 0;
+			int airCount = 0;
+			usedUp[usedUpCount++] = new Vector2I(posX, posY);
+
+			for (int i = 0; i < NEIGHBOR_OFFSETS.Length; i++)
+			{
+				var (dx, dy) = NEIGHBOR_OFFSETS[i];
+
+				if (dx != 0 && dy != 0 && IsDiagonalSealed(posX, posY, dx, dy, field))
+				{
+					continue;
+				}
+
+				var pos = new Vector2I(posX + dx, posY + dy);
+				var mat = field.Get(pos);
+				if (mat == Materials.AIR)
+				{
+					air[airCount++] = pos;
+					continue;
+				}
+
+				// A cell counts toward the first input slot that still needs units
+				for (int slot = 0; slot < amountsLeft.Length && slot < reaction.InputTypes.Length; slot++)
+				{
+					if (amountsLeft[slot] > 0 && mat == reaction.InputTypes[slot])
+					{
+						amountsLeft[slot]--;
+						if (dx != 0 || dy != 0)
+						{
+							usedUp[usedUpCount++] = pos;
+						}
+						break;
+					}
+				}
+			}
+
+			short[] outputs = reaction.OutputsAsArray;
+			int outputIndex = 0;
+			for (int i = 0; i < usedUpCount; i++)
+			{
+				if (outputIndex < outputs.Length)
+				{
+					field.Set(usedUp[i], outputs[outputIndex++]);
+					field.SetHeatmap(usedUp[i], outputHeat);
+				}
+				else
+				{
+					field.Set(usedUp[i], Materials.AIR);
+					field.SetHeatmapToAmbientValue(usedUp[i]);
+				}
+				field.SetUpdatedWithinCurrentTick(usedUp[i]);
+			}
+
+			// Outputs beyond the used-up cells spill into the air around
+			for (int i = 0; i < airCount && outputIndex < outputs.Length; i++)
+			{
+				field.Set(air[i], outputs[outputIndex++]);
+				field.SetHeatmap(air[i], outputHeat);
+				field.SetUpdatedWithinCurrentTick(air[i]);
+			}
+		}
+
+		/// <summary>
 		/// Determines if a diagonal move/check between two neighbor cells is "sealed" (blocked) by coincident static materials. Used to enforce anti-corner-cut rules for diagonal motion, diagonal shifts, and diagonal reaction checks.
 		/// Given a center at (centerX, centerY) and a diagonal offset (dx, dy), the method checks:
 		///     - horizontal neighbor: (centerX + dx, centerY)
@@ -1842,7 +1925,7 @@ namespace Atomcraft
 			int available = 1; // Base material
 
 			// Gather self and adjacent coords into a single list
-			Span<Vector2I> coords = stackalloc Vector2I[8];
+			Span<Vector2I> coords = stackalloc Vector2I[9];
 			Utils.GetSelfAndAdjacentCoords(posX, posY, coords);
 
 			// Check the coords only once

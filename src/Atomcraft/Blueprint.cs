@@ -216,21 +216,23 @@ public class Blueprint
 	public List<MaterialCost> GetMaterialCost(Vector2I startPos, OrientationState orientation)
 	{
 		Dictionary<short, MaterialCost> materialCosts = [];
-		int width = Pixels.GetLength(0);
-		int height = Pixels.GetLength(1);
+		// The pixels are oriented as Build places them, so each one is checked at its own cell.
+		short[,] transformedPixels = Utils.ApplyTransformations(Pixels, orientation);
+		int width = transformedPixels.GetLength(0);
+		int height = transformedPixels.GetLength(1);
 
 		// Iterate through the blueprint pixels
 		for (int x = 0; x < width; x++)
 		{
 			for (int y = 0; y < height; y++)
 			{
-				short materialTypeId = Pixels[x, y];
+				short materialTypeId = transformedPixels[x, y];
 
 				// Skip air pixels
 				if (materialTypeId != -1)
 				{
 					// Calculate target position
-					Vector2I targetPos = startPos + Utils.ApplyOrientation(new Vector2I(x, y), orientation);
+					Vector2I targetPos = startPos + new Vector2I(x, y);
 
 					// Only count against if the target position is empty in the field
 					if (Simulation.CurrentState.Field.Get(targetPos.X, targetPos.Y) == -1)

@@ -185,94 +185,94 @@ namespace Atomcraft
 			
 			switch (message.OP)
 			{
-				case NetOP.PONG: { ServerMsg_Pong.Receive(message); }
+				case NetOP.SV_Pong: { ServerMsg_Pong.Receive(message); }
 				break;
 
-				case NetOP.MOVEMENT: { ServerMsg_Movement.Receive(message); }
+				case NetOP.SV_Movement: { ServerMsg_Movement.Receive(message); }
 				break;
 
-				case NetOP.EAT: { ServerMsg_Eat.Receive(message); }
+				case NetOP.SV_Eat: { ServerMsg_Eat.Receive(message); }
 				break;
 
-				case NetOP.HELMET: { ServerMsg_Helmet.Receive(message); }
+				case NetOP.SV_Helmet: { ServerMsg_Helmet.Receive(message); }
 				break;
 
-				case NetOP.INVENTORY: { ServerMsg_Inventory.Receive(message); }
+				case NetOP.SV_Inventory: { ServerMsg_Inventory.Receive(message); }
 				break;
 
-				case NetOP.EVENTLOG: { ServerMsg_Eventlog.Receive(message); }
+				case NetOP.SV_Eventlog: { ServerMsg_Eventlog.Receive(message); }
 				break;
 
-				case NetOP.CURSOR: { ServerMsg_Cursor.Receive(message); }
+				case NetOP.SV_Cursor: { ServerMsg_Cursor.Receive(message); }
 				break;
 
-				case NetOP.EXPLOSION: { ServerMsg_Explosion.Receive(message); }
+				case NetOP.SV_Explosion: { ServerMsg_Explosion.Receive(message); }
 				break;
 
-				case NetOP.GRIDFX: { ServerMsg_GridFX.Receive(message); }
+				case NetOP.SV_GridFX: { ServerMsg_GridFX.Receive(message); }
 				break;
 
-				case NetOP.LASER: { ServerMsg_Laser.Receive(message); }
+				case NetOP.SV_Laser: { ServerMsg_Laser.Receive(message); }
 				break;
 
-				case NetOP.FREEZE_RAY: { ServerMsg_FreezeRay.Receive(message); }
+				case NetOP.SV_FreezeRay: { ServerMsg_FreezeRay.Receive(message); }
 				break;
 
-				case NetOP.UPGRADE: { ServerMsg_Upgrade.Receive(message); }
+				case NetOP.SV_Upgrade: { ServerMsg_Upgrade.Receive(message); }
 				break;
 
-				case NetOP.ROCKET_SPAWNED: { ServerMsg_RocketSpawned.Receive(message); }
+				case NetOP.SV_RocketSpawned: { ServerMsg_RocketSpawned.Receive(message); }
 				break;
 
-				case NetOP.ELECTROLYZER: { ServerMsg_Electrolyzer.Receive(message); }
+				case NetOP.SV_Electrolyzer: { ServerMsg_Electrolyzer.Receive(message); }
 				break;
 
-				case NetOP.PICKED_UP_ARTIFACT: { ServerMsg_PickedUpArtifact.Receive(message); }
+				case NetOP.SV_PickedUpArtifact: { ServerMsg_PickedUpArtifact.Receive(message); }
 				break;
 
-				case NetOP.NPC_TRANSACTION: { ServerMsg_NPCTransaction.Receive(message); }
+				case NetOP.SV_NPCTransaction: { ServerMsg_NPCTransaction.Receive(message); }
 				break;
 
-				case NetOP.CHANGE_HAT: { ServerMsg_ChangeHat.Receive(message); }
+				case NetOP.SV_ChangeHat: { ServerMsg_ChangeHat.Receive(message); }
 				break;
 
-				case NetOP.PARTICLE_ACCELERATOR: { ServerMsg_ParticleAccelerator.Receive(message); }
+				case NetOP.SV_ParticleAccelerator: { ServerMsg_ParticleAccelerator.Receive(message); }
 				break;
 
-				case NetOP.ON_JOIN_GAME: { ServerMsg_OnJoinGame.Receive(message); }
+				case NetOP.SV_OnJoinGame: { ServerMsg_OnJoinGame.Receive(message); }
 				break;
 
-				case NetOP.PLAYER_JOINED: { ServerMsg_PlayerJoined.Receive(message); }
+				case NetOP.SV_PlayerJoined: { ServerMsg_PlayerJoined.Receive(message); }
 				break;
 
-				case NetOP.PLAYER_LEFT: { ServerMsg_PlayerLeft.Receive(message); }
+				case NetOP.SV_PlayerLeft: { ServerMsg_PlayerLeft.Receive(message); }
 				break;
 
-				case NetOP.LOGGED_IN: { ServerMsg_LoggedIn.Receive(message); }
+				case NetOP.SV_LoggedIn: { ServerMsg_LoggedIn.Receive(message); }
 				break;
 
-				case NetOP.UNPAUSE: { ServerMsg_Unpause.Receive(message); }
+				case NetOP.SV_Unpause: { ServerMsg_Unpause.Receive(message); }
 				break;
 
-				case NetOP.DENY_JOIN_GAME: { ServerMsg_DenyJoinGame.Receive(message); }
+				case NetOP.SV_DenyJoinGame: { ServerMsg_DenyJoinGame.Receive(message); }
 				break;
 
-				case NetOP.SESSION_ENDED: { ServerMsg_SessionEnded.Receive(message); }
+				case NetOP.SV_SessionEnded: { ServerMsg_SessionEnded.Receive(message); }
 				break;
 
-				case NetOP.PLAYER_RESPAWNED: { ServerMsg_PlayerRespawned.Receive(message); }
+				case NetOP.SV_PlayerRespawned: { ServerMsg_PlayerRespawned.Receive(message); }
 				break;
 
-				case NetOP.WORLD_HEADER: { ServerMsg_WorldHeader.Receive(message); }
+				case NetOP.SV_WorldHeader: { ServerMsg_WorldHeader.Receive(message); }
 				break;
 
-				case NetOP.CHUNK_DATA: { ServerMsg_ChunkData.Receive(message); }
+				case NetOP.SV_ChunkData: { ServerMsg_ChunkData.Receive(message); }
 				break;
 
-				case NetOP.CHUNK_UPDATE: { ServerMsg_ChunkUpdate.Receive(message); }
+				case NetOP.SV_ChunkUpdate: { ServerMsg_ChunkUpdate.Receive(message); }
 				break;
 
-				case NetOP.CHUNK_UPDATES: { ServerMsg_ChunkUpdates.Receive(message); }
+				case NetOP.SV_ChunkUpdates: { ServerMsg_ChunkUpdates.Receive(message); }
 				break;
 			}
 			// Only messages that deserialized are counted. An op code with no case above still

@@ -12,12 +12,12 @@ public class ClientMsg_Chisel : NetMsg
 
     public ClientMsg_Chisel()
     {
-        OP = NetOP.ChiselMsgToServer;
+        OP = NetOP.CL_Chisel;
     }
 
     public ClientMsg_Chisel(SimInput simInput)
     {
-        OP = NetOP.ChiselMsgToServer;
+        OP = NetOP.CL_Chisel;
         SimInput = simInput;
     }
 

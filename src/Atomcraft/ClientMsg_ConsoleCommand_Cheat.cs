@@ -15,12 +15,12 @@ public class ClientMsg_ConsoleCommand_Cheat : NetMsg
 
     public ClientMsg_ConsoleCommand_Cheat()
     {
-        OP = NetOP.ConsoleCommand_Cheat;
+        OP = NetOP.CL_ConsoleCommand_Cheat;
     }
 
     public ClientMsg_ConsoleCommand_Cheat(string cheatCommand)
     {
-        OP = NetOP.ConsoleCommand_Cheat;
+        OP = NetOP.CL_ConsoleCommand_Cheat;
         CheatCommand = cheatCommand;
     }
 

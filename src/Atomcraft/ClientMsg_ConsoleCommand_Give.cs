@@ -20,12 +20,12 @@ public class ClientMsg_ConsoleCommand_Give : NetMsg
 
     public ClientMsg_ConsoleCommand_Give()
     {
-        OP = NetOP.ConsoleCommand_Give;
+        OP = NetOP.CL_ConsoleCommand_Give;
     }
 
     public ClientMsg_ConsoleCommand_Give(ConsoleCommandGiveType consoleCommandGiveType, short typeId, int inventorySlotId, int serverPlayerId, int tick)
     {
-        OP = NetOP.ConsoleCommand_Give;
+        OP = NetOP.CL_ConsoleCommand_Give;
         GiveType = consoleCommandGiveType;
         if (consoleCommandGiveType == ConsoleCommandGiveType.Equipment)
             EquipmentTypeId = typeId;

@@ -18,12 +18,12 @@ public class ClientMsg_ConsoleCommand_GiveMax : NetMsg
 
     public ClientMsg_ConsoleCommand_GiveMax()
     {
-        OP = NetOP.ConsoleCommand_GiveMax;
+        OP = NetOP.CL_ConsoleCommand_GiveMax;
     }
 
     public ClientMsg_ConsoleCommand_GiveMax(int materialTypeId, int inventorySlotId, int serverPlayerId, int tick)
     {
-        OP = NetOP.ConsoleCommand_GiveMax;
+        OP = NetOP.CL_ConsoleCommand_GiveMax;
         MaterialTypeId = materialTypeId;
         InventorySlotId = inventorySlotId;
         ServerPlayerID = serverPlayerId;

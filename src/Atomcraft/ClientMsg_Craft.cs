@@ -12,12 +12,12 @@ public class ClientMsg_Craft : NetMsg
 
     public ClientMsg_Craft()
     {
-        OP = NetOP.PickupCraftMsgToServer;
+        OP = NetOP.CL_Craft;
     }
 
     public ClientMsg_Craft(SimInput simInput)
     {
-        OP = NetOP.PickupCraftMsgToServer;
+        OP = NetOP.CL_Craft;
         this.SimInput = simInput;
     }
 

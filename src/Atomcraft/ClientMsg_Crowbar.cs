@@ -12,12 +12,12 @@ public class ClientMsg_Crowbar : NetMsg
 
     public ClientMsg_Crowbar()
     {
-        OP = NetOP.CrowbarMsgToServer;
+        OP = NetOP.CL_Crowbar;
     }
 
     public ClientMsg_Crowbar(SimInput simInput)
     {
-        OP = NetOP.CrowbarMsgToServer;
+        OP = NetOP.CL_Crowbar;
         this.SimInput = simInput;
     }
 

@@ -15,12 +15,12 @@ public class ClientMsg_Cursor : NetMsg
 
     public ClientMsg_Cursor()
     {
-        OP = NetOP.CursorMsgToServer;
+        OP = NetOP.CL_Cursor;
     }
 
     public ClientMsg_Cursor(CustomMouseCursorSettings settings)
     {
-        OP = NetOP.CursorMsgToServer;
+        OP = NetOP.CL_Cursor;
         Settings = settings;
     }
 

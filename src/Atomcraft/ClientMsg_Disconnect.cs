@@ -13,7 +13,7 @@ public class ClientMsg_Disconnect : NetMsg
 {
     public ClientMsg_Disconnect()
     {
-        OP = NetOP.LeaveServerMsgToServer;
+        OP = NetOP.CL_Disconnect;
     }
 
     public static void SendMessage()

@@ -12,12 +12,12 @@ public class ClientMsg_DrawLine : NetMsg
 
     public ClientMsg_DrawLine()
     {
-        OP = NetOP.DrawLineMsgToServer;
+        OP = NetOP.CL_DrawLine;
     }
 
     public ClientMsg_DrawLine(SimInput simInput)
     {
-        OP = NetOP.DrawLineMsgToServer;
+        OP = NetOP.CL_DrawLine;
         this.SimInput = simInput;
     }
 

@@ -12,12 +12,12 @@ public class ClientMsg_Eat : NetMsg
 
     public ClientMsg_Eat()
     {
-        OP = NetOP.EatMsgToServer;
+        OP = NetOP.CL_Eat;
     }
 
     public ClientMsg_Eat(SimInput simInput)
     {
-        OP = NetOP.EatMsgToServer;
+        OP = NetOP.CL_Eat;
         this.SimInput = simInput;
     }
 

@@ -12,12 +12,12 @@ public class ClientMsg_EditorCircleTool : NetMsg
 
     public ClientMsg_EditorCircleTool()
     {
-        OP = NetOP.EditorCircleToolMsgToServer;
+        OP = NetOP.CL_EditorCircleTool;
     }
 
     public ClientMsg_EditorCircleTool(SimInput simInput)
     {
-        OP = NetOP.EditorCircleToolMsgToServer;
+        OP = NetOP.CL_EditorCircleTool;
         this.SimInput = simInput;
     }
 

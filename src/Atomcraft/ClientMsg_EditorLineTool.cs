@@ -12,12 +12,12 @@ public class ClientMsg_EditorLineTool : NetMsg
 
     public ClientMsg_EditorLineTool()
     {
-        OP = NetOP.EditorLineToolMsgToServer;
+        OP = NetOP.CL_EditorLineTool;
     }
 
     public ClientMsg_EditorLineTool(SimInput simInput)
     {
-        OP = NetOP.EditorLineToolMsgToServer;
+        OP = NetOP.CL_EditorLineTool;
         this.SimInput = simInput;
     }
 

@@ -12,12 +12,12 @@ public class ClientMsg_EditorPaintbrush : NetMsg
 
     public ClientMsg_EditorPaintbrush()
     {
-        OP = NetOP.EditorPaintbrushToolMsgToServer;
+        OP = NetOP.CL_EditorPaintbrush;
     }
 
     public ClientMsg_EditorPaintbrush(SimInput simInput)
     {
-        OP = NetOP.EditorPaintbrushToolMsgToServer;
+        OP = NetOP.CL_EditorPaintbrush;
         this.SimInput = simInput;
     }
 

@@ -12,12 +12,12 @@ public class ClientMsg_EditorRectangleTool : NetMsg
 
     public ClientMsg_EditorRectangleTool()
     {
-        OP = NetOP.EditorRectangleToolMsgToServer;
+        OP = NetOP.CL_EditorRectangleTool;
     }
 
     public ClientMsg_EditorRectangleTool(SimInput simInput)
     {
-        OP = NetOP.EditorRectangleToolMsgToServer;
+        OP = NetOP.CL_EditorRectangleTool;
         this.SimInput = simInput;
     }
 

@@ -12,12 +12,12 @@ public class ClientMsg_Electrolyzer : NetMsg
 
     public ClientMsg_Electrolyzer()
     {
-        OP = NetOP.ElectrolyzerMsgToServer;
+        OP = NetOP.CL_Electrolyzer;
     }
 
     public ClientMsg_Electrolyzer(SimInput simInput)
     {
-        OP = NetOP.ElectrolyzerMsgToServer;
+        OP = NetOP.CL_Electrolyzer;
         this.SimInput = simInput;
     }
 

@@ -15,12 +15,12 @@ public class ClientMsg_Eventlog : NetMsg
 
     public ClientMsg_Eventlog()
     {
-        OP = NetOP.EventLogMsgToServer;
+        OP = NetOP.CL_Eventlog;
     }
 
     public ClientMsg_Eventlog(string text)
     {
-        OP = NetOP.EventLogMsgToServer;
+        OP = NetOP.CL_Eventlog;
         Text = text;
     }
 

@@ -12,12 +12,12 @@ public class ClientMsg_Explosion : NetMsg
 
     public ClientMsg_Explosion()
     {
-        OP = NetOP.ExplosionMsgToServer;
+        OP = NetOP.CL_Explosion;
     }
 
     public ClientMsg_Explosion(SimInput simInput)
     {
-        OP = NetOP.ExplosionMsgToServer;
+        OP = NetOP.CL_Explosion;
         this.SimInput = simInput;
     }
 

@@ -12,12 +12,12 @@ public class ClientMsg_Fill : NetMsg
 
     public ClientMsg_Fill()
     {
-        OP = NetOP.EditorFillToolMsgToServer;
+        OP = NetOP.CL_EditorFillTool;
     }
 
     public ClientMsg_Fill(SimInput simInput)
     {
-        OP = NetOP.EditorFillToolMsgToServer;
+        OP = NetOP.CL_EditorFillTool;
         this.SimInput = simInput;
     }
 

@@ -15,12 +15,12 @@ public class ClientMsg_Firestarter : NetMsg
 
     public ClientMsg_Firestarter()
     {
-        OP = NetOP.FirestarterMsgToServer;
+        OP = NetOP.CL_Firestarter;
     }
 
     public ClientMsg_Firestarter(SimInput simInput)
     {
-        OP = NetOP.FirestarterMsgToServer;
+        OP = NetOP.CL_Firestarter;
         this.SimInput = simInput;
     }
 

@@ -12,12 +12,12 @@ public class ClientMsg_FreezeRay : NetMsg
 
     public ClientMsg_FreezeRay()
     {
-        OP = NetOP.FreezeRayMsgToServer;
+        OP = NetOP.CL_FreezeRay;
     }
 
     public ClientMsg_FreezeRay(SimInput simInput)
     {
-        OP = NetOP.FreezeRayMsgToServer;
+        OP = NetOP.CL_FreezeRay;
         this.SimInput = simInput;
     }
 

@@ -12,12 +12,12 @@ public class ClientMsg_GetLine : NetMsg
 
     public ClientMsg_GetLine()
     {
-        OP = NetOP.PickupLineMsgToServer;
+        OP = NetOP.CL_GetLine;
     }
 
     public ClientMsg_GetLine(SimInput simInput)
     {
-        OP = NetOP.PickupLineMsgToServer;
+        OP = NetOP.CL_GetLine;
         this.SimInput = simInput;
     }
 

@@ -12,12 +12,12 @@ public class ClientMsg_GetMultiple : NetMsg
 
     public ClientMsg_GetMultiple()
     {
-        OP = NetOP.PickupMultipleMsgToServer;
+        OP = NetOP.CL_GetMultiple;
     }
 
     public ClientMsg_GetMultiple(SimInput simInput)
     {
-        OP = NetOP.PickupMultipleMsgToServer;
+        OP = NetOP.CL_GetMultiple;
         this.SimInput = simInput;
     }
 

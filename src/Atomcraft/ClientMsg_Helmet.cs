@@ -17,12 +17,12 @@ public class ClientMsg_Helmet : NetMsg
 
     public ClientMsg_Helmet()
     {
-        OP = NetOP.HelmetMsgToServer;
+        OP = NetOP.CL_Helmet;
     }
 
     public ClientMsg_Helmet(int playerId, bool isHelmetOn, int tick)
     {
-        OP = NetOP.HelmetMsgToServer;
+        OP = NetOP.CL_Helmet;
         PlayerID = playerId;
         IsHelmetOn = isHelmetOn;
         Tick = tick;

@@ -13,12 +13,12 @@ public class ClientMsg_Interact : NetMsg
 
     public ClientMsg_Interact()
     {
-        OP = NetOP.InteractionMsgToServer;
+        OP = NetOP.CL_Interact;
     }
 
     public ClientMsg_Interact(SimInput simInput, int tick)
     {
-        OP = NetOP.InteractionMsgToServer;
+        OP = NetOP.CL_Interact;
         this.SimInput = simInput;
         Tick = tick;
     }

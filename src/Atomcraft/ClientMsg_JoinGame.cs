@@ -15,12 +15,12 @@ namespace Atomcraft
 
         public ClientMsg_JoinGame()
         {
-            OP = NetOp.ClientWantsToJoinGame;
+            OP = NetOP.CL_JoinGame;
         }
 
         public ClientMsg_JoinGame(string username, string password, AvatarSettings avatarSettings)
         {
-            OP = NetOp.ClientWantsToJoinGame;
+            OP = NetOP.CL_JoinGame;
             Username = username;
             Password = password;
             AvatarSettings = new SerializableAvatarSettings(avatarSettings);

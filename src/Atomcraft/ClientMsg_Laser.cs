@@ -13,12 +13,12 @@ namespace Atomcraft
 
         public ClientMsg_Laser()
         {
-            OP = NetOp.Laser;
+            OP = NetOP.CL_Laser;
         }
 
         public ClientMsg_Laser(SimInput simInput)
         {
-            OP = NetOp.Laser;
+            OP = NetOP.CL_Laser;
             SimInput = simInput;
         }
 

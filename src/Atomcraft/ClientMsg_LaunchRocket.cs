@@ -14,12 +14,12 @@ namespace Atomcraft
 
         public ClientMsg_LaunchRocket()
         {
-            OP = NetOp.RocketLaunched;
+            OP = NetOP.CL_LaunchRocket;
         }
 
         public ClientMsg_LaunchRocket(SimInput simInput, ProjectileType projectileType)
         {
-            OP = NetOp.RocketLaunched;
+            OP = NetOP.CL_LaunchRocket;
             SimInput = simInput;
             ProjectileType = projectileType;
         }

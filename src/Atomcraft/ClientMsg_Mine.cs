@@ -13,12 +13,12 @@ namespace Atomcraft
 
         public ClientMsg_Mine()
         {
-            OP = NetOp.Mine;
+            OP = NetOP.CL_Mine;
         }
 
         public ClientMsg_Mine(SimInput simInput)
         {
-            OP = NetOp.Mine;
+            OP = NetOP.CL_Mine;
             SimInput = simInput;
         }
 

@@ -15,12 +15,12 @@ namespace Atomcraft
 
         public ClientMsg_Movement()
         {
-            OP = NetOp.Movement;
+            OP = NetOP.CL_Movement;
         }
 
         public ClientMsg_Movement(int playerId, InputFrame inputFrame, Vector2 globalPosition)
         {
-            OP = NetOp.Movement;
+            OP = NetOP.CL_Movement;
             PlayerId = playerId;
             InputFrame = inputFrame;
             GlobalPosition = globalPosition;

@@ -13,12 +13,12 @@ namespace Atomcraft
 
         public ClientMsg_NpcDeal()
         {
-            OP = NetOp.NpcDeal;
+            OP = NetOP.CL_NpcDeal;
         }
 
         public ClientMsg_NpcDeal(SimInput simInput)
         {
-            OP = NetOp.NpcDeal;
+            OP = NetOP.CL_NpcDeal;
             SimInput = simInput;
         }
 

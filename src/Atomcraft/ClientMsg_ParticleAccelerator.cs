@@ -13,12 +13,12 @@ namespace Atomcraft
 
         public ClientMsg_ParticleAccelerator()
         {
-            OP = NetOp.ParticleAccelerator;
+            OP = NetOP.CL_ParticleAccelerator;
         }
 
         public ClientMsg_ParticleAccelerator(SimInput simInput)
         {
-            OP = NetOp.ParticleAccelerator;
+            OP = NetOP.CL_ParticleAccelerator;
             SimInput = simInput;
         }
 

@@ -15,12 +15,12 @@ namespace Atomcraft
 
         public ClientMsg_PickupArtifact()
         {
-            OP = NetOp.PickupArtifact;
+            OP = NetOP.CL_PickupArtifact;
         }
 
         public ClientMsg_PickupArtifact(int artifactTypeId, int playerId, int tick)
         {
-            OP = NetOp.PickupArtifact;
+            OP = NetOP.CL_PickupArtifact;
             ArtifactTypeId = artifactTypeId;
             PlayerId = playerId;
             Tick = tick;

@@ -14,12 +14,12 @@ namespace Atomcraft
 
         public ClientMsg_Ping()
         {
-            OP = NetOp.Ping;
+            OP = NetOP.CL_Ping;
         }
 
         public ClientMsg_Ping(bool _isInitiating, int _serverPlayerID)
         {
-            OP = NetOp.Ping;
+            OP = NetOP.CL_Ping;
             IsInitiating = _isInitiating;
             ServerPlayerID = _serverPlayerID;
         }

@@ -17,12 +17,12 @@ namespace Atomcraft
 
         public ClientMsg_PutAI()
         {
-            OP = NetOp.PutAI;
+            OP = NetOP.CL_PutAI;
         }
 
         public ClientMsg_PutAI(Vector2 tilePos, int inventorySlotId, int playerId, int tick)
         {
-            OP = NetOp.PutAI;
+            OP = NetOP.CL_PutAI;
             X = (int)tilePos.X;
             Y = (int)tilePos.Y;
             InventorySlotId = inventorySlotId;

@@ -13,12 +13,12 @@ namespace Atomcraft
 
         public ClientMsg_PutMultiple()
         {
-            OP = NetOp.PutMultiple;
+            OP = NetOP.CL_PutMultiple;
         }
 
         public ClientMsg_PutMultiple(SimInput simInput)
         {
-            OP = NetOp.PutMultiple;
+            OP = NetOP.CL_PutMultiple;
             SimInput = simInput;
         }
 

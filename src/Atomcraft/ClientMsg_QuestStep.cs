@@ -14,12 +14,12 @@ namespace Atomcraft
 
         public ClientMsg_QuestStep()
         {
-            OP = NetOp.QuestStep;
+            OP = NetOP.CL_QuestStep;
         }
 
         public ClientMsg_QuestStep(SimInput simInput, QuestStep questStep)
         {
-            OP = NetOp.QuestStep;
+            OP = NetOP.CL_QuestStep;
             SimInput = simInput;
             QuestStep = questStep;
         }

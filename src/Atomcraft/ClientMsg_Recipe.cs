@@ -12,12 +12,12 @@ namespace Atomcraft
 
         public ClientMsg_Recipe()
         {
-            OP = NetOp.Recipe;
+            OP = NetOP.CL_Recipe;
         }
 
         public ClientMsg_Recipe(SimInput simInput)
         {
-            OP = NetOp.Recipe;
+            OP = NetOP.CL_Recipe;
             SimInput = simInput;
         }
 

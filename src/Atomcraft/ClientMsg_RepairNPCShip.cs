@@ -12,12 +12,12 @@ namespace Atomcraft
 
         public ClientMsg_RepairNPCShip()
         {
-            OP = NetOp.RepairNPCShip;
+            OP = NetOP.CL_RepairNPCShip;
         }
 
         public ClientMsg_RepairNPCShip(SimInput simInput)
         {
-            OP = NetOp.RepairNPCShip;
+            OP = NetOP.CL_RepairNPCShip;
             SimInput = simInput;
         }
 

@@ -12,12 +12,12 @@ namespace Atomcraft
 
         public ClientMsg_Respawn()
         {
-            OP = NetOp.Respawn;
+            OP = NetOP.CL_Respawn;
         }
 
         public ClientMsg_Respawn(int playerId, int tick)
         {
-            OP = NetOp.Respawn;
+            OP = NetOP.CL_Respawn;
             PlayerID = playerId;
             Tick = tick;
         }

@@ -12,12 +12,12 @@ namespace Atomcraft
 
         public ClientMsg_Sell()
         {
-            OP = NetOp.Sell;
+            OP = NetOP.CL_Sell;
         }
 
         public ClientMsg_Sell(SimInput simInput)
         {
-            OP = NetOp.Sell;
+            OP = NetOP.CL_Sell;
             SimInput = simInput;
         }
 

@@ -19,12 +19,12 @@ public class ClientMsg_SortInventory : NetMsg
 
     public ClientMsg_SortInventory()
     {
-        OP = (byte)NetMsgOp.CL_SortInventory;
+        OP = (byte)NetOP.CL_SortInventory;
     }
 
     public ClientMsg_SortInventory(int playerId, int tick, InventorySortMethod sortMethod)
     {
-        OP = (byte)NetMsgOp.CL_SortInventory;
+        OP = (byte)NetOP.CL_SortInventory;
         PlayerID = playerId;
         Tick = tick;
         SortMethod = sortMethod;

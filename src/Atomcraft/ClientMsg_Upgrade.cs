@@ -15,12 +15,12 @@ public class ClientMsg_Upgrade : NetMsg
 
     public ClientMsg_Upgrade()
     {
-        OP = (byte)NetMsgOp.CL_Upgrade;
+        OP = (byte)NetOP.CL_Upgrade;
     }
 
     public ClientMsg_Upgrade(SimInput simInput)
     {
-        OP = (byte)NetMsgOp.CL_Upgrade;
+        OP = (byte)NetOP.CL_Upgrade;
         SimInput = simInput;
     }
 

@@ -16,12 +16,12 @@ public class ClientMsg_WearHat : NetMsg
 
     public ClientMsg_WearHat()
     {
-        OP = (byte)NetMsgOp.CL_WearHat;
+        OP = (byte)NetOP.CL_WearHat;
     }
 
     public ClientMsg_WearHat(SimInput simInput)
     {
-        OP = (byte)NetMsgOp.CL_WearHat;
+        OP = (byte)NetOP.CL_WearHat;
         SimInput = simInput;
     }
 

@@ -61,6 +61,14 @@ public class DualKeyDictionary<TValue>: IEnumerable<TValue>
         return _byName.TryGetValue(name, out value);
     }
 
+    /// <summary>
+    /// The value at an id, or default (null for classes) when the id is absent.
+    /// </summary>
+    public TValue GetValueOrDefault(short index)
+    {
+        return _byIndex.GetValueOrDefault(index);
+    }
+
     // Retrieve name from a token ID
     public string GetNameFromId(short id)
     {

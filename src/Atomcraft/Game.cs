@@ -71,6 +71,12 @@ public partial class Game : Node2D
 
     public static bool ALLOW_ENTERING_SPACESHIP = true;
 
+    /// <summary>
+    /// Highest level of a spaceship system; the crafting locked screen has one price slot per level, 0 to
+    /// this.
+    /// </summary>
+    public const int SpaceshipSystemMaxLevel = 2;
+
     public static bool InSession => Session != null;
     public static bool IsLocalHost => Session != null && Session.SessionType == SessionType.Host;
     /// <summary>

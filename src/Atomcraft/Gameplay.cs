@@ -834,6 +834,62 @@ public partial class Gameplay : UIPage
 	}
 
 	/// <summary>
+	/// Finishes the terrain image for the window: draws the current tool's highlight over the
+	/// pixels UpdateWindowFields wrote, uploads the pixel and foreground buffers to their textures
+	/// and centres both sprites on the window. It must run after UpdateWindowFields.
+	/// </summary>
+	private void UpdateTerrain(RectInt window, int animTick, Vector2I mouseTilePos, float delta)
+	{
+		int stride = window.width;
+
+		if (ShouldShowToolHighlightOnPixels() && ToolbarHUD.CurrentToolType != null)
+		{
+			string toolName = ToolbarHUD.CurrentToolType.Name;
+			if (toolName == "Hand")
+			{
+				HandToolHighlight(stride, window, mouseTilePos, Game.LocalPlayerSaveData.HandBrushSize);
+			}
+			else if (toolName == "Blender Gun")
+			{
+				HandToolHighlight(stride, window, mouseTilePos, Game.LocalPlayerSaveData.BlenderBrushSize);
+			}
+			else if (toolName == "Drill" || toolName == "Teledrill")
+			{
+				// The same area InputManager mines: the drill mines ahead of the avatar, the
+				// teledrill at the cursor; precision mines a square.
+				Vector2 drillTarget = InputManager.ProjectedDrillTarget;
+				Vector2I target = toolName == "Drill" ? new Vector2I((int)drillTarget.X, (int)drillTarget.Y) : mouseTilePos;
+				int radius = InputManager.MINING_RADIUS_ROUND;
+				if (InputManager.Precision)
+				{
+					bool isDiagonal = Utils.IsDiagonal(Utils.GetEightWayDirection(GetGlobalMousePosition() - Avatars.LocalAvatar.GlobalPosition));
+					radius = isDiagonal ? InputManager.MINING_RADIUS_SQUARE_DIAGONAL : InputManager.MINING_RADIUS_SQUARE;
+				}
+				RowSpan[] rows = InputManager.Precision ? SquareMasks.GetMask(radius) : CircularMasks.GetMask(radius);
+				for (int row = 0; row < rows.Length; row++)
+				{
+					int tileY = target.Y + row - radius;
+					for (int dx = rows[row].StartX; dx <= rows[row].EndX; dx++)
+					{
+						int tileX = target.X + dx;
+						HighlightMiningPixel(stride, tileX, tileY, tileX - window.min.X, tileY - window.min.Y);
+					}
+				}
+			}
+		}
+
+		PixelsImage.SetData(window.width, window.height, false, Image.Format.Rgba8, PixelsData);
+		PixelsTexture.Update(PixelsImage);
+		ForegroundImage.SetData(window.width, window.height, false, Image.Format.Rgba8, ForegroundData);
+		ForegroundTexture.Update(ForegroundImage);
+
+		// The window is centred on its tile WindowStartOffset in, so both sprites sit on that tile.
+		Vector2 windowCentre = Utils.TileposToGlobal(window.min + Simulation.WindowStartOffset);
+		Pixels.GlobalPosition = windowCentre;
+		Foreground.GlobalPosition = windowCentre;
+	}
+
+	/// <summary>
 	/// Stamps a light mask centred on (x, y) into the field, keeping the brighter value at each
 	/// cell. The start and end bounds clip the mask to the field, so no index falls outside it.
 	/// Example: a 5-wide mask at x=0 uses columns 2 to 4 only.

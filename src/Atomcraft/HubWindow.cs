@@ -191,21 +191,21 @@ public partial class HubWindow : UIWindow
 		Pages = new List<IHubTabWindow>();
 		// Same ordering rule as Tabs: the position in this list is the HubTab value named in each
 		// trailing comment.
-		Pages.Add(GetNode<Control>("UpgradeTree") as IHubTabWindow);		// HubTab.Upgrades
-		Pages.Add(GetNode<Control>("Inventory") as IHubTabWindow);		// HubTab.Inventory
-		Pages.Add(GetNode<Control>("Cooking") as IHubTabWindow);		// HubTab.Cooking
-		Pages.Add(GetNode<Control>("Toolbox") as IHubTabWindow);		// HubTab.Toolbox
-		Pages.Add(GetNode<Control>("Crafting") as IHubTabWindow);		// HubTab.Crafting
-		Pages.Add(GetNode<Control>("Spaceship") as IHubTabWindow);		// HubTab.Spaceship
-		Pages.Add(GetNode<Control>("Guide") as IHubTabWindow);			// HubTab.Guide
-		Pages.Add(GetNode<Control>("Achievements") as IHubTabWindow);	// HubTab.Achievements
-		Pages.Add(GetNode<Control>("PeriodicTable") as IHubTabWindow);	// HubTab.PeriodicTable
-		Pages.Add(GetNode<Control>("Blueprints") as IHubTabWindow);		// HubTab.Blueprint
-		Pages.Add(GetNode<Control>("Progression") as IHubTabWindow);	// HubTab.Progression
-		Pages.Add(GetNode<Control>("Map") as IHubTabWindow);			// HubTab.Map
-		Pages.Add(GetNode<Control>("UpgradeTree") as IHubTabWindow);	// HubTab.UpgradeTree
-		Pages.Add(GetNode<Control>("Social") as IHubTabWindow);			// HubTab.Social
-		Pages.Add(GetNode<Control>("Help") as IHubTabWindow);			// HubTab.Help
+		Pages.Add(GetNode<UpgradeTreeWindow>("UpgradeTree") as IHubTabWindow);		// HubTab.Upgrades
+		Pages.Add(GetNode<InventoryWindow>("Inventory") as IHubTabWindow);		// HubTab.Inventory
+		Pages.Add(GetNode<CookingWindow>("Cooking") as IHubTabWindow);		// HubTab.Cooking
+		Pages.Add(GetNode<ToolboxWindow>("Toolbox") as IHubTabWindow);		// HubTab.Toolbox
+		Pages.Add(GetNode<CraftingWindow>("Crafting") as IHubTabWindow);		// HubTab.Crafting
+		Pages.Add(GetNode<SpaceshipWindow>("Spaceship") as IHubTabWindow);		// HubTab.Spaceship
+		Pages.Add(GetNode<GuideWindow>("Guide") as IHubTabWindow);			// HubTab.Guide
+		Pages.Add(GetNode<AchievementsWindow>("Achievements") as IHubTabWindow);	// HubTab.Achievements
+		Pages.Add(GetNode<PeriodicTableWindow>("PeriodicTable") as IHubTabWindow);	// HubTab.PeriodicTable
+		Pages.Add(GetNode<BlueprintWindow>("Blueprints") as IHubTabWindow);		// HubTab.Blueprint
+		Pages.Add(GetNode<ProgressionWindow>("Progression") as IHubTabWindow);	// HubTab.Progression
+		Pages.Add(GetNode<MapWindow>("Map") as IHubTabWindow);			// HubTab.Map
+		Pages.Add(GetNode<UpgradeTreeWindow>("UpgradeTree") as IHubTabWindow);	// HubTab.UpgradeTree
+		Pages.Add(GetNode<SocialWindow>("Social") as IHubTabWindow);			// HubTab.Social
+		Pages.Add(GetNode<HelpWindow>("Help") as IHubTabWindow);			// HubTab.Help
 
 		// Each page must be Init'ed here before ShowTab at the end of Init calls OnOpen and Show
 		// on it.

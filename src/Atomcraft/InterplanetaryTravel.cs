@@ -424,6 +424,61 @@ namespace Atomcraft
 
         public override void OnLocalizationChanged() { }
 
+        /// <summary>
+        /// Runs the page each frame: the fades, the text crawl and the ending scene's actors, then the
+        /// planet approach that GoToPlanet's timers step through (scaling, reading out the planet's
+        /// name) and the flash to white.
+        /// </summary>
+        public override void Process(float delta)
+        {
+            Dimmer.Process(delta);
+            TextCrawl.Process(delta);
+            Spaceship.Process(delta);
+            FriendlyShips.Process(delta);
+            Asteroids.Process(delta);
+            EndingElectricityHUD.Process(delta);
+            EndingLaserOverlay.Process(delta);
+            // An ending takes UI_ACCEPT to leave for the main menu once its text is read, so only the
+            // one that has entered (shown itself) runs.
+            if (Ending_CrashLanding.Visible) Ending_CrashLanding.Process(delta);
+            if (Ending_Space.Visible) Ending_Space.Process(delta);
+            if (Ending_Party.Visible) Ending_Party.Process(delta);
+
+            switch (State)
+            {
+                case InterplanetaryTravelState.ScalingToMiddle:
+                    PlanetScaleDurationRemaining -= delta;
+                    IncomingPlanet.Scale = PLANET_STARTING_SCALE.Lerp(PLANET_MIDDLE_SCALE,
+                        1f - Mathf.Max(PlanetScaleDurationRemaining, 0f) / PLANET_SCALE_TO_MIDDLE_TIME);
+                    break;
+                case InterplanetaryTravelState.ReadOutTitle:
+                    // One more character every PLANET_DESCRIPTION_TIME_PER_CHARACTER seconds.
+                    PlanetDescriptionTimeRemaining -= delta;
+                    float timeReading = PlanetReadOutTitleTime - PlanetDescriptionTimeRemaining;
+                    int characters = Mathf.Min(PlanetDescriptionText.Length, (int)(timeReading / PLANET_DESCRIPTION_TIME_PER_CHARACTER));
+                    LabelPlanetName.Text = PlanetDescriptionText.Substring(0, characters);
+                    if (PlanetDescriptionTimeRemaining <= 0) ResetAudioPlayer();
+                    break;
+                case InterplanetaryTravelState.ShowTitle:
+                    LabelPlanetName.Text = PlanetDescriptionText;
+                    ResetAudioPlayer();
+                    break;
+                case InterplanetaryTravelState.ScalingToEnd:
+                    PlanetScaleDurationRemaining -= delta;
+                    IncomingPlanet.Scale = PLANET_MIDDLE_SCALE.Lerp(PLANET_END_SCALE,
+                        1f - Mathf.Max(PlanetScaleDurationRemaining, 0f) / PLANET_SCALE_TO_END_TIME);
+                    break;
+            }
+
+            if (!IsFlashToWhiteFinished)
+            {
+                FlashToWhiteDurationRemaining -= delta;
+                float alpha = 1f - Mathf.Max(FlashToWhiteDurationRemaining, 0f) / FLASH_TO_WHITE_DURATION;
+                Flash.Modulate = new Color(1, 1, 1, alpha);
+                IsFlashToWhiteFinished = FlashToWhiteDurationRemaining <= 0;
+            }
+        }
+
         public void OnPlanetScaleToMiddleTimerTimeout()
         {
             State = InterplanetaryTravelState.ReadOutTitle;

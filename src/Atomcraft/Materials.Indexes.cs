@@ -2,6 +2,18 @@ using Godot;
 using System.Runtime.CompilerServices;
 namespace Atomcraft{
    public static partial class Materials{
+      /// <summary>
+      /// Cell ids that are not materials. Material ids are handed out from 0 in load order (Sand
+      /// first), so these are negative. An empty cell holds -1 (new fields are filled with it, and
+      /// it is the "None" id), and SimField.Get returns -2 for a position outside the field, which
+      /// is also the border that heat does not flow into. UNKNOWN is an id that is neither.
+      /// </summary>
+      public const short EMPTY = -1;
+      public const short AIR = -1;
+      public const short VOID = -1;
+      public const short OUT_OF_BOUNDS = -2;
+      public const short NO_SIMULATE = -2;
+      public const short UNKNOWN = -3;
       public static short SAND;
       public static short DIRT;
       public static short GRANITE;

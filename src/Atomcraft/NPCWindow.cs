@@ -84,12 +84,11 @@ public partial class NPCWindow : UIWindow {
         ButtonSpaceship = Tabs[2].GetNode<Button>("Button");
         ButtonSpaceship.Pressed += OnSpaceshipButtonPressed;
 
-        // Each page must be a Control that implements INpcTabWindow and is the concrete page type
-        // cast to below; otherwise the "as" yields null and the Init call after it throws.
+        // Each page is asked for as the concrete page type that is cast to below.
         Pages = [
-            GetNode<Control>("Chat") as INpcTabWindow,
-            GetNode<Control>("Deals") as INpcTabWindow,
-            GetNode<Control>("Spaceship") as INpcTabWindow];
+            GetNode<NpcChatWindow>("Chat") as INpcTabWindow,
+            GetNode<NpcDealsWindow>("Deals") as INpcTabWindow,
+            GetNode<NpcSpaceshipWindow>("Spaceship") as INpcTabWindow];
         
         NpcChatWindow = Pages[0] as NpcChatWindow;
         NpcChatWindow.Init();

@@ -158,156 +158,156 @@ public partial class Server : Node
 
 		switch (msg.OP)
 		{
-			case NetOps.ClientMsg_Ping:
+			case NetOP.CL_Ping:
 				ClientMsg_Ping.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_PutMultiple:
+			case NetOP.CL_PutMultiple:
 				ClientMsg_PutMultiple.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_GetMultiple:
+			case NetOP.CL_GetMultiple:
 				ClientMsg_GetMultiple.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_DrawLine:
+			case NetOP.CL_DrawLine:
 				ClientMsg_DrawLine.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_GetLine:
+			case NetOP.CL_GetLine:
 				ClientMsg_GetLine.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Eat:
+			case NetOP.CL_Eat:
 				ClientMsg_Eat.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Helmet:
+			case NetOP.CL_Helmet:
 				ClientMsg_Helmet.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Respawn:
+			case NetOP.CL_Respawn:
 				ClientMsg_Respawn.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Movement:
+			case NetOP.CL_Movement:
 				ClientMsg_Movement.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_PutAI:
+			case NetOP.CL_PutAI:
 				ClientMsg_PutAI.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Cursor:
+			case NetOP.CL_Cursor:
 				ClientMsg_Cursor.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Eventlog:
+			case NetOP.CL_Eventlog:
 				ClientMsg_Eventlog.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_BuyPixels:
+			case NetOP.CL_BuyPixels:
 				ClientMsg_BuyPixels.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Craft:
+			case NetOP.CL_Craft:
 				ClientMsg_Craft.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Interact:
+			case NetOP.CL_Interact:
 				ClientMsg_Interact.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Mine:
+			case NetOP.CL_Mine:
 				ClientMsg_Mine.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Build:
+			case NetOP.CL_Build:
 				ClientMsg_Build.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Laser:
+			case NetOP.CL_Laser:
 				ClientMsg_Laser.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Recipe:
+			case NetOP.CL_Recipe:
 				ClientMsg_Recipe.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Upgrade:
+			case NetOP.CL_Upgrade:
 				ClientMsg_Upgrade.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_LaunchRocket:
+			case NetOP.CL_LaunchRocket:
 				ClientMsg_LaunchRocket.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_EditorPaintbrush:
+			case NetOP.CL_EditorPaintbrush:
 				ClientMsg_EditorPaintbrush.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_EditorLineTool:
+			case NetOP.CL_EditorLineTool:
 				ClientMsg_EditorLineTool.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_EditorRectangleTool:
+			case NetOP.CL_EditorRectangleTool:
 				ClientMsg_EditorRectangleTool.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_EditorCircleTool:
+			case NetOP.CL_EditorCircleTool:
 				ClientMsg_EditorCircleTool.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Fill:
+			case NetOP.CL_EditorFillTool:
 				ClientMsg_Fill.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Firestarter:
+			case NetOP.CL_Firestarter:
 				ClientMsg_Firestarter.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Crowbar:
+			case NetOP.CL_Crowbar:
 				ClientMsg_Crowbar.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Electrolyzer:
+			case NetOP.CL_Electrolyzer:
 				ClientMsg_Electrolyzer.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_SortInventory:
+			case NetOP.CL_SortInventory:
 				ClientMsg_SortInventory.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_QuestStep:
+			case NetOP.CL_QuestStep:
 				ClientMsg_QuestStep.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_PickupArtifact:
+			case NetOP.CL_PickupArtifact:
 				ClientMsg_PickupArtifact.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_BlenderGun:
+			case NetOP.CL_BlenderGun:
 				ClientMsg_BlenderGun.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_FreezeRay:
+			case NetOP.CL_FreezeRay:
 				ClientMsg_FreezeRay.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Buy:
+			case NetOP.CL_Buy:
 				ClientMsg_Buy.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Sell:
+			case NetOP.CL_Sell:
 				ClientMsg_Sell.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_RepairNPCShip:
+			case NetOP.CL_RepairNPCShip:
 				ClientMsg_RepairNPCShip.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_WearHat:
+			case NetOP.CL_WearHat:
 				ClientMsg_WearHat.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Chisel:
+			case NetOP.CL_Chisel:
 				ClientMsg_Chisel.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_ParticleAccelerator:
+			case NetOP.CL_ParticleAccelerator:
 				ClientMsg_ParticleAccelerator.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_NpcDeal:
+			case NetOP.CL_NpcDeal:
 				ClientMsg_NpcDeal.Receive(msg, connectionId);
 				break;
 
-			case NetOps.ClientMsg_ConsoleCommand_Give:
+			case NetOP.CL_ConsoleCommand_Give:
 				ClientMsg_ConsoleCommand_Give.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_ConsoleCommand_GiveMax:
+			case NetOP.CL_ConsoleCommand_GiveMax:
 				ClientMsg_ConsoleCommand_GiveMax.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_ConsoleCommand_Cheat:
+			case NetOP.CL_ConsoleCommand_Cheat:
 				ClientMsg_ConsoleCommand_Cheat.Receive(msg, connectionId);
 				break;
 
-			case NetOps.ClientMsg_JoinGame:
+			case NetOP.CL_JoinGame:
 				ClientMsg_JoinGame.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Disconnect:
+			case NetOP.CL_Disconnect:
 				ClientMsg_Disconnect.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_AckWorldHeader:
+			case NetOP.CL_AckWorldHeader:
 				ClientMsg_AckWorldHeader.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_AckWorldChunks:
+			case NetOP.CL_AckWorldChunks:
 				ClientMsg_AckWorldChunks.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Checksums:
+			case NetOP.CL_Checksums:
 				ClientMsg_Checksums.Receive(msg, connectionId);
 				break;
-			case NetOps.ClientMsg_Explosion:
+			case NetOP.CL_Explosion:
 				ClientMsg_Explosion.Receive(msg, connectionId);
 				break;
 		}

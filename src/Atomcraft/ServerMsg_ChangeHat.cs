@@ -16,12 +16,12 @@ public class ServerMsg_ChangeHat : NetMsg
 
     public ServerMsg_ChangeHat()
     {
-        OP = (byte)NetMsgOp.SV_ChangeHat;
+        OP = (byte)NetOP.SV_ChangeHat;
     }
 
     public ServerMsg_ChangeHat(int consumerPlayerId, string hatTypeName)
     {
-        OP = (byte)NetMsgOp.SV_ChangeHat;
+        OP = (byte)NetOP.SV_ChangeHat;
         PlayerId = consumerPlayerId;
         HatTypeName = hatTypeName;
     }

@@ -19,7 +19,7 @@ public class ServerMsg_ChunkData : NetMsg
 
     public ServerMsg_ChunkData()
     {
-        OP = (byte)NetMsgOp.SV_ForceChunkUpdate;
+        OP = (byte)NetOP.SV_ChunkData;
     }
 
     public static void SendMessage(Vector2I origin, int _connectionID)

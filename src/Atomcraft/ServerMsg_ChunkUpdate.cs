@@ -19,12 +19,12 @@ public class ServerMsg_ChunkUpdate : NetMsg
 
     public ServerMsg_ChunkUpdate()
     {
-        OP = (byte)NetMsgOp.SV_SendChunkUpdates;
+        OP = (byte)NetOP.SV_ChunkUpdate;
     }
 
     public ServerMsg_ChunkUpdate(Vector2I origin)
     {
-        OP = (byte)NetMsgOp.SV_SendChunkUpdates;
+        OP = (byte)NetOP.SV_ChunkUpdate;
         OriginX = origin.X;
         OriginY = origin.Y;
         Pixels = new short[64 * 64];

@@ -17,12 +17,12 @@ public class ServerMsg_ChunkUpdates : NetMsg
 
     public ServerMsg_ChunkUpdates()
     {
-        OP = (byte)NetMsgOp.SV_SendChunkUpdatesAll;
+        OP = (byte)NetOP.SV_ChunkUpdates;
     }
 
     public ServerMsg_ChunkUpdates(Dictionary<ChunkOrigin, ChunkData> chunks)
     {
-        OP = (byte)NetMsgOp.SV_SendChunkUpdatesAll;
+        OP = (byte)NetOP.SV_ChunkUpdates;
         Chunks = chunks;
         Tick = Simulation.CurrentState.Tick;
     }

@@ -17,12 +17,12 @@ public class ServerMsg_Cursor : NetMsg
 
     public ServerMsg_Cursor()
     {
-        OP = (byte)NetMsgOp.SV_Cursor;
+        OP = (byte)NetOP.SV_Cursor;
     }
 
     public ServerMsg_Cursor(int playerId, CustomMouseCursorSettings settings)
     {
-        OP = (byte)NetMsgOp.SV_Cursor;
+        OP = (byte)NetOP.SV_Cursor;
         PlayerId = playerId;
         Settings = settings;
     }

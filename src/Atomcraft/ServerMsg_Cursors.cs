@@ -16,12 +16,12 @@ public class ServerMsg_Cursors : NetMsg
 
     public ServerMsg_Cursors()
     {
-        OP = (byte)NetMsgOp.SV_Cursors;
+        OP = (byte)NetOP.SV_Cursors;
     }
 
     public ServerMsg_Cursors(Dictionary<int, CustomMouseCursorSettings> cursors)
     {
-        OP = (byte)NetMsgOp.SV_Cursors;
+        OP = (byte)NetOP.SV_Cursors;
         Cursors = cursors;
     }
 

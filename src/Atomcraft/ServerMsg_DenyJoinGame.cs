@@ -15,12 +15,12 @@ public class ServerMsg_DenyJoinGame : NetMsg
 
     public ServerMsg_DenyJoinGame()
     {
-        OP = (byte)NetMsgOp.SV_DenyJoinGame;
+        OP = (byte)NetOP.SV_DenyJoinGame;
     }
 
     public ServerMsg_DenyJoinGame(string reason)
     {
-        OP = (byte)NetMsgOp.SV_DenyJoinGame;
+        OP = (byte)NetOP.SV_DenyJoinGame;
         Reason = reason;
     }
 

@@ -16,12 +16,12 @@ public class ServerMsg_Eat : NetMsg
 
     public ServerMsg_Eat()
     {
-        OP = (byte)NetMsgOp.SV_Eat;
+        OP = (byte)NetOP.SV_Eat;
     }
 
     public ServerMsg_Eat(int consumerPlayerId, HealthChange healthChange)
     {
-        OP = (byte)NetMsgOp.SV_Eat;
+        OP = (byte)NetOP.SV_Eat;
         PlayerId = consumerPlayerId;
         HealthChange = healthChange;
     }

@@ -24,12 +24,12 @@ public class ServerMsg_Electrolyzer : NetMsg
     /// </summary>
     public ServerMsg_Electrolyzer()
     {
-        OP = (byte)ServerMessageFlag.Electrolyzer;
+        OP = (byte)NetOP.SV_Electrolyzer;
     }
 
     public ServerMsg_Electrolyzer(Vector2I startTilePos, Vector2I endTilePos, int strength, int tick)
     {
-        OP = (byte)ServerMessageFlag.Electrolyzer;
+        OP = (byte)NetOP.SV_Electrolyzer;
         StartTilePos = startTilePos;
         EndTilePos = endTilePos;
         Strength = strength;

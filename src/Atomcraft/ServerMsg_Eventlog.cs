@@ -15,12 +15,12 @@ public class ServerMsg_Eventlog : NetMsg
 
     public ServerMsg_Eventlog()
     {
-        OP = (byte)ServerMessageFlag.Eventlog;
+        OP = (byte)NetOP.SV_Eventlog;
     }
 
     public ServerMsg_Eventlog(string text)
     {
-        OP = (byte)ServerMessageFlag.Eventlog;
+        OP = (byte)NetOP.SV_Eventlog;
         Text = text;
     }
 

@@ -17,12 +17,12 @@ public class ServerMsg_Explosion : NetMsg
 
     public ServerMsg_Explosion()
     {
-        OP = (byte)ServerMessageFlag.Explosion;
+        OP = (byte)NetOP.SV_Explosion;
     }
 
     public ServerMsg_Explosion(Vector2I explosionTilePos, int radius, int tick)
     {
-        OP = (byte)ServerMessageFlag.Explosion;
+        OP = (byte)NetOP.SV_Explosion;
         ExplosionTilePos = explosionTilePos;
         Radius = radius;
         Tick = tick;

@@ -19,7 +19,7 @@ public class ServerMsg_FreezeRay : NetMsg
 
     public ServerMsg_FreezeRay()
     {
-        OP = (byte)ServerMessageFlag.FreezeRay;
+        OP = (byte)NetOP.SV_FreezeRay;
     }
 
     /// <summary>
@@ -27,7 +27,7 @@ public class ServerMsg_FreezeRay : NetMsg
     /// </summary>
     public ServerMsg_FreezeRay(Vector2I startTilePos, Vector2I endTilePos, bool explosion, int strength, int tick)
     {
-        OP = (byte)ServerMessageFlag.FreezeRay;
+        OP = (byte)NetOP.SV_FreezeRay;
         StartTilePos = startTilePos;
         EndTilePos = endTilePos;
         Explosion = explosion;

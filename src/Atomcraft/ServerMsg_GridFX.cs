@@ -22,7 +22,7 @@ public class ServerMsg_GridFX : NetMsg
 
     public ServerMsg_GridFX()
     {
-        OP = (byte)ServerMessageFlag.GridFX;
+        OP = (byte)NetOP.SV_GridFX;
     }
 
     /// <summary>
@@ -30,7 +30,7 @@ public class ServerMsg_GridFX : NetMsg
     /// </summary>
     public ServerMsg_GridFX(GridFXSettings settings, int audioCueId, int tick)
     {
-        OP = (byte)ServerMessageFlag.GridFX;
+        OP = (byte)NetOP.SV_GridFX;
         Settings = settings;
         AudioCueId = audioCueId;
         Tick = tick;

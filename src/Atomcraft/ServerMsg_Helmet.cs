@@ -17,12 +17,12 @@ public class ServerMsg_Helmet : NetMsg
 
     public ServerMsg_Helmet()
     {
-        OP = (byte)ServerMessageFlag.Helmet;
+        OP = (byte)NetOP.SV_Helmet;
     }
 
     public ServerMsg_Helmet(int playerId, bool isHelmetOn, int tick)
     {
-        OP = (byte)ServerMessageFlag.Helmet;
+        OP = (byte)NetOP.SV_Helmet;
         PlayerID = playerId;
         IsHelmetOn = isHelmetOn;
         Tick = tick;

@@ -18,7 +18,7 @@ public class ServerMsg_Inventory : NetMsg
 
     public ServerMsg_Inventory()
     {
-        OP = (byte)ServerMessageFlag.Inventory;
+        OP = (byte)NetOP.SV_Inventory;
     }
 
     /// <summary>
@@ -27,7 +27,7 @@ public class ServerMsg_Inventory : NetMsg
     /// </summary>
     public ServerMsg_Inventory(SimPlayerSnapshot simPlayerSnapshot, int tick)
     {
-        OP = (byte)ServerMessageFlag.Inventory;
+        OP = (byte)NetOP.SV_Inventory;
 
         InventorySlots = new NetInventorySlot[simPlayerSnapshot.InventorySlots.Count];
 

@@ -20,13 +20,13 @@ public class ServerMsg_Laser : NetMsg
 
     public ServerMsg_Laser()
     {
-        OP = (byte)ServerMessageFlag.Laser;
+        OP = (byte)NetOP.SV_Laser;
     }
 
     public ServerMsg_Laser(Vector2I startTilePos, Vector2I endTilePos, bool explosion, int strength, int width,
         int tick)
     {
-        OP = (byte)ServerMessageFlag.Laser;
+        OP = (byte)NetOP.SV_Laser;
         StartTilePos = startTilePos;
         EndTilePos = endTilePos;
         Explosion = explosion;

@@ -14,13 +14,13 @@ public class ServerMsg_LoggedIn : NetMsg
 
     public ServerMsg_LoggedIn()
     {
-        OP = (byte)ServerMessageFlag.LoggedIn;
+        OP = (byte)NetOP.SV_LoggedIn;
     }
 
     // constructor with notForDeserialization to avoid needing to pass in tick
     public ServerMsg_LoggedIn(bool notForDeserialization)
     {
-        OP = (byte)ServerMessageFlag.LoggedIn;
+        OP = (byte)NetOP.SV_LoggedIn;
         Tick = Simulation.CurrentState.Tick;
     }
 

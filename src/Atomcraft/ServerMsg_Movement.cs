@@ -22,12 +22,12 @@ public class ServerMsg_Movement : NetMsg
 
     public ServerMsg_Movement()
     {
-        OP = (byte)ServerMessageFlag.Movement;
+        OP = (byte)NetOP.SV_Movement;
     }
 
     public ServerMsg_Movement(InputFrame inputFrame, Vector2 globalPosition, int playerId)
     {
-        OP = (byte)ServerMessageFlag.Movement;
+        OP = (byte)NetOP.SV_Movement;
         PlayerId = playerId;
         InputFrame = inputFrame;
         GlobalPosition = globalPosition;

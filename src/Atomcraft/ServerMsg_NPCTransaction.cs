@@ -18,12 +18,12 @@ public class ServerMsg_NPCTransaction : NetMsg
 
     public ServerMsg_NPCTransaction()
     {
-        OP = (byte)ServerMessageFlag.NPCTransaction;
+        OP = (byte)NetOP.SV_NPCTransaction;
     }
 
     public ServerMsg_NPCTransaction(int consumerPlayerId, NpcEmote emoteType, NPCTransactionType transactionType)
     {
-        OP = (byte)ServerMessageFlag.NPCTransaction;
+        OP = (byte)NetOP.SV_NPCTransaction;
         PlayerId = consumerPlayerId;
         EmoteType = emoteType;
         TransactionType = transactionType;

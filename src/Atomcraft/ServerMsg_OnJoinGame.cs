@@ -19,7 +19,7 @@ public class ServerMsg_OnJoinGame : NetMsg
 
     public ServerMsg_OnJoinGame()
     {
-        OP = (byte)ServerMessageFlag.OnJoinGame;
+        OP = (byte)NetOP.SV_OnJoinGame;
     }
 
     /// <summary>
@@ -28,7 +28,7 @@ public class ServerMsg_OnJoinGame : NetMsg
     /// </summary>
     public ServerMsg_OnJoinGame(bool notForDeserialization)
     {
-        OP = (byte)ServerMessageFlag.OnJoinGame;
+        OP = (byte)NetOP.SV_OnJoinGame;
         GD.Print($"ServerMsg_OnJoinGame: {OP}");
 
         NetPlayerFullStates = new List<NetPlayerFullState>();

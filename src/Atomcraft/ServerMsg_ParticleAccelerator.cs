@@ -20,13 +20,13 @@ public class ServerMsg_ParticleAccelerator : NetMsg
 
     public ServerMsg_ParticleAccelerator()
     {
-        OP = (byte)ServerMessageFlag.ParticleAccelerator;
+        OP = (byte)NetOP.SV_ParticleAccelerator;
     }
 
     public ServerMsg_ParticleAccelerator(Vector2I startTilePos, Vector2I endTilePos, int width,
         ParticleAcceleratorBeamType beamType, int tick)
     {
-        OP = (byte)ServerMessageFlag.ParticleAccelerator;
+        OP = (byte)NetOP.SV_ParticleAccelerator;
         StartTilePos = startTilePos;
         EndTilePos = endTilePos;
         Width = width;

@@ -17,12 +17,12 @@ public class ServerMsg_PickedUpArtifact : NetMsg
 
     public ServerMsg_PickedUpArtifact()
     {
-        OP = (byte)ServerMessageFlag.PickedUpArtifact;
+        OP = (byte)NetOP.SV_PickedUpArtifact;
     }
 
     public ServerMsg_PickedUpArtifact(int artifactTypeId, int playerId, int tick)
     {
-        OP = (byte)ServerMessageFlag.PickedUpArtifact;
+        OP = (byte)NetOP.SV_PickedUpArtifact;
         ArtifactTypeId = artifactTypeId;
         PlayerId = playerId;
         Tick = tick;

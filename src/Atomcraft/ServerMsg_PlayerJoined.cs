@@ -13,12 +13,12 @@ public class ServerMsg_PlayerJoined : NetMsg
 
     public ServerMsg_PlayerJoined()
     {
-        OP = (byte)ServerMessageFlag.PlayerJoined;
+        OP = (byte)NetOP.SV_PlayerJoined;
     }
 
     public ServerMsg_PlayerJoined(NetPlayerFullState netPlayerFullState)
     {
-        OP = (byte)ServerMessageFlag.PlayerJoined;
+        OP = (byte)NetOP.SV_PlayerJoined;
         GD.Print($"ServerMsg_PlayerJoined: {OP}");
 
         NewPlayerFullState = netPlayerFullState;

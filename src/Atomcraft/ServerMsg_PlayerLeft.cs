@@ -14,12 +14,12 @@ public class ServerMsg_PlayerLeft : NetMsg
 
     public ServerMsg_PlayerLeft()
     {
-        OP = (byte)ServerMessageFlag.PlayerLeft;
+        OP = (byte)NetOP.SV_PlayerLeft;
     }
 
     public ServerMsg_PlayerLeft(int playerId)
     {
-        OP = (byte)ServerMessageFlag.PlayerLeft;
+        OP = (byte)NetOP.SV_PlayerLeft;
         GD.Print($"ServerMsg_PlayerLeft: {OP}");
 
         PlayerId = playerId;

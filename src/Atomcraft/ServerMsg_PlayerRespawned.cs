@@ -14,12 +14,12 @@ public class ServerMsg_PlayerRespawned : NetMsg
 
     public ServerMsg_PlayerRespawned()
     {
-        OP = (byte)ServerMessageFlag.PlayerRespawned;
+        OP = (byte)NetOP.SV_PlayerRespawned;
     }
 
     public ServerMsg_PlayerRespawned(int playerId)
     {
-        OP = (byte)ServerMessageFlag.PlayerRespawned;
+        OP = (byte)NetOP.SV_PlayerRespawned;
         PlayerId = playerId;
     }
 

@@ -2356,6 +2356,461 @@ namespace Atomcraft {
 			ApplySimInput(CurrentState, simInput, false);
 		}
 
+		/**
+		 * Applies one player input to the state by handing it to the worker for its command.
+		 * isResimulating is true when a past step is replayed: the field changes again, but no
+		 * feedback is shown and no tutorial step is taken a second time. Results go back the way
+		 * the workers above send them: feedback only when the input's player is the local one,
+		 * and the changed chunk (plus the inventory, for a remote player) from the local host.
+		 */
+		private static void ApplySimInput(SimSnapshot state, SimInput simInput, bool isResimulating) {
+			SimField field = state.Field;
+			bool hasPlayer = state.GetPlayerSnapshot(simInput.PlayerID, out var playerSnapshot);
+			bool isLocalPlayer = simInput.PlayerID == Players.LocalPlayerId;
+			bool showLocalFeedback = ShouldShowClientFeedback(isResimulating) && isLocalPlayer;
+
+			// Commands made by a player need the player's snapshot; the others act on the field alone.
+			bool IsPlayerMissing() {
+				if (hasPlayer) {
+					return false;
+				}
+				GD.PrintErr("Simulation: ApplySimInput - player snapshot not found for player ID " + simInput.PlayerID + ", command " + simInput.Command);
+				return true;
+			}
+
+			// After an inventory-only change: the local player's HUD is refreshed, a remote player
+			// gets their inventory from the host.
+			void OnInventoryChangedByInput() {
+				if (showLocalFeedback) {
+					OnInventoryChanged(playerSnapshot, state.Tick);
+					Game.Inventory.Update();
+					ToolbarHUD.Refresh();
+				} else if (Game.IsLocalHost && !isLocalPlayer) {
+					ServerMsg_Inventory.SendMessage(playerSnapshot, state.Tick, Players.GetConnectionIdFromPlayerId(simInput.PlayerID));
+				}
+			}
+
+			switch (simInput.Command) {
+			case SimCommand.GetMultiple: {
+				if (IsPlayerMissing()) {
+					break;
+				}
+				// Custom1 grabs everything connected to the target, Custom2 inverts the specific material.
+				PlayerGrabResult result = PlayerGrab(field, playerSnapshot, simInput.InventorySlotId, simInput.X, simInput.Y, simInput.Precision, simInput.Specific, simInput.BulkSize, simInput.MaterialTypeId, false, false, simInput.Custom1, simInput.Custom2);
+				if (Game.IsLocalHost) {
+					SendRemoteClientUpdate(playerSnapshot, simInput);
+				}
+				if (showLocalFeedback) {
+					Client.Feedback(result, simInput.PlayerID);
+				}
+				break;
+			}
+			case SimCommand.PutMultiple: {
+				if (IsPlayerMissing()) {
+					break;
+				}
+				// Only creative mode sends the material; otherwise it is whatever the slot holds.
+				short materialTypeId = Game.IsInCreativeMode ? simInput.MaterialTypeId : playerSnapshot.GetMaterialIdInSlot(simInput.InventorySlotId);
+				// Custom1 (the glove's force) drops everything into the connected empty space.
+				PlayerPutResult result = PlayerPut(field, playerSnapshot, simInput.InventorySlotId, simInput.X, simInput.Y, materialTypeId, simInput.Precision, simInput.BulkSize, simInput.Custom1);
+				if (Game.IsLocalHost) {
+					SendRemoteClientUpdate(playerSnapshot, simInput);
+				}
+				if (showLocalFeedback) {
+					Client.Feedback(result, simInput.PlayerID);
+					if (result.Type == PlayerPutResultType.Success) {
+						TutorialHook_DropWood(materialTypeId);
+					}
+				}
+				break;
+			}
+			case SimCommand.Mine: {
+				if (IsPlayerMissing()) {
+					break;
+				}
+				if (!Game.SaveData_World.GetPlayer(playerSnapshot.PlayerName, out SaveData_Player saveData)) {
+					GD.PrintErr("Simulation: ApplySimInput - no save data for player " + playerSnapshot.PlayerName);
+					break;
+				}
+				// BulkSize is the mining radius; precision mines a square.
+				var tilePos = new Vector2(simInput.X, simInput.Y);
+				MineResult mineResult = MinePixels(Avatars.GetAvatar(simInput.PlayerID), field, saveData.MiningHardness, simInput.BulkSize, simInput.Precision, tilePos, simInput.Specific, simInput.MaterialTypeId);
+				if (ShouldShowClientFeedback(isResimulating)) {
+					Client.Feedback(mineResult, new Vector2I(simInput.X, simInput.Y), simInput.PlayerID);
+				}
+				// Unless Custom1 (do not pick up) is set, the drill picks up the solids it leaves.
+				if (!simInput.Custom1) {
+					PlayerGrabResult grabResult = PlayerGrab(field, playerSnapshot, -1, simInput.X, simInput.Y, false, false, simInput.BulkSize, EMPTY, true, simInput.Precision, false, false);
+					if (showLocalFeedback) {
+						Client.Feedback(grabResult, simInput.PlayerID);
+						TutorialHook_MiningCuprite(grabResult);
+						TutorialHook_MiningHematite(grabResult);
+					}
+				}
+				if (Game.IsLocalHost) {
+					SendRemoteClientUpdate(playerSnapshot, simInput);
+				}
+				break;
+			}
+			case SimCommand.Build: {
+				if (IsPlayerMissing()) {
+					break;
+				}
+				// The hammer builds what the slot's material builds into, turned right once per
+				// rotation, as the hammer's label shows it.
+				short? buildsInto = Utils.ToMaterial(simInput.MaterialTypeId)?.BuildsInto;
+				BaseMaterial buildMaterial = buildsInto != null ? Utils.ToMaterial(buildsInto.Value) : null;
+				if (buildMaterial == null) {
+					if (Game.VERBOSE) {
+						GD.Print("Material cannot be built: " + simInput.MaterialTypeId);
+					}
+					break;
+				}
+				short buildMaterialTypeId = buildsInto.Value;
+				for (int i = simInput.Rotations; i > 0 && buildMaterial.RotatesRightInto != null; i--) {
+					BaseMaterial rotatedMaterial = Utils.ToMaterial(buildMaterial.RotatesRightInto.Value);
+					if (rotatedMaterial == null) {
+						break;
+					}
+					buildMaterialTypeId = buildMaterial.RotatesRightInto.Value;
+					buildMaterial = rotatedMaterial;
+				}
+				
+				var start = new Vector2I(simInput.X, simInput.Y);
+				var end = new Vector2I(simInput.Target_X, simInput.Target_Y);
+				bool anyPixelBuilt = false;
+				foreach (var pos in GetStrokePositions(start, end, simInput.Custom1, simInput.Custom2, simInput.Custom3)) {
+					// The morph hammer (Custom4) turns existing pixels into the built material.
+					if (simInput.Custom4) {
+						anyPixelBuilt |= PlayerReplaceSingleCell(field, playerSnapshot, simInput.InventorySlotId, pos.X, pos.Y, simInput.MaterialTypeId, buildMaterialTypeId) == PlayerReplaceResultType.Success;
+					} else {
+						anyPixelBuilt |= PlayerBuildSinglePixel(field, playerSnapshot, simInput.InventorySlotId, pos.X, pos.Y, simInput.MaterialTypeId, buildMaterialTypeId) == BuildResultType.Success;
+					}
+				}
+				RecalculateWeight(playerSnapshot);
+				if (Game.IsLocalHost) {
+					SendRemoteClientUpdate(playerSnapshot, simInput);
+				}
+				if (showLocalFeedback && anyPixelBuilt) {
+					if (start == end) {
+						TutorialHook_FreeDrawWithHammer();
+					} else {
+						TutorialHook_LineDrawWithHammer();
+					}
+				}
+				break;
+			}
+			case SimCommand.Crowbar: {
+				if (IsPlayerMissing()) {
+					break;
+				}
+				// The crowbar breaks built pixels back into what they mine into and picks that up.
+				var start = new Vector2I(simInput.X, simInput.Y);
+				var end = new Vector2I(simInput.Target_X, simInput.Target_Y);
+				foreach (var pos in GetStrokePositions(start, end, simInput.Custom1, simInput.Custom2, simInput.Custom3)) {
+					BaseMaterial material = Utils.ToMaterial(field.Get(pos));
+					if (material == null || !material.CanBeCrowbarred()) {
+						continue;
+					}
+					Mine(field, pos.X, pos.Y, int.MaxValue, false, EMPTY);
+					PlayerGrabSingleCell(field, playerSnapshot, -1, pos.X, pos.Y, false, EMPTY, false, false);
+				}
+				RecalculateWeight(playerSnapshot);
+				if (Game.IsLocalHost) {
+					SendRemoteClientUpdate(playerSnapshot, simInput);
+				}
+				break;
+			}
+			case SimCommand.Interact: {
+				if (IsPlayerMissing()) {
+					break;
+				}
+				var pos = new Vector2I(simInput.X, simInput.Y);
+				Utils.ToMaterial(field.Get(pos))?.OnInteract(pos, field, state.Tick);
+				if (Game.IsLocalHost) {
+					SendRemoteClientUpdate(playerSnapshot, simInput);
+				}
+				break;
+			}
+			case SimCommand.Firestarter: {
+				if (IsPlayerMissing()) {
+					break;
+				}
+				// Everything that can burn within BulkSize of the target is lit.
+				RowSpan[] rowsArray = CircularMasks.GetMask(simInput.BulkSize);
+				for (int i = 0; i < rowsArray.Length; i++) {
+					int worldY = simInput.Y + i - simInput.BulkSize;
+					RowSpan span = rowsArray[i];
+					for (int dx = span.StartX; dx <= span.EndX; dx++) {
+						int worldX = simInput.X + dx;
+						if (OutOfBounds(worldX, worldY)) {
+							continue;
+						}
+						short materialTypeId = field.Get(worldX, worldY);
+						BaseMaterial material = Utils.ToMaterial(materialTypeId);
+						if (material != null && material.TryIgnite(field.Index(worldX, worldY), worldX, worldY, field, state.Tick) && showLocalFeedback) {
+							TutorialHook_BurnWood(materialTypeId);
+						}
+					}
+				}
+				if (Game.IsLocalHost) {
+					SendRemoteClientUpdate(playerSnapshot, simInput);
+				}
+				break;
+			}
+			case SimCommand.Explode:
+				HACK_ApplyExplosion(state, simInput, isResimulating);
+				break;
+			case SimCommand.Add:
+				TryAdd(state, simInput, isResimulating);
+				break;
+			case SimCommand.Spend:
+				TrySpend(state, simInput, isResimulating);
+				break;
+			case SimCommand.Laser:
+				// BulkSize is the beam's strength, Rotations its width.
+				AddLaserEvent(new LaserEvent {
+					StartX = simInput.X,
+					StartY = simInput.Y,
+					EndX = simInput.Target_X,
+					EndY = simInput.Target_Y,
+					Power = simInput.BulkSize,
+					Width = simInput.Rotations,
+					PlayerId = simInput.PlayerID
+				});
+				break;
+			case SimCommand.FreezeRay:
+				// The freeze ray is one line wide.
+				AddFreezeRayEvent(new FreezeRayEvent {
+					StartX = simInput.X,
+					StartY = simInput.Y,
+					EndX = simInput.Target_X,
+					EndY = simInput.Target_Y,
+					Power = simInput.BulkSize,
+					Width = 1,
+					PlayerId = simInput.PlayerID
+				});
+				break;
+			case SimCommand.ParticleAccelerator:
+				// Rotations carries the beam type; the beam is a fixed four lines wide.
+				AddAcceleratorEvent(new ParticleAcceleratorEvent {
+					StartX = simInput.X,
+					StartY = simInput.Y,
+					EndX = simInput.Target_X,
+					EndY = simInput.Target_Y,
+					Width = 4,
+					PlayerId = simInput.PlayerID,
+					BeamType = (ParticleAcceleratorBeamType)simInput.Rotations
+				});
+				break;
+			case SimCommand.Electrolyzer:
+				AddElectrolysisEvent(new ElectrolysisEvent {
+					StartX = simInput.X,
+					StartY = simInput.Y,
+					EndX = simInput.Target_X,
+					EndY = simInput.Target_Y,
+					PlayerId = simInput.PlayerID
+				});
+				break;
+			case SimCommand.EditorPaintbrush:
+			case SimCommand.EditorLineTool:
+			case SimCommand.EditorRectangleTool:
+			case SimCommand.EditorCircleTool:
+			case SimCommand.EditorFillTool: {
+				if (IsPlayerMissing()) {
+					break;
+				}
+				// InventorySlotId carries the brush type and BulkSize its size; Specific is
+				// overwrite and Precision is fill.
+				var brushSettings = new EditorBrushSettings((EditorToolBrushType)simInput.InventorySlotId, simInput.BulkSize);
+				switch (simInput.Command) {
+				case SimCommand.EditorPaintbrush:
+					PlayerEditorPaintbrush(field, playerSnapshot, simInput.X, simInput.Y, brushSettings, simInput.MaterialTypeId, simInput.Specific);
+					break;
+				case SimCommand.EditorLineTool:
+					PlayerEditorLineTool(field, playerSnapshot, simInput.X, simInput.Y, simInput.Target_X, simInput.Target_Y, brushSettings, simInput.MaterialTypeId, simInput.Specific);
+					break;
+				case SimCommand.EditorRectangleTool:
+					PlayerEditorRectangleTool(field, playerSnapshot, simInput.X, simInput.Y, simInput.Target_X, simInput.Target_Y, brushSettings, simInput.MaterialTypeId, simInput.Specific, simInput.Precision);
+					break;
+				case SimCommand.EditorCircleTool:
+					PlayerEditorCircleTool(field, playerSnapshot, simInput.X, simInput.Y, simInput.Target_X, simInput.Target_Y, brushSettings, simInput.MaterialTypeId, simInput.Specific, simInput.Precision);
+					break;
+				case SimCommand.EditorFillTool:
+					PlayerEditorFillTool(field, playerSnapshot, simInput.X, simInput.Y, simInput.MaterialTypeId);
+					break;
+				}
+				if (Game.IsLocalHost) {
+					SendRemoteClientUpdate(playerSnapshot, simInput);
+				}
+				break;
+			}
+			case SimCommand.Craft: {
+				if (IsPlayerMissing()) {
+					break;
+				}
+				// BulkSize is the stack size to craft.
+				CraftResultType result = CraftMaterial(playerSnapshot, simInput);
+				if (result == CraftResultType.Success) {
+					OnInventoryChangedByInput();
+				} else if (Game.VERBOSE) {
+					GD.Print("Simulation: ApplySimInput - craft failed: " + result);
+				}
+				break;
+			}
+			case SimCommand.Recipe:
+				if (IsPlayerMissing()) {
+					break;
+				}
+				CraftRecipeByName(playerSnapshot, simInput.Name);
+				OnInventoryChangedByInput();
+				break;
+			case SimCommand.ConsoleCommand_GiveMaterial:
+				if (IsPlayerMissing()) {
+					break;
+				}
+				GiveMaterialToPlayer(playerSnapshot, simInput, simInput.InventorySlotId);
+				OnInventoryChangedByInput();
+				break;
+			case SimCommand.ConsoleCommand_GiveTool:
+				if (IsPlayerMissing()) {
+					break;
+				}
+				// MaterialTypeId carries the equipment type id here.
+				if (!playerSnapshot.GiveEquipment(simInput.MaterialTypeId)) {
+					GD.PrintErr("Simulation: ApplySimInput - could not give equipment " + simInput.MaterialTypeId + " to player " + playerSnapshot.PlayerName);
+				}
+				OnInventoryChangedByInput();
+				break;
+			case SimCommand.Upgrade: {
+				if (IsPlayerMissing()) {
+					break;
+				}
+				Upgrade upgrade = Upgrades.GetUpgrade(simInput.Name);
+				if (upgrade == null || !Game.SaveData_World.GetPlayer(playerSnapshot.PlayerName, out SaveData_Player saveData)) {
+					GD.PrintErr("Simulation: ApplySimInput - no upgrade " + simInput.Name + " or no save data for player " + playerSnapshot.PlayerName);
+					break;
+				}
+				// The level being bought is the next one; its costs sit at the current level's index.
+				int level = saveData.GetUpgradeLevel(simInput.Name);
+				bool upgradeApplied = !upgrade.IsMaxLevel(level)
+					&& CanBuyUpgradeLevel(playerSnapshot, upgrade.UpgradeCosts[level]) == CanBuyTestResult.CanBuy
+					&& TryBuyUpgradeLevel(state, playerSnapshot, upgrade.UpgradeCosts[level], isResimulating);
+				if (!isResimulating) {
+					ServerMsg_Upgrade.SendMessage(upgradeApplied, simInput.Name, upgradeApplied ? level + 1 : level, state.Tick, Players.GetConnectionIdFromPlayerId(simInput.PlayerID));
+				}
+				if (upgradeApplied) {
+					OnInventoryChangedByInput();
+				}
+				break;
+			}
+			case SimCommand.NpcDeal: {
+				if (IsPlayerMissing()) {
+					break;
+				}
+				NPCType npcType = Data.GetNPCTypeFromName(simInput.Name);
+				if (npcType == null) {
+					GD.PrintErr("Simulation: ApplySimInput - no NPC type " + simInput.Name);
+					break;
+				}
+				if (simInput.Specific) {
+					// The super deal: all of its material costs for one tool.
+					NPCSuperDealSettings superDeal = npcType.SuperDeal;
+					if (!playerSnapshot.HasSpaceForEquipment() || !playerSnapshot.TrySpendMaterialCosts(superDeal.InputMaterialCosts)) {
+						break;
+					}
+					playerSnapshot.GiveEquipment(Data.ToolTypes.GetIDFromName(superDeal.OutputToolTypeName));
+					// The super deal sits outside the deal slots, so no slot is rerolled.
+					Game.SaveData_World.OnBoughtItem(simInput.Name, -1);
+				} else {
+					// X is the deal slot (category), Y the deal in it.
+					NPCDealSettings deal = npcType.GetNPCDealSettings(simInput.X, simInput.Y);
+					if (deal == null) {
+						break;
+					}
+					if (deal.OutputType == NPCDealOutputType.Tool && !playerSnapshot.HasSpaceForEquipment()) {
+						break;
+					}
+					if (deal.InputType == NPCDealInputType.Material) {
+						if (playerSnapshot.GetAmountOfMaterial(deal.InputMaterialCost.MaterialTypeId) < deal.InputMaterialCost.Amount) {
+							break;
+						}
+						playerSnapshot.Remove(deal.InputMaterialCost.MaterialTypeId, deal.InputMaterialCost.Amount);
+					} else if (!playerSnapshot.RemoveEquipmentType(Data.ToolTypes.GetIDFromName(deal.InputToolTypeName))) {
+						break;
+					}
+					if (deal.OutputType == NPCDealOutputType.Material) {
+						playerSnapshot.AddMaterialPrioritizingExistingStacks(deal.OutputMaterialCost.MaterialTypeId, deal.OutputMaterialCost.Amount);
+					} else {
+						playerSnapshot.GiveEquipment(Data.ToolTypes.GetIDFromName(deal.OutputToolTypeName));
+					}
+					Game.SaveData_World.OnBoughtItem(simInput.Name, simInput.X);
+				}
+				OnInventoryChangedByInput();
+				if (Game.IsLocalHost && !isResimulating) {
+					ServerMsg_NPCTransaction.SendMessageToAll(simInput.PlayerID, NpcEmote.Smile, NPCTransactionType.Buy);
+				}
+				break;
+			}
+			case SimCommand.RepairNPCShip: {
+				if (IsPlayerMissing()) {
+					break;
+				}
+				NPCType npcType = Data.GetNPCTypeFromName(simInput.Name);
+				SaveData_NPCState npcState = Game.SaveData_World.GetNPCState(simInput.Name);
+				if (npcType == null || npcState == null || npcState.IsShipRepaired) {
+					break;
+				}
+				Dictionary<short, int> repairCost = Data.NPCSpaceshipTypes.Get(npcType.NPCSpaceshipTypeName).RepairCost;
+				if (repairCost.Any(cost => playerSnapshot.GetAmountOfMaterial(cost.Key) < cost.Value)) {
+					break;
+				}
+				foreach (var cost in repairCost) {
+					playerSnapshot.Remove(cost.Key, cost.Value);
+				}
+				Game.SaveData_World.RepairSpaceshipForNPC(simInput.Name);
+				OnInventoryChangedByInput();
+				if (Game.IsLocalHost && !isResimulating) {
+					ServerMsg_NPCTransaction.SendMessageToAll(simInput.PlayerID, NpcEmote.Smile, NPCTransactionType.RepairShip);
+				}
+				break;
+			}
+			case SimCommand.WearHat:
+				// Every peer puts the hat on the player's avatar.
+				if (Game.IsLocalHost && !isResimulating) {
+					ServerMsg_ChangeHat.SendMessageToAll(simInput.PlayerID, simInput.Name);
+				}
+				break;
+			default:
+				GD.PrintErr("Simulation: ApplySimInput - unhandled command " + simInput.Command);
+				break;
+			}
+		}
+
+		/// <summary>
+		/// The tiles a hammer or crowbar stroke covers from start to end: a line, or with rectangle
+		/// the rectangle's outline, all of it when filled. Dotted keeps every other tile.
+		/// </summary>
+		private static List<Vector2I> GetStrokePositions(Vector2I start, Vector2I end, bool dotted, bool rectangle, bool filled) {
+			List<Vector2I> positions;
+			if (rectangle) {
+				positions = Utils.GetRectPos(start, end);
+				if (!filled) {
+					int minX = Math.Min(start.X, end.X);
+					int maxX = Math.Max(start.X, end.X);
+					int minY = Math.Min(start.Y, end.Y);
+					int maxY = Math.Max(start.Y, end.Y);
+					positions = positions.Where(pos => pos.X == minX || pos.X == maxX || pos.Y == minY || pos.Y == maxY).ToList();
+				}
+			} else {
+				positions = Utils.GetLinePos(start, end);
+			}
+			if (dotted) {
+				positions = positions.Where((pos, i) => i % 2 == 0).ToList();
+			}
+			return positions;
+		}
+
 		#endregion
 		
 		#region Simulation

@@ -164,14 +164,14 @@ namespace Atomcraft
         }
 
         /// <summary>
-        /// Each name must match a child node path. A page whose Init returns null is logged and
-        /// skipped, and the rest are still added.
+        /// Each name must match a child node path. A page that is missing, or whose Init returns
+        /// null, is logged and skipped, and the rest are still added.
         /// </summary>
         private void AddUIPages(string[] nodeNames)
         {
             foreach (var uiPageNode in nodeNames)
             {
-                var uiPage = GetNode<UIPage>(uiPageNode).Init();
+                var uiPage = GetNode<UIPage>(uiPageNode)?.Init();
                 if (uiPage != null)
                 {
                     // Dictionary.Add throws on a duplicate key, so two nodes reporting the same ID

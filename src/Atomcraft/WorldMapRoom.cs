@@ -69,6 +69,54 @@ public partial class WorldMapRoom : TextureRect {
 		return this;
 	}
 
+	/// <summary>
+	/// Redraws the room from the world: each of the 24x24 map pixels covers 8x8 tiles and takes the colour
+	/// of the material found most often there; a block with no material shows space above the atmosphere
+	/// and sky below it. Also recounts the room's materials for the tooltip.
+	/// </summary>
+	public void UpdatePixels() {
+		// A room spans 192 tiles on each axis, so room (1, 2) starts at tile (192, 384).
+		Vector2I globalTopLeft = RoomCoords * new Vector2I(192, 192);
+		SimField field = Simulation.CurrentState.Field;
+
+		MaterialTypeIdToCountDict.Clear();
+		for (int pixelY = 0; pixelY < ROOM_PIXEL_SIZE; pixelY++) {
+			for (int pixelX = 0; pixelX < ROOM_PIXEL_SIZE; pixelX++) {
+				int blockX = globalTopLeft.X + pixelX * MAP_PIXEL_SCALE;
+				int blockY = globalTopLeft.Y + pixelY * MAP_PIXEL_SCALE;
+
+				TempMaterialTypeIdToCountDict.Clear();
+				for (int x = blockX; x < blockX + MAP_PIXEL_SCALE; x++) {
+					for (int y = blockY; y < blockY + MAP_PIXEL_SCALE; y++) {
+						short materialTypeId = field.Get(x, y);
+						if (materialTypeId == Simulation.EMPTY || materialTypeId == Simulation.OOB) continue;
+						TempMaterialTypeIdToCountDict[materialTypeId] = TempMaterialTypeIdToCountDict.GetValueOrDefault(materialTypeId) + 1;
+						MaterialTypeIdToCountDict[materialTypeId] = MaterialTypeIdToCountDict.GetValueOrDefault(materialTypeId) + 1;
+					}
+				}
+
+				short mostCommonMaterialTypeId = Simulation.EMPTY;
+				int mostCommonCount = 0;
+				foreach (KeyValuePair<short, int> entry in TempMaterialTypeIdToCountDict) {
+					if (entry.Value > mostCommonCount) {
+						mostCommonMaterialTypeId = entry.Key;
+						mostCommonCount = entry.Value;
+					}
+				}
+
+				if (!MaterialColorIndex.TryGetColor(mostCommonMaterialTypeId, blockX, blockY, 0, out Color color)) {
+					color = Utils.TileposToGlobal(blockX, blockY).Y < ProcGen.TOP_OF_ATMOSPHERE_IN_GLOBALPOSITION ? SpaceBGColor : SkyBGColor;
+				}
+				PixelsArray[pixelX, pixelY] = color;
+				PixelsImage.SetPixel(pixelX, pixelY, color);
+			}
+		}
+		((ImageTexture)Texture).Update(PixelsImage);
+
+		HasNotBeenRenderedThisSession = false;
+		HasBeenVisitedByPlayer = false;
+	}
+
 	private bool RoomContainsSimLoader() {
 		// A room spans 192 tiles on each axis, so room (1, 2) starts at tile (192, 384).
 		Vector2I globalTopLeft = RoomCoords * new Vector2I(192, 192);

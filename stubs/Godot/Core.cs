@@ -651,7 +651,8 @@ namespace Godot
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public sealed class ExportCategoryAttribute : Attribute { public ExportCategoryAttribute(string name) { } }
 
-    [AttributeUsage(AttributeTargets.Class)]
+    // Some game files carry the attribute that the generator adds too, so it may stand twice.
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class ScriptPathAttribute : Attribute
     {
         public ScriptPathAttribute(string path) { Path = path; }
@@ -739,6 +740,8 @@ namespace Godot.NativeInterop
         public static godot_variant CreateFrom<T>(in T from) => new(from);
         public static T[] ConvertToSystemArrayOfGodotObject<T>(in godot_variant variant) where T : GodotObject => ConvertTo<T[]>(variant);
         public static godot_variant CreateFromSystemArrayOfGodotObject<T>(T[] from) where T : GodotObject => new(from);
+        public static Collections.Dictionary<TKey, TValue> ConvertToDictionary<TKey, TValue>(in godot_variant variant) => ConvertTo<Collections.Dictionary<TKey, TValue>>(variant);
+        public static godot_variant CreateFromDictionary<TKey, TValue>(Collections.Dictionary<TKey, TValue> from) => new(from);
     }
 }
 

@@ -424,6 +424,18 @@ namespace Godot
 
         private static readonly System.Collections.Generic.Dictionary<string, ActionEntry> Map = new();
 
+        /// <summary>The input map starts as the project settings' [input] section gives it.</summary>
+        static InputMap()
+        {
+            foreach (var (name, setting) in ProjectSettings.WithPrefix("input/"))
+            {
+                var action = name.Substring("input/".Length);
+                var dict = setting.AsGodotDictionary();
+                AddAction(action, dict["deadzone"].AsSingle());
+                foreach (var ev in dict["events"].AsGodotArray<InputEvent>()) ActionAddEvent(action, ev);
+            }
+        }
+
         private static ActionEntry Entry(string action)
         {
             if (!Map.TryGetValue(action, out var e)) Map[action] = e = new ActionEntry();

@@ -239,7 +239,11 @@ namespace Godot
         {
             var type = SceneClass(typeof(T)) ?? typeof(T);
             var obj = (T)Activator.CreateInstance(type);
-            if (obj is Node node && SceneName.Length > 0) node.Name = SceneName;
+            if (obj is Node node)
+            {
+                node.IsSceneInstance = true;
+                if (SceneName.Length > 0) node.Name = SceneName;
+            }
             return obj;
         }
 

@@ -91,6 +91,9 @@ namespace Godot
 
         public Material Material { get; set; }
 
+        /// <summary>A node of the missing scene has the (inert) shader material its scene gave it.</summary>
+        internal override void ApplySceneDefaults() => Material = new ShaderMaterial();
+
         // ---- drawing (inert) -------------------------------------------------------------------
 
         public virtual void _Draw() { }

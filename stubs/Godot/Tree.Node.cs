@@ -4,6 +4,7 @@
 // process modes and pause, QueueFree/Free, CreateTween.
 // Written from the game's calls and the documented behaviour; no engine code runs here.
 using System;
+using System.Linq;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
@@ -285,27 +286,55 @@ namespace Godot
                 if (child == null)
                 {
                     if (!create) return null;
-                    var make = last && type != null ? type : typeof(Node);
+                    var make = last && type != null ? ConcreteType(type, name) : typeof(Node);
                     child = Instantiate(make);
                     if (child == null) return null;
                     child._name = ValidName(name);
                     child._autoCreated = true;
                     child._implicitPlaceholder = !(last && type != null);
                     current.AddChild(child);
+                    child.ApplySceneDefaults();
                     created = true;
                 }
                 else if (last && type != null && !type.IsInstanceOfType(child) && child._autoCreated
                          && (child._implicitPlaceholder || child.GetType().IsAssignableFrom(type)))
                 {
-                    var replacement = Instantiate(type);
+                    var replacement = Instantiate(ConcreteType(type, name));
                     if (replacement == null) return null;
                     child.ReplaceWith(replacement);
                     child = replacement;
+                    child.ApplySceneDefaults();
                     created = true;
                 }
                 current = child;
             }
             return current;
+        }
+
+        /// <summary>
+        /// Sets what the missing scene would have given a node that it holds, such as its art (which
+        /// is missing too, so a blank placeholder).
+        /// </summary>
+        internal virtual void ApplySceneDefaults() { }
+
+        /// <summary>True for the root of an instance of a PackedScene (a prefab).</summary>
+        internal bool IsSceneInstance { get; set; }
+
+        /// <summary>True when the node belongs to an instance of a PackedScene.</summary>
+        internal bool InSceneInstance => IsSceneInstance || (_parent?.InSceneInstance ?? false);
+
+        /// <summary>
+        /// For an abstract type, the scene's node is an instance of a subclass: the one named like
+        /// the node, as a script's class is named like its node (a "Gameplay" node that is a UIPage),
+        /// else the only one whose name starts with the node's (a "Paused" node that is a PausedBanner).
+        /// </summary>
+        private static System.Type ConcreteType(System.Type type, string nodeName)
+        {
+            if (!type.IsAbstract) return type;
+            var subclasses = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
+                .SelectMany(a => a.GetTypes()).Where(t => !t.IsAbstract && type.IsAssignableFrom(t)).ToList();
+            var prefixed = subclasses.Where(t => t.Name.StartsWith(nodeName, StringComparison.OrdinalIgnoreCase)).ToList();
+            return subclasses.FirstOrDefault(t => string.Equals(t.Name, nodeName, StringComparison.OrdinalIgnoreCase)) ?? (prefixed.Count == 1 ? prefixed[0] : type);
         }
 
         private static Node Typed(Node n, System.Type type) => type == null || type.IsInstanceOfType(n) ? n : null;

@@ -21,6 +21,12 @@ namespace Godot
 
         public SpriteFrames SpriteFrames { get; set; }
 
+        internal override void ApplySceneDefaults()
+        {
+            base.ApplySceneDefaults();
+            SpriteFrames = SpriteFrames.Placeholder();
+        }
+
         /// <summary>Changing the animation goes back to its first frame.</summary>
         public StringName Animation
         {
@@ -73,6 +79,13 @@ namespace Godot
         public new partial class SignalName : Node2D.SignalName { }
 
         public Texture2D Texture { get; set; }
+
+        internal override void ApplySceneDefaults()
+        {
+            base.ApplySceneDefaults();
+            // A prefab's sprite shows its (missing, so placeholder) art, whose size projectiles use.
+            if (InSceneInstance) Texture = new Texture2D();
+        }
 
         public bool Centered { get; set; } = true;
 

@@ -1,0 +1,42 @@
+using System.Diagnostics;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests;
+
+/// <summary>The start: the host program runs the game's main scene and acts as the player.</summary>
+public class StartTests
+{
+    [Fact]
+    public void FirstStartAsksForTheLanguageAndTheNextShowsTheSafetyNotice()
+    {
+        var userDir = Directory.CreateTempSubdirectory("user").FullName;
+
+        var first = Start(userDir, "screen CanvasLayer/UI", "press CanvasLayer/UI/LocalizationIntro/ButtonOk", "screen CanvasLayer/UI", "quit");
+        Assert.Contains("Game: _Ready - HelpPages initialized", first);
+        Assert.Contains("LocalizationIntro/LabelTitle: MENU_LOCALIZATION_TITLE", first);
+        Assert.Contains("SafetyNotice/LabelTitle: MENU_SAFETY_NOTICE_TITLE", first);
+        Assert.Contains("\"LocaleHasBeenSet\":true", File.ReadAllText(Path.Combine(userDir, "DeviceSettings.json")));
+
+        var second = Start(userDir, "screen CanvasLayer/UI");
+        Assert.Contains("SafetyNotice/LabelTitle", second);
+        Assert.DoesNotContain("LocalizationIntro/LabelTitle", second);
+    }
+
+    /// <summary>Runs the start program in a process of its own, as a player would, and returns what it printed.</summary>
+    private static string Start(string userDir, params string[] commands)
+    {
+        var host = typeof(global::Host.Program).Assembly.Location;
+        var info = new ProcessStartInfo("dotnet", $"\"{host}\"") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+        info.Environment["GODOT_USER_DIR"] = userDir;
+        info.Environment["STEAM_STANDIN_DIR"] = Path.Combine(userDir, "steam");
+        using var process = Process.Start(info)!;
+        var stderr = process.StandardError.ReadToEndAsync();
+        process.StandardInput.Write(string.Join("\n", commands));
+        process.StandardInput.Close();
+        var output = process.StandardOutput.ReadToEnd();
+        process.WaitForExit();
+        return output + stderr.Result;
+    }
+}
