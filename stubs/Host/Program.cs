@@ -20,11 +20,8 @@ public static class Program
     /// </summary>
     public static int Run(TextReader input, TextWriter output)
     {
-        var tree = new SceneTree();
-        var game = new Atomcraft.Game { Name = "Game" };
-        tree.Root.AddChild(game);
-
-        var host = new Commands(tree, output);
+        var tree = StartGame();
+        var host = new Driver(tree, output);
         string line;
         while (!host.Quitting && (line = input.ReadLine()) != null)
         {
@@ -40,105 +37,116 @@ public static class Program
         return tree.ExitCode;
     }
 
-    private sealed class Commands(SceneTree tree, TextWriter output)
+    /// <summary>Makes the scene tree and adds the main scene's root to it (its _Ready runs then).</summary>
+    public static SceneTree StartGame()
     {
-        public bool Quitting { get; private set; }
+        var tree = new SceneTree();
+        tree.Root.AddChild(new Atomcraft.Game { Name = "Game" });
+        return tree;
+    }
+}
 
-        public void Execute(string line)
+/// <summary>Carries out the player's commands on the running tree, printing what they show.</summary>
+public sealed class Driver(SceneTree tree, TextWriter output)
+{
+    public bool Quitting { get; private set; }
+
+    public void Execute(string line)
+    {
+        var parts = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        string arg = parts.Length > 1 ? parts[1].Trim() : "";
+        switch (parts[0])
         {
-            var parts = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
-            string arg = parts.Length > 1 ? parts[1].Trim() : "";
-            switch (parts[0])
+            case "wait": Frames(arg == "" ? 1 : int.Parse(arg)); break;
+            case "press": Press(Find(arg)); Frames(1); break;
+            case "tap": Input.ActionPress(arg); Frames(1); Input.ActionRelease(arg); Frames(1); break;
+            case "hold": Input.ActionPress(arg); break;
+            case "release": Input.ActionRelease(arg); break;
+            case "mouse":
+                var xy = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                Input.WarpMouse(new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)));
+                break;
+            case "type":
+                var pathText = arg.Split(' ', 2);
+                Type(Find(pathText[0]), pathText.Length > 1 ? pathText[1] : "");
+                Frames(1);
+                break;
+            case "screen": Screen(arg == "" ? tree.Root : Find(arg)); break;
+            case "quit": tree.CloseRequest(); Quitting = true; break;
+            default: output.WriteLine("host: unknown command (wait N, press PATH, tap|hold|release ACTION, mouse X Y, type PATH TEXT, screen [PATH], quit)"); break;
+        }
+    }
+
+    private void Frames(int count)
+    {
+        for (int i = 0; i < count && !Quitting; i++)
+            if (!tree.ProcessFrame(Program.FrameTime)) Quitting = true;
+    }
+
+    /// <summary>Finds an existing node by path (absolute, or relative to /root/Game), creating none.</summary>
+    private Node Find(string path)
+    {
+        Node node = tree.Root;
+        if (!path.StartsWith("/root")) path = "/root/Game/" + path;
+        foreach (var name in path.Split('/', StringSplitOptions.RemoveEmptyEntries).Skip(1))
+        {
+            node = node.GetChildren().FirstOrDefault(c => c.Name == name)
+                ?? throw new ArgumentException($"no node at {path} (stops at {node.GetPath()})");
+        }
+        return node;
+    }
+
+    /// <summary>A left click on the control: press and release, as the mouse would give them.</summary>
+    private static void Press(Node node)
+    {
+        if (node is not Control control) throw new ArgumentException($"{node.GetPath()} is not a control");
+        if (!control.IsVisibleInTree()) throw new ArgumentException($"{node.GetPath()} is not visible");
+        foreach (bool pressed in new[] { true, false })
+        {
+            var click = new InputEventMouseButton { ButtonIndex = MouseButton.Left, Pressed = pressed, Position = control.GetGlobalRect().GetCenter() };
+            click.GlobalPosition = click.Position;
+            control.EmitSignal(Control.SignalName.GuiInput, click);
+            control._GuiInput(click);
+        }
+    }
+
+    /// <summary>Clears the line edit, types the text into it key by key, then presses Enter.</summary>
+    private void Type(Node node, string text)
+    {
+        if (node is not Control control) throw new ArgumentException($"{node.GetPath()} is not a control");
+        control.GrabFocus();
+        if (control is LineEdit lineEdit) lineEdit.Clear();
+        if (control is TextEdit textEdit) textEdit.Text = "";
+        foreach (char c in text)
+            tree.Root.PushInput(new InputEventKey { Pressed = true, Unicode = c });
+        tree.Root.PushInput(new InputEventKey { Pressed = true, Keycode = Key.Enter });
+    }
+
+    /// <summary>Prints the visible nodes under the node that show a text or a value.</summary>
+    private void Screen(Node root)
+    {
+        var sb = new StringBuilder();
+        void Walk(Node node)
+        {
+            if (node is CanvasItem item && !item.IsVisibleInTree()) return;
+            string shown = node switch
             {
-                case "wait": Frames(arg == "" ? 1 : int.Parse(arg)); break;
-                case "press": Press(Find(arg)); Frames(1); break;
-                case "tap": Input.ActionPress(arg); Frames(1); Input.ActionRelease(arg); Frames(1); break;
-                case "hold": Input.ActionPress(arg); break;
-                case "release": Input.ActionRelease(arg); break;
-                case "mouse":
-                    var xy = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                    Input.WarpMouse(new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)));
-                    break;
-                case "type":
-                    var pathText = arg.Split(' ', 2);
-                    Type(Find(pathText[0]), pathText.Length > 1 ? pathText[1] : "");
-                    Frames(1);
-                    break;
-                case "screen": Screen(arg == "" ? tree.Root : Find(arg)); break;
-                case "quit": tree.CloseRequest(); Quitting = true; break;
-                default: output.WriteLine("host: unknown command (wait N, press PATH, tap|hold|release ACTION, mouse X Y, type PATH TEXT, screen [PATH], quit)"); break;
-            }
+                LineEdit e => $"[{e.Text}]",
+                TextEdit e => $"[{e.Text}]",
+                RichTextLabel r => r.GetParsedText(),
+                Label l => l.Text,
+                OptionButton o => $"{o.Text} ({o.Selected})",
+                BaseButton b when b.ToggleMode => $"{(b as Button)?.Text} [{(b.ButtonPressed ? "x" : " ")}]",
+                Button b => $"{b.Text} (button)",
+                BaseButton => "(button)",
+                Godot.Range r => r.Value.ToString(CultureInfo.InvariantCulture),
+                _ => null,
+            };
+            if (!string.IsNullOrEmpty(shown))
+                sb.AppendLine($"{((string)node.GetPath()).Substring(((string)root.GetPath()).Length).TrimStart('/')}: {shown.Replace('\n', ' ')}");
+            foreach (var child in node.GetChildren()) Walk(child);
         }
-
-        private void Frames(int count)
-        {
-            for (int i = 0; i < count && !Quitting; i++)
-                if (!tree.ProcessFrame(FrameTime)) Quitting = true;
-        }
-
-        /// <summary>Finds an existing node by path (absolute, or relative to /root/Game), creating none.</summary>
-        private Node Find(string path)
-        {
-            Node node = tree.Root;
-            if (!path.StartsWith("/root")) path = "/root/Game/" + path;
-            foreach (var name in path.Split('/', StringSplitOptions.RemoveEmptyEntries).Skip(1))
-            {
-                node = node.GetChildren().FirstOrDefault(c => c.Name == name)
-                    ?? throw new ArgumentException($"no node at {path} (stops at {node.GetPath()})");
-            }
-            return node;
-        }
-
-        /// <summary>A left click on the control: press and release, as the mouse would give them.</summary>
-        private static void Press(Node node)
-        {
-            if (node is not Control control) throw new ArgumentException($"{node.GetPath()} is not a control");
-            if (!control.IsVisibleInTree()) throw new ArgumentException($"{node.GetPath()} is not visible");
-            foreach (bool pressed in new[] { true, false })
-            {
-                var click = new InputEventMouseButton { ButtonIndex = MouseButton.Left, Pressed = pressed, Position = control.GetGlobalRect().GetCenter() };
-                click.GlobalPosition = click.Position;
-                control.EmitSignal(Control.SignalName.GuiInput, click);
-                control._GuiInput(click);
-            }
-        }
-
-        /// <summary>Types the text key by key into the focused line edit, then presses Enter.</summary>
-        private void Type(Node node, string text)
-        {
-            if (node is not Control control) throw new ArgumentException($"{node.GetPath()} is not a control");
-            control.GrabFocus();
-            foreach (char c in text)
-                tree.Root.PushInput(new InputEventKey { Pressed = true, Unicode = c });
-            tree.Root.PushInput(new InputEventKey { Pressed = true, Keycode = Key.Enter });
-        }
-
-        /// <summary>Prints the visible nodes under the node that show a text or a value.</summary>
-        private void Screen(Node root)
-        {
-            var sb = new StringBuilder();
-            void Walk(Node node)
-            {
-                if (node is CanvasItem item && !item.IsVisibleInTree()) return;
-                string shown = node switch
-                {
-                    LineEdit e => $"[{e.Text}]",
-                    TextEdit e => $"[{e.Text}]",
-                    RichTextLabel r => r.GetParsedText(),
-                    Label l => l.Text,
-                    OptionButton o => $"{o.Text} ({o.Selected})",
-                    BaseButton b when b.ToggleMode => $"{(b as Button)?.Text} [{(b.ButtonPressed ? "x" : " ")}]",
-                    Button b => $"{b.Text} (button)",
-                    BaseButton => "(button)",
-                    Godot.Range r => r.Value.ToString(CultureInfo.InvariantCulture),
-                    _ => null,
-                };
-                if (!string.IsNullOrEmpty(shown))
-                    sb.AppendLine($"{((string)node.GetPath()).Substring(((string)root.GetPath()).Length).TrimStart('/')}: {shown.Replace('\n', ' ')}");
-                foreach (var child in node.GetChildren()) Walk(child);
-            }
-            Walk(root);
-            output.Write(sb.ToString());
-        }
+        Walk(root);
+        output.Write(sb.ToString());
     }
 }
