@@ -1,3 +1,4 @@
+using System.Linq;
 using Godot;
 
 namespace Atomcraft;
@@ -28,20 +29,49 @@ public partial class SpaceshipRepairable : Control
         Button.Connect("pressed", new Callable(this, nameof(OnButtonPressed)));
     }
 
+    /// <summary>
+    /// A broken system is repaired when the player holds its costs; a fixed one opens its page.
+    /// </summary>
     public void OnButtonPressed()
     {
+        if (IsFixed)
+        {
+            Game.UI.SetUIPage(Settings.TargetPage);
+        }
+        else if (CanAffordRepair)
+        {
+            PayRepairCost();
+        }
     }
 
-    bool CanAffordRepair => true;
+    bool CanAffordRepair => Settings.RepairCosts.All(cost => Game.LocalPlayerSnapshot.GetAmountOfMaterial(cost.Key) >= cost.Value);
 
+    /// <summary>
+    /// Takes the costs from the local player and marks the system functional in the ship's state,
+    /// which is saved with the world.
+    /// </summary>
     private void PayRepairCost()
     {
-
+        foreach (var cost in Settings.RepairCosts)
+        {
+            Game.LocalPlayerSnapshot.Remove(cost.Key, cost.Value);
+        }
+        switch (Settings.SystemName)
+        {
+            case "Engine": Game.LocalSpaceship.SystemsState.IsEngineFunctional = true; break;
+            case "Navigation": Game.LocalSpaceship.SystemsState.IsNavigationFunctional = true; break;
+            case "MaterialsScience": Spaceship.RepairCraftingSystem(); break;
+        }
     }
 
     public bool IsHovered { get; private set; }
     public bool IsJustHovered { get; private set; }
-    public bool IsFixed => false;
+    public bool IsFixed => Settings.SystemName switch
+    {
+        "Engine" => Game.LocalSpaceship.SystemsState.IsEngineFunctional,
+        "Navigation" => Game.LocalSpaceship.SystemsState.IsNavigationFunctional,
+        _ => Game.LocalSpaceship.SystemsState.IsCraftingFunctional,
+    };
 
     public void Process(float delta)
     {
