@@ -52,6 +52,7 @@ namespace Atomcraft
                 else
                 {
                     localPlayerSnapshot.GiveEquipment(toolTypeId);
+                    Game.LocalQuestStep = QuestStep.GotArtifactDetector;
                     ToolbarHUD.Refresh();
                     Gameplay.RefreshHUDElementVisibility();
                     Audio.Play(AudioCueTypes.CHIME_SUCCESS, true, -1f, false);

@@ -93,6 +93,10 @@ public partial class SpaceshipInterior : UIPage
 	{
 		OnLocalizationChanged();
 
+		// Until the quest has started, the ship's scanner offers the artifact detector.
+		if (Game.LocalQuestStep == QuestStep.None)
+			ArtifactDetectorDialog.ShowDialog();
+
 		// Offline play runs on the local server, so pausing it freezes the game while this page is
 		// open; OnClose must undo it under the same check.
 		if(!Game.IsOnline)
