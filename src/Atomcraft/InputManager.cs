@@ -1703,6 +1703,11 @@ public static class InputManager
             Game.UI.SetUIPage(PageId.SpaceshipInterior);
             return;
         }
+        // An artifact in reach is picked up before talking to an NPC, as the banners rank them.
+        else if (GodotObject.IsInstanceValid(Avatars.LocalAvatar) && interactWithPixel && Avatars.LocalAvatar.IsHoveringArtifact())
+        {
+            ClientMsg_PickupArtifact.SendMessage(Avatars.LocalAvatar.ArtifactCollidedWith.Type.ArtifactTypeId, Game.LocalPlayerId, Game.Tick);
+        }
         else if (GodotObject.IsInstanceValid(Avatars.LocalAvatar) && interactWithPixel && Avatars.LocalAvatar.IsHoveringNPC())
         {
             var npc = Avatars.LocalAvatar.NPCCollidedWith;

@@ -322,7 +322,7 @@ namespace Atomcraft
                 }
             }
 
-            return (saveDataMap, materialTypeIdMap, heatMap, new Dictionary<string, Vector2I?>(), NPCStates);
+            return (saveDataMap, materialTypeIdMap, heatMap, PickArtifactLocations(saveDataMap), NPCStates);
         }
 
         /// <summary>

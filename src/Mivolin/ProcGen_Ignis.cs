@@ -406,8 +406,7 @@ public static class ProcGen_Ignis
             }
         }
 
-        // Returned empty. PickArtifactLocations is not called here.
-        var artifactPlacements = new Dictionary<string, Vector2I?>();
+        var artifactPlacements = PickArtifactLocations(saveDataMap);
 
         return (saveDataMap, materialTypeIdMap, heatMap, artifactPlacements, npcStates);
     }
