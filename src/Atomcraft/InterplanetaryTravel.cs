@@ -96,11 +96,19 @@ namespace Atomcraft
         }
 
         /// <summary>
-        /// Opening always starts the asteroid-field ending sequence.
+        /// A triggered ending flies into the asteroid field; otherwise the ship travels to the
+        /// chosen planet.
         /// </summary>
         public void OnOpen(int upcomingPlanetID)
         {
-            AsteroidField();
+            if (EndingManager.IsEndingActive)
+            {
+                AsteroidField();
+            }
+            else
+            {
+                GoToPlanet(upcomingPlanetID);
+            }
         }
 
         public static void SetFadeInDuration(float duration)
