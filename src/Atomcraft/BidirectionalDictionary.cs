@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -45,6 +46,8 @@ public class BidirectionalDictionary<TFirst, TSecond> : IEnumerable<KeyValuePair
     /// </summary>
     public void Add(TFirst first, TSecond second)
     {
+        // Checked first, so a rejected pair leaves neither side half added.
+        if (SecondToFirst.ContainsKey(second)) throw new ArgumentException($"The second value {second} is already in the map.");
         FirstToSecond.Add(first, second);
         SecondToFirst.Add(second, first);
     }
