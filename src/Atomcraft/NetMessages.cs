@@ -203,7 +203,8 @@ public static class NetUtils
         {
             throw new MessagePackSerializationException("Unexpected message type.");
         }
-        // Deserializes the remainder after the type header as the resolved concrete type.
-        return (NetMsg) MessagePackSerializer.Deserialize(type, reader.Sequence.Slice(reader.Position));
+        // Deserializes the remainder after the type header as the resolved concrete type, with the
+        // contractless resolver that SerializeEvent wrote it with (Godot values carry no attributes).
+        return (NetMsg) MessagePackSerializer.Deserialize(type, reader.Sequence.Slice(reader.Position), MessagePackSerializerOptions.Standard.WithResolver(MessagePack.Resolvers.ContractlessStandardResolver.Instance));
     }
 }
