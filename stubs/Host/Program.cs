@@ -64,7 +64,9 @@ public sealed class Driver(SceneTree tree, TextWriter output)
             case "release": Input.ActionRelease(arg); break;
             case "mouse":
                 var xy = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-                Input.WarpMouse(new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)));
+                var to = new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+                // A mouse move reaches the game as the device's motion event (hover, mouse_entered/exited).
+                Input.ParseInputEvent(new InputEventMouseMotion { Position = to, GlobalPosition = to });
                 break;
             case "type":
                 var pathText = arg.Split(' ', 2);
