@@ -285,13 +285,13 @@ public class SimCommandTests(GameFixture game)
     }
 
     /// <summary>
-    /// A patch of open air beside the local player with the player's things as they were: an empty
-    /// inventory and no tools but the ones it had, the NPC state, charge and hat. Everything is put
-    /// back on dispose.
+    /// A square of open air (half cells each way) centred 60 tiles right of and 50 above the local
+    /// player, who starts with an empty inventory. The square, the player's things and levels, the
+    /// NPC state, the charge and the hat are put back on dispose.
     /// </summary>
-    private sealed class Patch : IDisposable
+    internal sealed class Patch : IDisposable
     {
-        private const int HALF = 12;
+        private readonly int _half;
         private readonly SimField _field = Simulation.CurrentState.Field;
         private readonly short[] _materials;
         private readonly short[] _heat;
@@ -305,16 +305,17 @@ public class SimCommandTests(GameFixture game)
         public string Errors { get; set; } = "";
         public SimPlayerSnapshot Player { get; } = AGame.LocalPlayerSnapshot;
 
-        public Patch()
+        public Patch(int half = 12)
         {
+            _half = half;
             var avatar = Avatars.LocalAvatar.TilePos;
             X = avatar.X + 60;
             Y = avatar.Y - 50;
-            _materials = new short[(2 * HALF + 1) * (2 * HALF + 1)];
+            _materials = new short[(2 * _half + 1) * (2 * _half + 1)];
             _heat = new short[_materials.Length];
             int i = 0;
-            for (int dy = -HALF; dy <= HALF; dy++)
-                for (int dx = -HALF; dx <= HALF; dx++, i++)
+            for (int dy = -_half; dy <= _half; dy++)
+                for (int dx = -_half; dx <= _half; dx++, i++)
                 {
                     _materials[i] = _field.Get(X + dx, Y + dy);
                     _heat[i] = _field.GetHeatmap(X + dx, Y + dy);
@@ -328,8 +329,8 @@ public class SimCommandTests(GameFixture game)
         public void Dispose()
         {
             int i = 0;
-            for (int dy = -HALF; dy <= HALF; dy++)
-                for (int dx = -HALF; dx <= HALF; dx++, i++)
+            for (int dy = -_half; dy <= _half; dy++)
+                for (int dx = -_half; dx <= _half; dx++, i++)
                 {
                     _field.Set(X + dx, Y + dy, _materials[i]);
                     _field.SetHeatmap(X + dx, Y + dy, _heat[i]);
