@@ -487,7 +487,8 @@ namespace Atomcraft{
       private static void InitializeCustomClasses() {
          // On this call the id fields still hold the values from before
          // InitializeMaterialReferences: the default 0, or -3 for neon on a first run.
-         // AddBaseMaterial keys the entry by Count no matter what id the constructor receives.
+         // AddBaseMaterial keys the entry by Count no matter what id the constructor receives,
+         // and writes that id into the object.
          var sand = SAND;
          // .Value on the nullable result throws when the named definition is missing. An absent
          // built-in definition therefore stops Init here.
@@ -1545,8 +1546,9 @@ namespace Atomcraft{
          COOLING_ELEMENT_273 =       GetBaseMaterialId("Cooling Element (273)");
 
          // Heating and cooling elements were constructed with stale ids in
-         // InitializeCustomClasses. This step writes each one's real id into the object, and
-         // IfTemperatureRelatedPixelGetTemp depends on those ids.
+         // InitializeCustomClasses; AddBaseMaterial already wrote each one's real id into the
+         // object, and this step writes it again. IfTemperatureRelatedPixelGetTemp depends on
+         // those ids.
          FixUpMaterialTypeIdOnBaseMaterial(HEATING_ELEMENT_500);
          FixUpMaterialTypeIdOnBaseMaterial(HEATING_ELEMENT_1000);
          FixUpMaterialTypeIdOnBaseMaterial(HEATING_ELEMENT_1500);
@@ -1595,7 +1597,7 @@ namespace Atomcraft{
 
       /// <summary>
       /// Duplicate names are rejected with -1, and the first registration wins. The id is the
-      /// count, whatever id the object itself was built with.
+      /// count, whatever id the object itself was built with, and is written into the object.
       /// </summary>
       public static short AddBaseMaterial(BaseMaterial baseMaterial) {
          foreach(BaseMaterial mt in BaseMaterialsDict) {
@@ -1607,6 +1609,7 @@ namespace Atomcraft{
          // The linear scan above makes each add cost O(n), which is acceptable only because adding
          // happens at load time.
          short id = Count;
+         baseMaterial.SetMaterialTypeId(id);
          BaseMaterialsDict.Add(id, baseMaterial.Name, baseMaterial);
          return id;
       }
