@@ -578,10 +578,11 @@ namespace Atomcraft
 		}
 
 		/// <summary>
-		/// Applies a reaction that IsReactionValid accepted at this cell. The cells are walked in
-		/// the same order and matched by the same rules as the check, so the inputs used up are the
-		/// ones it counted. The outputs fill this cell first, then the other used-up cells, then
-		/// air cells; used-up cells left without an output become air. Catalysts are not touched.
+		/// Applies a reaction that IsReactionValid accepted at this cell. This cell is one unit of
+		/// its own input; the neighbours are then walked in the check's order and matched by its
+		/// rules, so exactly the input amounts are used up. The outputs fill this cell first, then
+		/// the other used-up cells, then air cells; used-up cells left without an output become
+		/// air. Catalysts are not touched.
 		/// Every output takes this cell's heat plus the reaction's change in temperature.
 		/// </summary>
 		private void DoReaction(int posX, int posY, SimField field, int tick, Reaction reaction)
@@ -601,11 +602,21 @@ namespace Atomcraft
 			int usedUpCount = 0;
 			int airCount = 0;
 			usedUp[usedUpCount++] = new Vector2I(posX, posY);
+			short selfMat = field.Get(posX, posY);
+			for (int slot = 0; slot < amountsLeft.Length && slot < reaction.InputTypes.Length; slot++)
+			{
+				if (amountsLeft[slot] > 0 && selfMat == reaction.InputTypes[slot])
+				{
+					amountsLeft[slot]--;
+					break;
+				}
+			}
 
 			for (int i = 0; i < NEIGHBOR_OFFSETS.Length; i++)
 			{
 				var (dx, dy) = NEIGHBOR_OFFSETS[i];
 
+				if (dx == 0 && dy == 0) continue;
 				if (dx != 0 && dy != 0 && IsDiagonalSealed(posX, posY, dx, dy, field))
 				{
 					continue;
@@ -625,10 +636,7 @@ namespace Atomcraft
 					if (amountsLeft[slot] > 0 && mat == reaction.InputTypes[slot])
 					{
 						amountsLeft[slot]--;
-						if (dx != 0 || dy != 0)
-						{
-							usedUp[usedUpCount++] = pos;
-						}
+						usedUp[usedUpCount++] = pos;
 						break;
 					}
 				}

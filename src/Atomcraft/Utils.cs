@@ -499,10 +499,10 @@ public static partial class Utils
 	}
 
 	/// <summary>
-	/// Builds the runtime reaction. The cell that reacts is one unit of the primary input, so the
-	/// Input arrays list only what is needed around it (the primary input's amount less one,
-	/// dropped when that leaves none), while InputCellCount counts every input unit, the reacting
-	/// cell included. OutputsAsArray holds one entry per output cell. Unknown names give id -1.
+	/// Builds the runtime reaction. The Input arrays list every input with its full amount: the
+	/// reacting cell is one unit of the primary input and is matched among the 3x3 cells around
+	/// it like the others, and InputCellCount counts every input unit. OutputsAsArray holds one
+	/// entry per output cell. Unknown names give id -1.
 	/// </summary>
 	public static Reaction ToReaction(ReactionType reactionType)
 	{
@@ -512,12 +512,8 @@ public static partial class Utils
 		foreach (var kvp in reactionType.Inputs)
 		{
 			inputCellCount += kvp.Value;
-			int amount = kvp.Key == reactionType.PrimaryInput ? kvp.Value - 1 : kvp.Value;
-			if (amount > 0)
-			{
-				inputTypes.Add(Materials.ToMaterialTypeId(kvp.Key));
-				inputAmounts.Add(amount);
-			}
+			inputTypes.Add(Materials.ToMaterialTypeId(kvp.Key));
+			inputAmounts.Add(kvp.Value);
 		}
 
 		var outputsAsArray = new List<short>();
