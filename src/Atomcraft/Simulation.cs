@@ -2969,7 +2969,7 @@ namespace Atomcraft {
 		public static void RecalculateWeight(SimPlayerSnapshot playerSnapshot) {
 			// Calculate based on their inventory
 			Weight weight = playerSnapshot.GetTotalWeightOfInventory();
-			Game.LocalAvatar.SetCurrentCarryWeight(weight);
+			Avatars.GetAvatar(playerSnapshot.PlayerId).SetCurrentCarryWeight(weight);
 		}
 		
 		public static void HACK_ApplyExplosion(SimSnapshot state, SimInput simInput, bool isResimulating) {
