@@ -208,7 +208,10 @@ public static partial class Utils
 	/// </summary>
 	public static Temperature GetAmbientTemperature(int y) => Game.CurrentPlanetType.GetAmbientTemperature(y);
 
-	public static short GetAmbientTemperatureHeatmapValue(int y) => Game.CurrentPlanetType.GetAmbientTemperatureHeatmapValue(y);
+	/// <summary>
+	/// The ambient heat of row y that cells return to, shifted by the weather (colder in a snowstorm).
+	/// </summary>
+	public static short GetAmbientTemperatureHeatmapValue(int y) => (short)(Game.CurrentPlanetType.GetAmbientTemperatureHeatmapValue(y) + Weather.AmbientTemperatureShift);
 
 	/// <summary>
 	/// Above ground level, which is the top of the caves (as on the altitude display).
