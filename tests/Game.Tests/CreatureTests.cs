@@ -1,0 +1,159 @@
+using Atomcraft;
+using Godot;
+using Xunit;
+
+namespace Game.Tests;
+
+/// <summary>
+/// Creatures, combat, health, death and respawn (job 49): the spawn manager and the actors run in
+/// World.Process every frame, the avatar in Client.Process.
+/// </summary>
+[Collection("Game")]
+public class CreatureTests(GameFixture game)
+{
+    private static Entities Entities => Atomcraft.Game.World.Entities;
+
+    [Fact]
+    public void TheAmbientRulesSpawnAnimalsOutOfViewButNoMonstersInAWorldWithoutEnemies()
+    {
+        SimWorld.Start(game, new Vector2I(0, 0));
+        var chicken = Rule("Chicken");
+        foreach (var actor in Entities.GetActorsOfType("Chicken")) actor.QueueFree();
+        SimWorld.Hold(game, 1);
+        chicken.SpawnTimer = 1000;
+        var outOfView = SpawnManager.GetValidSpawnPositions();
+        Assert.All(outOfView, p => Assert.False(Utils.IsTilePosSeen(p)));
+
+        SimWorld.Hold(game, 1);
+
+        var spawned = Entities.GetActorsOfType("Chicken").Where(GodotObject.IsInstanceValid).ToList();
+        Assert.Single(spawned);
+        Assert.Contains(outOfView, p => p.DistanceTo(spawned[0].TilePos) < 4);
+        Assert.Equal(0f, chicken.SpawnTimer, 1);
+
+        // Down in the caves the slime rules apply: none in a world without enemies, one with
+        var caves = Avatars.LocalAvatar.TilePos + new Vector2I(0, 300);
+        SimWorld.Anchor = Utils.TileposToGlobal(caves);
+        SimWorld.Hold(game, 1);
+        foreach (var p in SpawnCandidates()) SimWorld.Clear(Simulation.CurrentState.Field, p - Vector2I.One, 3, 3);
+        var slime = Rule("Blue Slime");
+        var world = Atomcraft.Game.SaveData_World;
+        var setting = world.EnemySetting;
+        int slimes = Entities.GetActorCountOfType("Blue Slime");
+        try
+        {
+            world.EnemySetting = WorldEnemySetting.None;
+            slime.SpawnTimer = 1000;
+            SimWorld.Hold(game, 1);
+            Assert.Equal(slimes, Entities.GetActorCountOfType("Blue Slime"));
+
+            world.EnemySetting = WorldEnemySetting.Some;
+            SimWorld.Hold(game, 1);
+            Assert.Equal(slimes + 1, Entities.GetActorCountOfType("Blue Slime"));
+        }
+        finally
+        {
+            world.EnemySetting = setting;
+            foreach (var actor in Entities.GetActorsOfType("Blue Slime")) actor.QueueFree();
+            SimWorld.Start(game, Vector2I.Zero);
+        }
+    }
+
+    [Fact]
+    public void AGhostChargesAtTheAvatar()
+    {
+        SimWorld.Start(game, new Vector2I(0, 0));
+        var avatar = Avatars.LocalAvatar;
+        var ghost = SpawnManager.Spawn(new SpawnRequest(avatar.GlobalPosition + new Vector2(-300, -100), "Ghost", false));
+        float distance = ghost.GlobalPosition.DistanceTo(avatar.GlobalPosition);
+
+        SimWorld.Hold(game, 40);
+
+        Assert.True(ghost.GlobalPosition.DistanceTo(avatar.GlobalPosition) < distance - 100, "the ghost did not close in");
+        ghost.QueueFree();
+    }
+
+    [Fact]
+    public void CreaturesShotByTheAvatarDieAndDropTheirLoot()
+    {
+        var at = SimWorld.Start(game, new Vector2I(-100, -60));
+        var field = Simulation.CurrentState.Field;
+        var avatar = Avatars.LocalAvatar;
+        SimWorld.Clear(field, at - new Vector2I(20, 20), 80, 40);
+        var cow = SpawnManager.Spawn(new SpawnRequest(Utils.TileposToGlobal(at), "Cow", false));
+        var slime = SpawnManager.Spawn(new SpawnRequest(Utils.TileposToGlobal(at + new Vector2I(40, 0)), "Red Slime", false));
+        SimWorld.Hold(game, 1);
+
+        Assert.True(Simulation.TryDamagingActorAtPosition(avatar, (Vector2)cow.TilePos, 50, 2));
+        Assert.True(Simulation.TryDamagingActorAtPosition(avatar, (Vector2)slime.TilePos, 50, 2));
+        Assert.Equal(50, slime.HP);
+        SimWorld.Hold(game, 1);
+        Assert.False(GodotObject.IsInstanceValid(cow));
+        Assert.Equal(28, SimWorld.Find(field, at - new Vector2I(20, 20), 80, 40, Materials.HAMBURGER_RAW).Count);
+
+        // The slime is out of reach of a second shot while it is invulnerable
+        Assert.True(Simulation.TryDamagingActorAtPosition(avatar, (Vector2)slime.TilePos, 50, 2));
+        Assert.Equal(50, slime.HP);
+        SimWorld.Hold(game, 31);
+        Assert.True(Simulation.TryDamagingActorAtPosition(avatar, (Vector2)slime.TilePos, 50, 2));
+        SimWorld.Hold(game, 1);
+        Assert.False(GodotObject.IsInstanceValid(slime));
+        Assert.Equal(44, SimWorld.Find(field, at - new Vector2I(20, 20), 80, 80, Materials.SLIME_RED).Count);
+        SimWorld.Clear(field, at - new Vector2I(20, 20), 80, 80);
+    }
+
+    [Fact]
+    public void AnimalsKeptInTheWorldAreSavedWithIt()
+    {
+        SimWorld.Start(game, new Vector2I(0, 0));
+        var cow = SpawnManager.Spawn(new SpawnRequest(Avatars.LocalAvatar.GlobalPosition + new Vector2(100, -100), "Cow", true));
+        var loose = SpawnManager.Spawn(new SpawnRequest(Avatars.LocalAvatar.GlobalPosition + new Vector2(-100, -100), "Chicken", false));
+
+        FileManager.SaveGame(Simulation.CurrentState);
+
+        var saved = Atomcraft.Game.SaveData_World.ActorSpawns;
+        Assert.Contains(saved, s => s.ActorTypeName == "Cow" && s.TilePosition == cow.TilePos);
+        Assert.DoesNotContain(saved, s => s.ActorTypeName == "Chicken");
+        cow.QueueFree();
+        loose.QueueFree();
+    }
+
+    [Fact]
+    public void TheAvatarDiesRespawnsWithTheKeyAndIsSparedInGodMode()
+    {
+        SimWorld.Start(game, new Vector2I(0, 0));
+        var avatar = Avatars.LocalAvatar;
+
+        int hp = avatar.HP;
+        SimWorld.Console(game, "god");
+        avatar.OnDamaged(new DamageEvent(CauseOfHealthChange.Shot, 5000));
+        Assert.Equal(hp, avatar.HP);
+        SimWorld.Console(game, "god");
+
+        avatar.OnDamaged(new DamageEvent(CauseOfHealthChange.Shot, 5000));
+        SimWorld.Hold(game, 2);
+        Assert.True(avatar.IsDead);
+        var screen = game.Run("screen CanvasLayer/UI/Gameplay/Banner");
+        Assert.Contains("YouDied/LabelCauseOfDeath: CAUSE_OF_DEATH_SHOT", screen);
+
+        SimWorld.Tap(game, "KB_Respawn", 0);
+        SimWorld.Hold(game, 2);
+        var respawned = Avatars.LocalAvatar;
+        Assert.NotSame(avatar, respawned);
+        Assert.Equal(respawned.MaxHP, respawned.HP);
+        Assert.DoesNotContain("YouDied", game.Run("screen CanvasLayer/UI/Gameplay/Banner"));
+    }
+
+    private static AmbientSpawnRule Rule(string actorTypeName) =>
+        Atomcraft.Game.CurrentPlanetType.AmbientSpawnRules.Single(r => r.ActorTypeName == actorTypeName);
+
+    /// <summary>The six tiles beside the avatar's window where the ambient rules look for room.</summary>
+    private static IEnumerable<Vector2I> SpawnCandidates()
+    {
+        var window = Utils.GetWindowRect(Avatars.LocalAvatar.TilePos);
+        int centerY = (window.min.Y + window.max.Y) / 2;
+        foreach (int x in new[] { window.min.X - 5, window.max.X })
+            foreach (int y in new[] { centerY - 50, centerY, centerY + 50 })
+                yield return new Vector2I(x, y);
+    }
+}
