@@ -54,7 +54,7 @@ public class CreatureTests(GameFixture game)
         finally
         {
             world.EnemySetting = setting;
-            foreach (var actor in Entities.GetActorsOfType("Blue Slime")) actor.QueueFree();
+            foreach (var actor in Entities.GetActorsOfType("Blue Slime").Concat(Entities.GetActorsOfType("Yellow Slime"))) actor.QueueFree();
             SimWorld.Start(game, Vector2I.Zero);
         }
     }

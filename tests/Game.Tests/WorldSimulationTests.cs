@@ -159,7 +159,7 @@ public class WorldSimulationTests(GameFixture game)
         short wood = Materials.GetBaseMaterialId("Wood");
         var log = at + new Vector2I(30, 10);
         Field.Set(log, wood);
-        Field.Set(log + Vector2I.Down, Materials.GRANITE);
+        for (int x = -1; x <= 1; x++) Field.Set(log + new Vector2I(x, 1), Materials.GRANITE);
         Field.SetHeatmap(log, 1500);
         short ambient = Utils.GetAmbientTemperatureHeatmapValue(hot.Y);
 
@@ -424,10 +424,15 @@ internal static class SimWorld
     /// <summary>Opens the console with its key, enters the command, and closes it again.</summary>
     public static void Console(GameFixture game, string command)
     {
-        for (int i = 0; i < 3 && !Atomcraft.Console.IsOpen; i++) Tap(game, "ToggleConsole", 12);
+        for (int i = 0; i < 3 && !Atomcraft.Console.IsOpen; i++)
+        {
+            // A console still on screen slides out first; the key only opens a hidden one
+            if (Atomcraft.Console.Instance.Visible) Hold(game, 12);
+            Tap(game, "ToggleConsole", 0);
+        }
         Assert.True(Atomcraft.Console.IsOpen, "the console did not open");
         game.Run("type CanvasLayer/UI/Console/Panel/LineEdit " + command);
-        Tap(game, "ToggleConsole", 12);
+        Tap(game, "ToggleConsole", 0);
     }
 
     /// <summary>Presses the action for a frame and releases it, then runs the frames, the avatar held.</summary>
