@@ -1597,7 +1597,7 @@ namespace Atomcraft{
 
       /// <summary>
       /// Duplicate names are rejected with -1, and the first registration wins. The id is the
-      /// count, whatever id the object itself was built with, and is written into the object.
+      /// count, which the material takes as its own whatever id it was built with.
       /// </summary>
       public static short AddBaseMaterial(BaseMaterial baseMaterial) {
          foreach(BaseMaterial mt in BaseMaterialsDict) {
