@@ -48,7 +48,7 @@ public class DataTableTests(GameFixture game)
         var electrolysis = Reactions.List.Single(r => r.Name == "Water Electrolysis");
         Assert.True(electrolysis.Electrolysis);
         Assert.Equal(new[] { Materials.WATER }, electrolysis.InputTypes);
-        Assert.Equal(new[] { 1 }, electrolysis.InputAmounts);
+        Assert.Equal(new[] { 2 }, electrolysis.InputAmounts);
         Assert.Equal(2, electrolysis.InputCellCount);
         Assert.Equal(new[] { Materials.HYDROGEN_GAS, Materials.HYDROGEN_GAS, Materials.OXYGEN_GAS }, electrolysis.OutputsAsArray);
 
