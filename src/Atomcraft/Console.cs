@@ -46,6 +46,8 @@ public partial class Console : Control
         // second time and reset the history.
         LineEdit.TextChanged += OnTextChanged;
         LineEdit.TextSubmitted += OnTextEntered;
+        // Starts hidden, as State does, so the first toggle opens it.
+        Hide();
     }
     // ---------------------------------------------------------------------------------------
     public static void Toggle()

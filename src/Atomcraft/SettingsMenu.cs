@@ -69,7 +69,8 @@ public partial class SettingsMenu : UIPage
 
 		TextureButtonClose.Connect(BaseButton.SignalName.Pressed, new Callable(this, MethodName.OnButtonClosePressed));
 
-		// Display opens first, so CurrentPage is set once Init returns.
+		// Display opens first, so CurrentPage is set once Init returns; the others start hidden.
+		foreach (var page in SettingsPages) page.Hide();
 		SwitchPage(SettingsPageId.Display);
 
 		return this;

@@ -118,6 +118,13 @@ public partial class SettingsPageAudio : SettingsPage
         };
         Label_MuteInBackground = parent_muteInBackground.GetNode<LocalizedLabel>("Label").Init("MENU_SETTINGS_LABEL_MUTE_IN_BACKGROUND");
 
+        // Volumes are fractions from 0 to 1.
+        foreach (var slider in new[] { HSlider_MasterVolume, HSlider_SoundEffects, HSlider_NPCVolume, HSlider_AmbienceVolume, HSlider_Music })
+        {
+            slider.MaxValue = 1;
+            slider.Step = 0.01;
+        }
+
         MusicTestUIElement = vBoxContainer.GetNode<MusicTestUIElement>("MusicTest");
         MusicTestUIElement.Init();
 

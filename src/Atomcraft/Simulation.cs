@@ -1270,6 +1270,15 @@ namespace Atomcraft {
 			Vector2I topLeft = new Vector2I(end.X, start.Y);
 			Vector2I bottomRight = new Vector2I(start.X, end.Y);
 
+			// A filled rectangle also covers every cell inside the outline.
+			if (fill) {
+				for (int fillY = start.Y; fillY <= end.Y; fillY++) {
+					for (int fillX = start.X; fillX <= end.X; fillX++) {
+						Put(field, fillX, fillY, materialTypeId, overwrite);
+					}
+				}
+			}
+
 			lineLength = EditorUtils.Line(start, topLeft, pixelOffsetsSpan, lineOffsets, lineLength, false, 1, null);
 			lineLength = EditorUtils.Line(topLeft, end, pixelOffsetsSpan, lineOffsets, lineLength, false, 1, null);
 			lineLength = EditorUtils.Line(end, bottomRight, pixelOffsetsSpan, lineOffsets, lineLength, false, 1, null);
@@ -1299,6 +1308,17 @@ namespace Atomcraft {
 			var targetPos = new Vector2(targetX, targetY);
 			// The radius is truncated toward zero. A distance of 4.9 draws a radius of 4.
 			int radius = (int)centerPos.DistanceTo(targetPos);
+
+			// A filled circle also covers every cell within the radius.
+			if (fill) {
+				for (int dy = -radius; dy <= radius; dy++) {
+					for (int dx = -radius; dx <= radius; dx++) {
+						if (dx * dx + dy * dy <= radius * radius) {
+							Put(field, centerX + dx, centerY + dy, materialTypeId, overwrite);
+						}
+					}
+				}
+			}
 			
 			// Get the brush pixel offsets for the editor brush settings
 			Span<Vector2I> pixelOffsetsSpan = stackalloc Vector2I[9216];

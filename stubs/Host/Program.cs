@@ -62,18 +62,20 @@ public sealed class Driver(SceneTree tree, TextWriter output)
             case "tap": Input.ActionPress(arg); Frames(1); Input.ActionRelease(arg); Frames(1); break;
             case "hold": Input.ActionPress(arg); break;
             case "release": Input.ActionRelease(arg); break;
+            case "hover": Hover(arg == "" ? null : Find(arg)); Frames(1); break;
             case "mouse":
+                Hover(null);
                 var xy = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                 Input.WarpMouse(new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)));
                 break;
             case "type":
-                var pathText = arg.Split(' ', 2);
-                Type(Find(pathText[0]), pathText.Length > 1 ? pathText[1] : "");
+                var (target, text) = FindBeforeText(arg);
+                Type(target, text);
                 Frames(1);
                 break;
             case "screen": Screen(arg == "" ? tree.Root : Find(arg)); break;
             case "quit": tree.CloseRequest(); Quitting = true; break;
-            default: output.WriteLine("host: unknown command (wait N, press PATH, tap|hold|release ACTION, mouse X Y, type PATH TEXT, screen [PATH], quit)"); break;
+            default: output.WriteLine("host: unknown command (wait N, press PATH, tap|hold|release ACTION, mouse X Y, hover [PATH], type PATH TEXT, screen [PATH], quit)"); break;
         }
     }
 
@@ -96,6 +98,34 @@ public sealed class Driver(SceneTree tree, TextWriter output)
         return node;
     }
 
+    /// <summary>The node whose path is the shortest leading part of "PATH TEXT" that names one (a name may hold spaces), and the text after it.</summary>
+    private (Node, string) FindBeforeText(string arg)
+    {
+        for (int space = arg.IndexOf(' '); space > 0; space = arg.IndexOf(' ', space + 1))
+        {
+            try { return (Find(arg[..space]), arg[(space + 1)..]); }
+            catch (ArgumentException) { }
+        }
+        return (Find(arg), "");
+    }
+
+    private Control _hovered;
+
+    /// <summary>
+    /// Moves the mouse onto the control: mouse_exited on the control it leaves, then mouse_entered on this
+    /// one (the pointer is put at its centre). Without a control the pointer leaves the one it was over.
+    /// </summary>
+    private void Hover(Node node)
+    {
+        if (node != null && node is not Control) throw new ArgumentException($"{node.GetPath()} is not a control");
+        var control = (Control)node;
+        if (control != null) Input.WarpMouse(control.GetGlobalRect().GetCenter());
+        if (control == _hovered) return;
+        if (GodotObject.IsInstanceValid(_hovered)) _hovered.EmitSignal(Control.SignalName.MouseExited);
+        _hovered = control;
+        control?.EmitSignal(Control.SignalName.MouseEntered);
+    }
+
     /// <summary>A left click on the control: press and release, as the mouse would give them.</summary>
     private static void Press(Node node)
     {
@@ -110,15 +140,27 @@ public sealed class Driver(SceneTree tree, TextWriter output)
         }
     }
 
-    /// <summary>Clears the line edit, types the text into it key by key, then presses Enter.</summary>
+    /// <summary>
+    /// Clears the line edit, types the text into it key by key, then presses Enter. In a file dialog the
+    /// text is the file's name (or full path) typed into its name field, and Enter confirms it.
+    /// </summary>
     private void Type(Node node, string text)
     {
+        if (node is FileDialog dialog)
+        {
+            if (!dialog.Visible) throw new ArgumentException($"{node.GetPath()} is not visible");
+            if (text.Contains("://") || text.StartsWith('/')) dialog.CurrentPath = text;
+            else dialog.CurrentFile = text;
+            dialog.Hide();
+            dialog.EmitSignal(FileDialog.SignalName.FileSelected, dialog.CurrentPath);
+            return;
+        }
         if (node is not Control control) throw new ArgumentException($"{node.GetPath()} is not a control");
         control.GrabFocus();
         if (control is LineEdit lineEdit) lineEdit.Clear();
         if (control is TextEdit textEdit) textEdit.Text = "";
         foreach (char c in text)
-            tree.Root.PushInput(new InputEventKey { Pressed = true, Unicode = c });
+            tree.Root.PushInput(new InputEventKey { Pressed = true, Unicode = c, Keycode = c is >= ' ' and <= '~' ? (Key)char.ToUpperInvariant(c) : Key.None });
         tree.Root.PushInput(new InputEventKey { Pressed = true, Keycode = Key.Enter });
     }
 
@@ -129,6 +171,7 @@ public sealed class Driver(SceneTree tree, TextWriter output)
         void Walk(Node node)
         {
             if (node is CanvasItem item && !item.IsVisibleInTree()) return;
+            if (node is Window window && !window.Visible) return;
             string shown = node switch
             {
                 LineEdit e => $"[{e.Text}]",
@@ -140,6 +183,7 @@ public sealed class Driver(SceneTree tree, TextWriter output)
                 Button b => $"{b.Text} (button)",
                 BaseButton => "(button)",
                 Godot.Range r => r.Value.ToString(CultureInfo.InvariantCulture),
+                FileDialog f => $"file dialog [{f.CurrentPath}]",
                 _ => null,
             };
             if (!string.IsNullOrEmpty(shown))
