@@ -3429,11 +3429,10 @@ namespace Atomcraft {
 					int y = topLeftChunkOrigin.Y + j * CHUNK_WIDTH;
 					SimChunk chunk = new SimChunk(x, y, CHUNK_WIDTH, CHUNK_WIDTH);
 					SimChunkManager.AddActiveChunk(chunk);
+					// Update the dirty planet segment origins hashset based on the available chunk positions
+					DirtyPlanetSegmentOrigins.Add(new ChunkOrigin(x, y).ToPlanetSegmentOrigin());
 				}
 			}
-			
-			// Update the dirty planet segment origins hashset based on the available chunk positions
-			DirtyPlanetSegmentOrigins.Add(topLeftChunkOrigin.ToPlanetSegmentOrigin());
 		}
 		
 		public static RadiationState GetRadiationStateAtPosition(Vector2I tilePos) {

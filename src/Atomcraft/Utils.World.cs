@@ -30,24 +30,25 @@ public static partial class Utils
 	/// </summary>
 	public static short ApplyOrientationToMaterialTypeId(this short materialTypeId, OrientationState orientation)
 	{
-		var material = materialTypeId.ToMaterial();
-		if (material == null) return materialTypeId;
-
-		material = RotateRight(material, orientation.Rotation);
-		if (orientation.Flipped && material.Direction.HasLeftOrRightDirection())
+		short turned = RotateRight(materialTypeId, orientation.Rotation);
+		if (orientation.Flipped && turned.ToMaterial()?.Direction.HasLeftOrRightDirection() == true)
 		{
-			material = RotateRight(material, 2);
+			turned = RotateRight(turned, 2);
 		}
-		return material.MaterialTypeId;
+		return turned;
 	}
 
-	private static BaseMaterial RotateRight(BaseMaterial material, int turns)
+	/// <summary>
+	/// Follows the ids, not BaseMaterial.MaterialTypeId: materials with a class of their own keep
+	/// the id they were built with, which is not their id in the table.
+	/// </summary>
+	private static short RotateRight(short materialTypeId, int turns)
 	{
-		for (int i = 0; i < turns && material.RotatesRightInto?.ToMaterial() is BaseMaterial rotated; i++)
+		for (int i = 0; i < turns && materialTypeId.ToMaterial()?.RotatesRightInto is short rotated; i++)
 		{
-			material = rotated;
+			materialTypeId = rotated;
 		}
-		return material;
+		return materialTypeId;
 	}
 
 	public static bool IsOnFire(short materialTypeId) => Materials.IsBurningMaterial(materialTypeId);
