@@ -22,6 +22,7 @@ public class SettingsTests(GameFixture game)
         try
         {
             Open("Display");
+            Assert.False(Node<Control>($"{Menu}/Localization").Visible);
             game.Run($"press {page}/Fullscreen/CheckBox");
             options.Select(Consts.SUPPORTED_RESOLUTIONS.IndexOf(new Vector2I(1280, 800)));
             Assert.Equal(fullscreen, Settings.Fullscreen);
