@@ -529,8 +529,6 @@ public partial class Game : Node2D
         {
             Inventory = UI.GetNode<Inventory>("Gameplay/Inventory").Init();
             EditorHUD = UI.GetNode<EditorHUD>("Gameplay/EditorHUD").Init();
-            // Play starts out of the editor, with collision on (CollisionActive), as the scene held it.
-            EditorHUD.Close();
         }
 
         Boundaries.Update(Simulation.WorldSize);
