@@ -59,6 +59,8 @@ namespace Atomcraft
             // are assigned.
             LoadMaterials();
             RefreshPauseButton();
+            // Starts closed: the game starts with collision on and out of the editor (IsInEditor).
+            Close();
             return this;
         }
 

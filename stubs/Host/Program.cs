@@ -37,11 +37,17 @@ public static class Program
         return tree.ExitCode;
     }
 
-    /// <summary>Makes the scene tree and adds the main scene's root to it (its _Ready runs then).</summary>
+    /// <summary>
+    /// Makes the scene tree and adds the main scene's root to it (its _Ready runs then). The root
+    /// processes while the tree is paused: the game reads its input (e.g. the key that closes the
+    /// pause menu) and runs its server from its own _Process.
+    /// </summary>
     public static SceneTree StartGame()
     {
         var tree = new SceneTree();
-        tree.Root.AddChild(new Atomcraft.Game { Name = "Game" });
+        tree.Root.AddChild(new Atomcraft.Game { Name = "Game", ProcessMode = Node.ProcessModeEnum.Always });
+        // The scene holds the gameplay windows hidden until one is opened.
+        foreach (var window in Atomcraft.Gameplay.Windows) window.Visible = false;
         return tree;
     }
 }
