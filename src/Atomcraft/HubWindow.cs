@@ -203,7 +203,7 @@ public partial class HubWindow : UIWindow
 		Pages.Add(GetNode<BlueprintWindow>("Blueprints") as IHubTabWindow);		// HubTab.Blueprint
 		Pages.Add(GetNode<ProgressionWindow>("Progression") as IHubTabWindow);	// HubTab.Progression
 		Pages.Add(GetNode<MapWindow>("Map") as IHubTabWindow);			// HubTab.Map
-		Pages.Add(GetNode<UpgradeTreeWindow>("UpgradeTree") as IHubTabWindow);	// HubTab.UpgradeTree
+		Pages.Add(GetNode<UpgradeTreeWindow>("UpgradeTree") as IHubTabWindow);	// HubTab.NuclideChart
 		Pages.Add(GetNode<SocialWindow>("Social") as IHubTabWindow);			// HubTab.Social
 		Pages.Add(GetNode<HelpWindow>("Help") as IHubTabWindow);			// HubTab.Help
 

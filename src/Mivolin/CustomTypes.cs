@@ -237,10 +237,9 @@ public enum HubTab
     Blueprint,
     Progression,
     Map,
-    UpgradeTree,
+    NuclideChart,
     Social,
     Help,
-    NuclideChart
 }
 
 /// <summary>
