@@ -6,6 +6,7 @@ public partial class CraftingWindow : Control, IHubTabWindow
 {
     public CraftablesPanel CraftablesPanel { get; private set; }
     public CurrentCraftablePanel CurrentCraftablePanel { get; private set; }
+    private CraftingLockedScreen CraftingLockedScreen;
 
     /// <summary>
     /// Both child panels must be initialized here before any open, refresh or process call, since
@@ -15,6 +16,7 @@ public partial class CraftingWindow : Control, IHubTabWindow
     {
         CurrentCraftablePanel = GetNode<CurrentCraftablePanel>("CurrentCraftablePanel").Init();
         CraftablesPanel = GetNode<CraftablesPanel>("CraftablesPanel").Init();
+        CraftingLockedScreen = GetNode<CraftingLockedScreen>("CraftingLockedScreen").Init();
         return this;
     }
 
@@ -37,12 +39,16 @@ public partial class CraftingWindow : Control, IHubTabWindow
     {
         CurrentCraftablePanel.Refresh();
         CraftablesPanel.Refresh();
+        // Covers the tab until the ship's crafting system works, showing what its repair costs.
+        CraftingLockedScreen.SetPrices(Data.SpaceshipSystems["Crafting"].CostMaterialTypeIds);
+        CraftingLockedScreen.Refresh();
     }
 
     public void Process(float delta)
     {
         CurrentCraftablePanel.Process(delta);
         CraftablesPanel.Process(delta);
+        CraftingLockedScreen.Process(delta);
     }
 
     /// <summary>
