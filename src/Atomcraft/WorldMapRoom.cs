@@ -35,7 +35,7 @@ public partial class WorldMapRoom : TextureRect {
 			if (Simulation.CurrentState == null) return false;
 			if (Game.SaveData_World == null) return false;
 			if (Game.SaveData_World.DiscoveredRooms == null) return false;
-			if (!Game.SaveData_World.DiscoveredRooms.Contains(RoomCoords)) return false;
+			if (!HasBeenDiscovered()) return false;
 
 			if (HasNotBeenRenderedThisSession) return true;
 			if (HasBeenVisitedByPlayer) return true;
@@ -47,7 +47,8 @@ public partial class WorldMapRoom : TextureRect {
 	public bool HasBeenDiscovered() {
 		if (Game.SaveData_World == null) return false;
 		if (Game.SaveData_World.DiscoveredRooms == null) return false;
-		return Game.SaveData_World.DiscoveredRooms.Contains(RoomCoords);
+		// The console's `map` shows every room as if discovered.
+		return WorldMap.ShowEntireMap || Game.SaveData_World.DiscoveredRooms.Contains(RoomCoords);
 	}
 
 	public WorldMapRoom Init(Vector2I roomCoords) {
