@@ -127,7 +127,7 @@ public partial class MaterialSearchUIElement : Control
             return;
         }
 
-        Slot.Update(materialId);
+        Slot.Update(materialId, Game.LocalPlayerSnapshot.GetAmountOfMaterial(materialId));
         Slot.Show();
 
         // Name on the first line, formula on the second with its digits shown as subscripts.
