@@ -224,7 +224,8 @@ public static class Achievements
 	}
 
 	/// <summary>
-	/// True once the local player owns at least one of the help guide's upgrades.
+	/// True once the local player owns at least one of the help guide's upgrades besides
+	/// Help_Basics, which HelpGuideSystem.Refresh gives every player.
 	/// </summary>
 	public static bool HasUnlockedAnyHelpUpgrade()
 	{
@@ -233,7 +234,7 @@ public static class Achievements
 		{
 			return false;
 		}
-		return Upgrades.AllHelpUpgradeNames.Exists(player.HasUpgrade);
+		return Upgrades.AllHelpUpgradeNames.Exists(name => name != Upgrades.HELP_BASICS && player.HasUpgrade(name));
 	}
 
 	/// <summary>
