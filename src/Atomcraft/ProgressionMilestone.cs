@@ -20,8 +20,20 @@ public partial class ProgressionMilestone : Control
         return this;
     }
 
+    /// <summary>
+    /// An available milestone is completed when pressed: its world save flag (ProgressionMilestone1
+    /// to 3 set Milestone1Completed to Milestone3Completed) is set and its check shows.
+    /// </summary>
     void OnButtonPressed()
     {
+        if (!On.Visible) return;
+        switch (Name.ToString())
+        {
+            case "ProgressionMilestone1": Game.SaveData_World.Milestone1Completed = true; break;
+            case "ProgressionMilestone2": Game.SaveData_World.Milestone2Completed = true; break;
+            case "ProgressionMilestone3": Game.SaveData_World.Milestone3Completed = true; break;
+        }
+        SetState(true, true);
     }
 
     /// <summary>

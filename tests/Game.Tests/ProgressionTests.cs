@@ -118,6 +118,8 @@ public class ProgressionTests(GameFixture game)
         Play.CloseWindows(game);
         var world = Atomcraft.Game.SaveData_World;
         var saved = new Dictionary<int, int>(world.RestoredElements);
+        bool completed = world.Milestone1Completed;
+        world.Milestone1Completed = false;
         const string milestones = Play.Hub + "Progression/BG/ProgressionMilestones/ProgressionMilestone";
         try
         {
@@ -131,11 +133,19 @@ public class ProgressionTests(GameFixture game)
                 Assert.Equal(restored >= 100, Play.Node<Control>(milestones + "3/Off").Visible == false);
                 Assert.Equal(restored, Play.Node<Godot.Range>(Play.Hub + "Progression/BG/TextureProgressBarRepaired").Value);
                 Assert.Equal(restored >= 100, world.CanTriggerEnding());
+                if (restored <= 33)
+                {
+                    // Pressing a reached milestone completes it; one not reached stays as it is.
+                    game.Run("press " + milestones + "1/Button");
+                    Assert.Equal(restored >= 33, world.Milestone1Completed);
+                    Assert.Equal(restored >= 33, Play.Node<Control>(milestones + "1/Check").Visible);
+                }
                 Play.CloseWindows(game);
             }
         }
         finally
         {
+            world.Milestone1Completed = completed;
             world.RestoredElements.Clear();
             foreach (var entry in saved) world.RestoredElements[entry.Key] = entry.Value;
             Play.CloseWindows(game);
