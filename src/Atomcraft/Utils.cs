@@ -16,7 +16,8 @@ public static partial class Utils
 
 	/// <summary>
 	/// Turns every digit into its Unicode subscript, so "H2O" reads "H₂O". Other characters are
-	/// kept, so running it twice changes nothing. A material without a formula (null) stays null.
+	/// kept, so running it twice changes nothing. A material without a formula (null) stays so, as
+	/// its callers test the result with string.IsNullOrEmpty.
 	/// </summary>
 	public static string ReplaceDigitsWithSubscript(this string self)
 	{
