@@ -171,6 +171,14 @@ public class SpaceshipTests(GameFixture game) : IDisposable
         game.Run($"press {Interior}/SpaceshipMenu/ButtonExitShip", "wait 1");
         Assert.False(Atomcraft.Game.Server.IsPaused);
         Assert.True((bool)SavedWorld()["Spaceship"]!["SystemsState"]!["IsEngineFunctional"]!);
+
+        // The hub's spaceship tab shows the engines fixed.
+        const string hub = "CanvasLayer/UI/Gameplay/HubWindow";
+        screen = game.Run("tap ToggleHubWindow", $"press {hub}/Tabs/HBoxContainer/Tab_Spaceship/Button", $"screen {hub}/Spaceship/BG/Engines");
+        Assert.Contains("Fixed/LabelFixed: SPACESHIP_SYSTEM_ENGINES_FIXED", screen);
+        Assert.DoesNotContain("Broken", screen);
+        game.Run("tap ToggleHubWindow");
+        Assert.False(Gameplay.WindowIsOpen);
     }
 
     [Fact]
