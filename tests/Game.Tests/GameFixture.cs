@@ -37,7 +37,13 @@ public sealed class GameFixture
     /// </summary>
     public void EnsureSession()
     {
-        if (_inSession) return;
+        if (_inSession)
+        {
+            // Back to plain play, as a test may have left a page or a window open.
+            if (Atomcraft.UI.CurrentPageId != PageId.Gameplay) Atomcraft.Game.UI.SetUIPage(PageId.Gameplay);
+            Atomcraft.Gameplay.SetCurrentWindowId(WindowId.None);
+            return;
+        }
         Atomcraft.Game.UI.SetUIPage(PageId.MainMenu);
         Run("press CanvasLayer/UI/MainMenu/FullGame/ButtonSinglePlayer",
             "type CanvasLayer/UI/NewPlayerMenu/LineEdit Tester",

@@ -246,6 +246,10 @@ public class WorldSimulationTests(GameFixture game)
         avatar.SetWearingRadSuit(false);
         Atomcraft.Game.LocalPlayerSaveData.UpgradeLevels.Remove("RadiationResist");
         SimWorld.Clear(Field, block - Vector2I.One, 22, 22);
+        // A chunk's radiation is counted only while the chunk is active: count the emptied ones again,
+        // or their radiation would keep hitting the avatar in the next tests.
+        for (int x = -64; x <= 64; x += 32) for (int y = -64; y <= 64; y += 32)
+            Simulation.SetRadiationStateForChunkOrigin(Utils.GetChunkOrigin(block + new Vector2I(x, y)), new RadiationState(0, 0, 0, 0, 0));
         Assert.Equal(avatar.MaxHP, avatar.HP);
     }
 
