@@ -47,7 +47,7 @@ namespace Atomcraft {
 		
 		private const int WORLD_BUFFER_SIZE = 100;
 
-		private static SimInput LastSimInput;
+		private static List<SimInput> LastSimInputs = new List<SimInput>();
 
 		private const bool IS_RESIMULATING = false;
 
@@ -2337,7 +2337,7 @@ namespace Atomcraft {
 			WorldBuffer = new RingBuffer<SimSnapshot>(WORLD_BUFFER_SIZE);
 			SimInputBuffer = new RingBuffer<SimInput>(WORLD_BUFFER_SIZE);
 			Weather.Reset();
-			LastSimInput = null;
+			LastSimInputs.Clear();
 			HasValidChunkData.Clear();
 		}
 		
@@ -2347,9 +2347,8 @@ namespace Atomcraft {
 		 * as well as our own predicted inputs.
 		 */
 		public static void ReceiveSimInput(SimInput simInput) {
-			// Only the most recent input is kept. A second input arriving before the next step
-			// replaces the first.
-			LastSimInput = simInput;
+			// Every input that arrives before the next step is applied on it, in arrival order.
+			LastSimInputs.Add(simInput);
 		}
 		
 		public static void ApplySimInputImmediate(SimInput simInput) {
@@ -2905,12 +2904,12 @@ namespace Atomcraft {
 		 * but only the local authority or remote host should update the player inventories.
 		 */
 		private static void Simulate(SimSnapshot state, bool isResimulating) {
-			if (LastSimInput != null) {
-				ApplySimInput(state, LastSimInput, isResimulating);
+			for (int i = 0; i < LastSimInputs.Count; i++) {
+				ApplySimInput(state, LastSimInputs[i], isResimulating);
 			}
 			
-			// The input is cleared after use, so it is applied on exactly one step.
-			LastSimInput = null;
+			// The inputs are cleared after use, so each is applied on exactly one step.
+			LastSimInputs.Clear();
 			
 			Step(state);
 		}
