@@ -16,10 +16,11 @@ public static partial class Utils
 
 	/// <summary>
 	/// Turns every digit into its Unicode subscript, so "H2O" reads "H₂O". Other characters are
-	/// kept, so running it twice changes nothing.
+	/// kept, so running it twice changes nothing. A material without a formula (null) stays null.
 	/// </summary>
 	public static string ReplaceDigitsWithSubscript(this string self)
 	{
+		if (self == null) return null;
 		var stringBuilder = new StringBuilder(self.Length);
 		foreach (char c in self)
 		{
