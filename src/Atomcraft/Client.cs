@@ -347,6 +347,10 @@ namespace Atomcraft
 					Game.SaveData_World.TryDiscover(materialIndexToAmount.Key);
 				}
 
+				// New materials take the first free hotbar slot; the pickup log lists what came in.
+				Game.Inventory.DisplayPlayerGrabResult(result);
+				Gameplay.DisplayPlayerGrabResult(result, PickupLogTarget.Avatar);
+
 			}
 			else if(result.Type.ShouldFlash())
 			{
