@@ -475,6 +475,11 @@ namespace Atomcraft
                 OnHealed(new HealingEvent(healthChange.Cause, healthChange.Amount, this, healthChange.MaterialTypeId));
             }
 
+            // A drink makes the avatar drunk for the minute the drunken view (World) is timed for.
+            if (healthChange.Cause == CauseOfHealthChange.Drank) {
+                StatusEffectState.AddTimedEffect(StatusEffectEnum.Drunkenness, 60f);
+            }
+
             if (IsLocalAvatar) {
                 Audio.Play(AudioCueTypes.EAT);
             }

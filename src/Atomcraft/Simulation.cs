@@ -2423,6 +2423,8 @@ namespace Atomcraft {
 				}
 				break;
 			}
+			// The chisel carves the one cell it targets (BulkSize 0), as the drill mines its area.
+			case SimCommand.Chisel:
 			case SimCommand.Mine: {
 				if (IsPlayerMissing()) {
 					break;
@@ -2555,6 +2557,56 @@ namespace Atomcraft {
 				if (Game.IsLocalHost) {
 					SendRemoteClientUpdate(playerSnapshot, simInput);
 				}
+				break;
+			}
+			case SimCommand.BlenderGun: {
+				if (IsPlayerMissing()) {
+					break;
+				}
+				// The blender gun mixes the loose pixels within BulkSize of the target: their
+				// materials are shuffled among their own cells, as the blender block does.
+				var positions = new List<Vector2I>();
+				var materials = new List<short>();
+				RowSpan[] rowsArray = CircularMasks.GetMask(simInput.BulkSize);
+				for (int i = 0; i < rowsArray.Length; i++) {
+					for (int dx = rowsArray[i].StartX; dx <= rowsArray[i].EndX; dx++) {
+						var pos = new Vector2I(simInput.X + dx, simInput.Y + i - simInput.BulkSize);
+						short materialTypeId = OutOfBounds(pos) ? EMPTY : field.Get(pos);
+						if (materialTypeId != EMPTY && Utils.ToMaterial(materialTypeId)?.CanPickUp == true) {
+							positions.Add(pos);
+							materials.Add(materialTypeId);
+						}
+					}
+				}
+				var shuffled = materials.ToArray();
+				Utils.Shuffle(new Span<short>(shuffled), state.Tick);
+				for (int i = 0; i < positions.Count; i++) {
+					field.Set(positions[i], shuffled[i]);
+				}
+				if (Game.IsLocalHost) {
+					SendRemoteClientUpdate(playerSnapshot, simInput);
+				}
+				break;
+			}
+			case SimCommand.Eat: {
+				if (IsPlayerMissing()) {
+					break;
+				}
+				// The food leaves the toolbelt slot it was used from. Food heals the eater to full;
+				// a drink (beer, wine) heals nothing and makes the eater drunk (Avatar.CL_Eat).
+				if (!playerSnapshot.RemoveEquipment(simInput.InventorySlotId, simInput.Row)) {
+					break;
+				}
+				Avatar eater = Avatars.GetAvatar(simInput.PlayerID);
+				bool isDrink = simInput.Name is Recipes.BEER or Recipes.WINE;
+				if (Game.IsLocalHost && !isResimulating && eater != null) {
+					ServerMsg_Eat.SendMessageToAll(simInput.PlayerID, new HealthChange {
+						Cause = isDrink ? CauseOfHealthChange.Drank : CauseOfHealthChange.Ate,
+						Amount = isDrink ? 0 : eater.MaxHP - eater.HP,
+						MaterialTypeId = -1
+					});
+				}
+				OnInventoryChangedByInput();
 				break;
 			}
 			case SimCommand.Explode:
