@@ -1595,7 +1595,7 @@ namespace Atomcraft{
 
       /// <summary>
       /// Duplicate names are rejected with -1, and the first registration wins. The id is the
-      /// count, whatever id the object itself was built with.
+      /// count, which the material takes as its own whatever id it was built with.
       /// </summary>
       public static short AddBaseMaterial(BaseMaterial baseMaterial) {
          foreach(BaseMaterial mt in BaseMaterialsDict) {
@@ -1607,6 +1607,7 @@ namespace Atomcraft{
          // The linear scan above makes each add cost O(n), which is acceptable only because adding
          // happens at load time.
          short id = Count;
+         baseMaterial.SetMaterialTypeId(id);
          BaseMaterialsDict.Add(id, baseMaterial.Name, baseMaterial);
          return id;
       }
