@@ -59,9 +59,9 @@ public sealed class Driver(SceneTree tree, TextWriter output)
         {
             case "wait": Frames(arg == "" ? 1 : int.Parse(arg)); break;
             case "press": Press(Find(arg)); Frames(1); break;
-            case "tap": Input.ActionPress(arg); Frames(1); Input.ActionRelease(arg); Frames(1); break;
-            case "hold": Input.ActionPress(arg); break;
-            case "release": Input.ActionRelease(arg); break;
+            case "tap": Hold(arg, true); Frames(1); Hold(arg, false); Frames(1); break;
+            case "hold": Hold(arg, true); break;
+            case "release": Hold(arg, false); break;
             case "mouse":
                 var xy = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                 Input.WarpMouse(new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)));
@@ -81,6 +81,21 @@ public sealed class Driver(SceneTree tree, TextWriter output)
     {
         for (int i = 0; i < count && !Quitting; i++)
             if (!tree.ProcessFrame(Program.FrameTime)) Quitting = true;
+    }
+
+    /// <summary>
+    /// Presses or releases an input action, or one of the modifier keys Shift, Ctrl and Alt, which the game
+    /// also reads as keys; a key, as from the keyboard, also presses the actions bound to it.
+    /// </summary>
+    private static void Hold(string name, bool pressed)
+    {
+        if (name is "Shift" or "Ctrl" or "Alt")
+        {
+            var key = Enum.Parse<Key>(name);
+            Input.ParseInputEvent(new InputEventKey { Keycode = key, PhysicalKeycode = key, Pressed = pressed });
+        }
+        else if (pressed) Input.ActionPress(name);
+        else Input.ActionRelease(name);
     }
 
     /// <summary>Finds an existing node by path (absolute, or relative to /root/Game), creating none.</summary>
