@@ -14,9 +14,15 @@ public static partial class Utils
 	#region Materials
 
 	/// <summary>
-	/// Null for an id with no material, such as empty (-1), out of bounds or a sensor offset.
+	/// Null for an id with no material, such as empty (-1) or out of bounds. A programmed filter's or
+	/// sensor's cell carries its setting in the id's top bits and is the filter's or sensor's
+	/// material, as Simulation.Mine and HoveredMaterialHint read it.
 	/// </summary>
-	public static BaseMaterial ToMaterial(this short materialTypeId) => Materials.TryGetBaseMaterial(materialTypeId);
+	public static BaseMaterial ToMaterial(this short materialTypeId) => Materials.TryGetBaseMaterial(
+		BaseMaterial.IsMatchFilterOffset(materialTypeId) ? Materials.MATCH_FILTER
+		: BaseMaterial.IsNonMatchFilterOffset(materialTypeId) ? Materials.NON_MATCH_FILTER
+		: BaseMaterial.IsSensorOffset(materialTypeId) ? Materials.SENSOR
+		: materialTypeId);
 
 	/// <summary>
 	/// Null for an unknown name.
