@@ -256,7 +256,7 @@ public class ToolTests(GameFixture game)
     }
 
     [Fact]
-    public void TheLaserAndTheFreezeRaySpendChargeAndHeatOrCoolTheirTarget()
+    public void TheBeamsSpendChargeTheLaserHeatsTheFreezeRayCoolsAndTheElectrolyzerSplitsWater()
     {
         var home = Arena.Prepare(game);
         var save = Atomcraft.Game.LocalPlayerSaveData;
@@ -297,6 +297,17 @@ public class ToolTests(GameFixture game)
             Reset();
             game.Run(Arena.Aim(wall + new Vector2I(0, 2)), "hold LMB", "wait 5", "release LMB", "wait");
             Assert.True(Warmer() < -200, $"the freeze ray cools the rock: {Warmer()}");
+
+            // The electrolyzer splits water it reaches into hydrogen and oxygen.
+            var pool = home + new Vector2I(-12, 0);
+            Arena.Fill(pool - new Vector2I(3, 3), pool + new Vector2I(3, 3), Arena.Id("Water"));
+            Arena.HoldTool("Electrolyzer");
+            game.Run("wait 30", Arena.Aim(pool), "hold LMB", "wait 10", "release LMB", "wait");
+            int gas = 0;
+            for (int x = -20; x <= 0; x++)
+                for (int y = -20; y <= 3; y++)
+                    if (Arena.Cell(home + new Vector2I(x, y)) is var id && (id == Arena.Id("Hydrogen Gas") || id == Arena.Id("Oxygen Gas"))) gas++;
+            Assert.True(gas > 0, "water splits into gases");
         }
         finally
         {
