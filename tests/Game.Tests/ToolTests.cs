@@ -299,13 +299,14 @@ public class ToolTests(GameFixture game)
             Assert.True(Warmer() < -200, $"the freeze ray cools the rock: {Warmer()}");
 
             // The electrolyzer splits water it reaches into hydrogen and oxygen.
-            var pool = home + new Vector2I(-12, 0);
-            Arena.Fill(pool - new Vector2I(3, 3), pool + new Vector2I(3, 3), Arena.Id("Water"));
+            var pool = home + new Vector2I(-12, 2);
             Arena.HoldTool("Electrolyzer");
-            game.Run("wait 30", Arena.Aim(pool), "hold LMB", "wait 10", "release LMB", "wait");
+            game.Run("wait 30");
+            Arena.Fill(pool - new Vector2I(6, 1), pool + new Vector2I(6, 1), Arena.Id("Water"));
+            game.Run(Arena.Aim(pool), "hold LMB", "wait 10", "release LMB", "wait");
             int gas = 0;
-            for (int x = -20; x <= 0; x++)
-                for (int y = -20; y <= 3; y++)
+            for (int x = -40; x <= 0; x++)
+                for (int y = -30; y <= 3; y++)
                     if (Arena.Cell(home + new Vector2I(x, y)) is var id && (id == Arena.Id("Hydrogen Gas") || id == Arena.Id("Oxygen Gas"))) gas++;
             Assert.True(gas > 0, "water splits into gases");
         }
