@@ -204,7 +204,7 @@ public static class NetUtils
             throw new MessagePackSerializationException("Unexpected message type.");
         }
         // Deserializes the remainder after the type header as the resolved concrete type, with the
-        // contractless resolver that SerializeEvent wrote it with (Godot values carry no attributes).
-        return (NetMsg) MessagePackSerializer.Deserialize(type, reader.Sequence.Slice(reader.Position), MessagePackSerializerOptions.Standard.WithResolver(MessagePack.Resolvers.ContractlessStandardResolver.Instance));
+        // typeless options SerializeEvent wrote it with (they read plain values such as Vector2).
+        return (NetMsg) MessagePackSerializer.Deserialize(type, reader.Sequence.Slice(reader.Position), MessagePackSerializer.Typeless.DefaultOptions);
     }
 }

@@ -47,7 +47,7 @@ namespace Atomcraft {
 		
 		private const int WORLD_BUFFER_SIZE = 100;
 
-		private static SimInput LastSimInput;
+		private static List<SimInput> LastSimInputs = new List<SimInput>();
 
 		private const bool IS_RESIMULATING = false;
 
@@ -2357,7 +2357,7 @@ namespace Atomcraft {
 			WorldBuffer = new RingBuffer<SimSnapshot>(WORLD_BUFFER_SIZE);
 			SimInputBuffer = new RingBuffer<SimInput>(WORLD_BUFFER_SIZE);
 			Weather.Reset();
-			LastSimInput = null;
+			LastSimInputs.Clear();
 			HasValidChunkData.Clear();
 		}
 		
@@ -2367,9 +2367,8 @@ namespace Atomcraft {
 		 * as well as our own predicted inputs.
 		 */
 		public static void ReceiveSimInput(SimInput simInput) {
-			// Only the most recent input is kept. A second input arriving before the next step
-			// replaces the first.
-			LastSimInput = simInput;
+			// Every input that arrives before the next step is applied on it, in arrival order.
+			LastSimInputs.Add(simInput);
 		}
 		
 		public static void ApplySimInputImmediate(SimInput simInput) {
@@ -2444,6 +2443,8 @@ namespace Atomcraft {
 				}
 				break;
 			}
+			// The chisel carves the one cell it targets (BulkSize 0), as the drill mines its area.
+			case SimCommand.Chisel:
 			case SimCommand.Mine: {
 				if (IsPlayerMissing()) {
 					break;
@@ -2576,6 +2577,56 @@ namespace Atomcraft {
 				if (Game.IsLocalHost) {
 					SendRemoteClientUpdate(playerSnapshot, simInput);
 				}
+				break;
+			}
+			case SimCommand.BlenderGun: {
+				if (IsPlayerMissing()) {
+					break;
+				}
+				// The blender gun mixes the loose pixels within BulkSize of the target: their
+				// materials are shuffled among their own cells, as the blender block does.
+				var positions = new List<Vector2I>();
+				var materials = new List<short>();
+				RowSpan[] rowsArray = CircularMasks.GetMask(simInput.BulkSize);
+				for (int i = 0; i < rowsArray.Length; i++) {
+					for (int dx = rowsArray[i].StartX; dx <= rowsArray[i].EndX; dx++) {
+						var pos = new Vector2I(simInput.X + dx, simInput.Y + i - simInput.BulkSize);
+						short materialTypeId = OutOfBounds(pos) ? EMPTY : field.Get(pos);
+						if (materialTypeId != EMPTY && Utils.ToMaterial(materialTypeId)?.CanPickUp == true) {
+							positions.Add(pos);
+							materials.Add(materialTypeId);
+						}
+					}
+				}
+				var shuffled = materials.ToArray();
+				Utils.Shuffle(new Span<short>(shuffled), state.Tick);
+				for (int i = 0; i < positions.Count; i++) {
+					field.Set(positions[i], shuffled[i]);
+				}
+				if (Game.IsLocalHost) {
+					SendRemoteClientUpdate(playerSnapshot, simInput);
+				}
+				break;
+			}
+			case SimCommand.Eat: {
+				if (IsPlayerMissing()) {
+					break;
+				}
+				// The food leaves the toolbelt slot it was used from. Food heals the eater to full;
+				// a drink (beer, wine) heals nothing and makes the eater drunk (Avatar.CL_Eat).
+				if (!playerSnapshot.RemoveEquipment(simInput.InventorySlotId, simInput.Row)) {
+					break;
+				}
+				Avatar eater = Avatars.GetAvatar(simInput.PlayerID);
+				bool isDrink = simInput.Name is Recipes.BEER or Recipes.WINE;
+				if (Game.IsLocalHost && !isResimulating && eater != null) {
+					ServerMsg_Eat.SendMessageToAll(simInput.PlayerID, new HealthChange {
+						Cause = isDrink ? CauseOfHealthChange.Drank : CauseOfHealthChange.Ate,
+						Amount = isDrink ? 0 : eater.MaxHP - eater.HP,
+						MaterialTypeId = -1
+					});
+				}
+				OnInventoryChangedByInput();
 				break;
 			}
 			case SimCommand.Explode:
@@ -2925,12 +2976,12 @@ namespace Atomcraft {
 		 * but only the local authority or remote host should update the player inventories.
 		 */
 		private static void Simulate(SimSnapshot state, bool isResimulating) {
-			if (LastSimInput != null) {
-				ApplySimInput(state, LastSimInput, isResimulating);
+			for (int i = 0; i < LastSimInputs.Count; i++) {
+				ApplySimInput(state, LastSimInputs[i], isResimulating);
 			}
 			
-			// The input is cleared after use, so it is applied on exactly one step.
-			LastSimInput = null;
+			// The inputs are cleared after use, so each is applied on exactly one step.
+			LastSimInputs.Clear();
 			
 			Step(state);
 		}
