@@ -346,18 +346,19 @@ public partial class NewPlayerMenu : UIPage {
 	void OnButtonHairLeftPressed() {
 		// Hair styles wrap around: left from style 0 goes to the last style (Count - 1).
 		SetHairId(HairId == 0 ? HairStyles.Count - 1 : HairId - 1);
-		Avatar.SetHelmetOn(false);
+		AvatarCarousel.SpotlightCarouselAvatar.Avatar.SetHelmetOn(false);
 	}
 
 	void OnButtonHairRightPressed() {
 		// Right from the last style wraps back to 0.
 		SetHairId(HairId == HairStyles.Count - 1 ? 0 : HairId + 1);
-		Avatar.SetHelmetOn(false);
+		AvatarCarousel.SpotlightCarouselAvatar.Avatar.SetHelmetOn(false);
 	}
 
 	void SetHairId(int id) {
 		HairId = id;
 		ButtonHair.Icon = HairStyles.GetButtonTexture(HairId);
+		AvatarCarousel.SetAvatarSettings(AvatarCarousel.SpotlightAvatarSettings with { HairId = HairId });
 	}
 
 	void OnUserChangedPlayerName(string newName) {

@@ -37,11 +37,17 @@ public static class Program
         return tree.ExitCode;
     }
 
-    /// <summary>Makes the scene tree and adds the main scene's root to it (its _Ready runs then).</summary>
+    /// <summary>
+    /// Makes the scene tree and adds the main scene's root to it (its _Ready runs then). The root
+    /// processes while the tree is paused: the game reads its input (e.g. the key that closes the
+    /// pause menu) and runs its server from its own _Process.
+    /// </summary>
     public static SceneTree StartGame()
     {
         var tree = new SceneTree();
-        tree.Root.AddChild(new Atomcraft.Game { Name = "Game" });
+        tree.Root.AddChild(new Atomcraft.Game { Name = "Game", ProcessMode = Node.ProcessModeEnum.Always });
+        // The scene holds the gameplay windows hidden until one is opened.
+        foreach (var window in Atomcraft.Gameplay.Windows) window.Visible = false;
         return tree;
     }
 }
@@ -71,9 +77,14 @@ public sealed class Driver(SceneTree tree, TextWriter output)
                 Type(Find(pathText[0]), pathText.Length > 1 ? pathText[1] : "");
                 Frames(1);
                 break;
+            case "select":
+                var pathValue = arg.Split(' ', 2);
+                Select(Find(pathValue[0]), pathValue.Length > 1 ? pathValue[1].Trim() : "");
+                Frames(1);
+                break;
             case "screen": Screen(arg == "" ? tree.Root : Find(arg)); break;
             case "quit": tree.CloseRequest(); Quitting = true; break;
-            default: output.WriteLine("host: unknown command (wait N, press PATH, tap|hold|release ACTION, mouse X Y, type PATH TEXT, screen [PATH], quit)"); break;
+            default: output.WriteLine("host: unknown command (wait N, press PATH, tap|hold|release ACTION, mouse X Y, type PATH TEXT, select PATH VALUE, screen [PATH], quit)"); break;
         }
     }
 
@@ -120,6 +131,27 @@ public sealed class Driver(SceneTree tree, TextWriter output)
         foreach (char c in text)
             tree.Root.PushInput(new InputEventKey { Pressed = true, Unicode = c });
         tree.Root.PushInput(new InputEventKey { Pressed = true, Keycode = Key.Enter });
+    }
+
+    /// <summary>
+    /// Picks a value in the popup of the control, as the player would: an item (by index) of an
+    /// option button, or a colour (e.g. #00ff00) of a colour picker button.
+    /// </summary>
+    private static void Select(Node node, string value)
+    {
+        switch (node)
+        {
+            case OptionButton option:
+                int index = int.Parse(value, CultureInfo.InvariantCulture);
+                option.Select(index);
+                option.EmitSignal(OptionButton.SignalName.ItemSelected, (long)index);
+                break;
+            case ColorPickerButton picker:
+                picker.Color = new Color(value);
+                picker.EmitSignal(ColorPickerButton.SignalName.ColorChanged, picker.Color);
+                break;
+            default: throw new ArgumentException($"{node.GetPath()} is not an option button or a colour picker button");
+        }
     }
 
     /// <summary>Prints the visible nodes under the node that show a text or a value.</summary>
