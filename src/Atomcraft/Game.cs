@@ -170,6 +170,7 @@ public partial class Game : Node2D
 
         Session.Shutdown();
         Session = null;
+        SessionActive = false;
     }
 
     public static int LocalPlayerId

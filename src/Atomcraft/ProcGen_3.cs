@@ -142,6 +142,9 @@ namespace Atomcraft
         /// </summary>
         public static async Task<(SaveData_Map, short[], short[], Dictionary<string, Vector2I?>, List<SaveData_NPCState>)> GenerateWorldAsync(int seed)
         {
+            // Every draw below comes from the global GD random state, seeded here so that the same
+            // seed (the world's name) gives the same planet.
+            GD.Seed((ulong)seed);
             // Godot's RandRange for ints includes both ends, so the surface NPC columns are 8 to
             // 12 and 20 to 24, and they can never collide with each other or with the middle
             // column 16.

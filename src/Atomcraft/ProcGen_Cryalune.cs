@@ -140,11 +140,12 @@ public static partial class ProcGen_Cryalune
 
     /// <summary>
     /// Returns the map record, the flat material and heat arrays (row-major, cellsWide per row), an
-    /// always-empty portal dictionary, and the eight NPC states. The NPC columns come from
-    /// GD.RandRange and do not depend on seed; only the space-row walk uses seed.
+    /// always-empty portal dictionary, and the eight NPC states. The seed seeds the global GD
+    /// random state that the NPC columns and room choices come from, and the space-row walk.
     /// </summary>
     public static async Task<(SaveData_Map, short[], short[], Dictionary<string, Vector2I?>, List<SaveData_NPCState>)> GenerateWorldAsync(int seed)
     {
+        GD.Seed((ulong)seed);
         // Create the settings
 
         ProcgenRoomMatrixSettings settings = new ProcgenRoomMatrixSettings

@@ -223,11 +223,12 @@ public static class ProcGen_Ignis
     /// <summary>
     /// Builds the full world: NPC placements, the room matrix, the spaceship position, and material
     /// and heat arrays sized RoomsWide*192 by RoomsTall*192, indexed row-major. It yields a frame
-    /// every 15 rooms so the loading screen can redraw. The seed reaches only the space-room walk;
-    /// every other choice uses the global GD random state.
+    /// every 15 rooms so the loading screen can redraw. The seed seeds the global GD random state
+    /// that every other choice uses, and the space-room walk.
     /// </summary>
     public static async Task<(SaveData_Map, short[] materialTypeIdMap, short[] heatMap, Dictionary<string, Vector2I?> artifactLocations, List<SaveData_NPCState> npcStates)> GenerateWorldAsync(int seed)
     {
+		GD.Seed((ulong)seed);
 		// RandRange is inclusive at both ends. The surface NPC columns stay left of the centre
 		// start column (16) and right of it, so they never hit the start room or the sea columns 0
 		// and 31.

@@ -24,6 +24,21 @@ public class StartTests
         Assert.DoesNotContain("LocalizationIntro/LabelTitle", second);
     }
 
+    [Fact]
+    public void TheStartAppliesTheSavedLanguageAndReplacesAnUnsupportedWindowSize()
+    {
+        var userDir = Directory.CreateTempSubdirectory("user").FullName;
+        var settings = Path.Combine(userDir, "DeviceSettings.json");
+        File.WriteAllText(settings, "{\"DisplayResolution\":{\"X\":1234,\"Y\":567},\"PreferredLanguage\":\"de\",\"LocaleHasBeenSet\":true}");
+
+        var output = Start(userDir, "screen CanvasLayer/UI", "quit");
+        Assert.Contains("Applying preferred language: de", output);
+        Assert.Contains("SafetyNotice/LabelTitle", output);
+        var saved = File.ReadAllText(settings);
+        Assert.Contains("\"DisplayResolution\":{\"X\":1920,\"Y\":1080}", saved);
+        Assert.Contains("\"PreferredLanguage\":\"de\"", saved);
+    }
+
     /// <summary>Runs the start program in a process of its own, as a player would, and returns what it printed.</summary>
     private static string Start(string userDir, params string[] commands)
     {
