@@ -79,9 +79,14 @@ public sealed class Driver(SceneTree tree, TextWriter output)
                 Type(target, text);
                 Frames(1);
                 break;
+            case "select":
+                var pathValue = arg.Split(' ', 2);
+                Select(Find(pathValue[0]), pathValue.Length > 1 ? pathValue[1].Trim() : "");
+                Frames(1);
+                break;
             case "screen": Screen(arg == "" ? tree.Root : Find(arg)); break;
             case "quit": tree.CloseRequest(); Quitting = true; break;
-            default: output.WriteLine("host: unknown command (wait N, press PATH, tap|hold|release ACTION, mouse X Y, hover [PATH], type PATH TEXT, screen [PATH], quit)"); break;
+            default: output.WriteLine("host: unknown command (wait N, press PATH, tap|hold|release ACTION, mouse X Y, hover [PATH], type PATH TEXT, select PATH VALUE, screen [PATH], quit)"); break;
         }
     }
 
@@ -183,6 +188,27 @@ public sealed class Driver(SceneTree tree, TextWriter output)
         foreach (char c in text)
             tree.Root.PushInput(new InputEventKey { Pressed = true, Unicode = c, Keycode = c is >= ' ' and <= '~' ? (Key)char.ToUpperInvariant(c) : Key.None });
         tree.Root.PushInput(new InputEventKey { Pressed = true, Keycode = Key.Enter });
+    }
+
+    /// <summary>
+    /// Picks a value in the popup of the control, as the player would: an item (by index) of an
+    /// option button, or a colour (e.g. #00ff00) of a colour picker button.
+    /// </summary>
+    private static void Select(Node node, string value)
+    {
+        switch (node)
+        {
+            case OptionButton option:
+                int index = int.Parse(value, CultureInfo.InvariantCulture);
+                option.Select(index);
+                option.EmitSignal(OptionButton.SignalName.ItemSelected, (long)index);
+                break;
+            case ColorPickerButton picker:
+                picker.Color = new Color(value);
+                picker.EmitSignal(ColorPickerButton.SignalName.ColorChanged, picker.Color);
+                break;
+            default: throw new ArgumentException($"{node.GetPath()} is not an option button or a colour picker button");
+        }
     }
 
     /// <summary>Prints the visible nodes under the node that show a text or a value.</summary>
