@@ -56,6 +56,7 @@ public class MessageRoutingTests(GameFixture game)
         {
             player.UpgradeLevels[upgrade.Name] = 0;
             var snapshot = AGame.LocalPlayerSnapshot;
+            var before = upgrade.UpgradeCosts[0].Costs.ToDictionary(cost => cost.Key, cost => snapshot.GetAmountOfMaterial(cost.Key));
             foreach (var cost in upgrade.UpgradeCosts[0].Costs)
                 snapshot.AddMaterialPrioritizingExistingStacks(cost.Key, cost.Value);
 
@@ -65,7 +66,7 @@ public class MessageRoutingTests(GameFixture game)
             game.Run("wait");
 
             Assert.Equal(1, player.GetUpgradeLevel(upgrade.Name));
-            Assert.All(upgrade.UpgradeCosts[0].Costs, cost => Assert.Equal(0, snapshot.GetAmountOfMaterial(cost.Key)));
+            Assert.All(upgrade.UpgradeCosts[0].Costs, cost => Assert.Equal(before[cost.Key], snapshot.GetAmountOfMaterial(cost.Key)));
         }
 
         // A code that no case handles reaches no handler; it is counted as received all the same.

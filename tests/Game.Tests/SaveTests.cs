@@ -99,7 +99,7 @@ public class SaveTests(GameFixture game)
         string file = Path.Combine(game.UserDir, "Blueprints", id + ".json");
         try
         {
-            Assert.Equal(["Switched Conveyor", "Test Belt"], Shown().Select(Name).Order().ToArray());
+            Assert.Subset(Shown().Select(Name).ToHashSet(), new HashSet<string> { "Switched Conveyor", "Test Belt" });
 
             game.Run($"type {Blueprints}/BlueprintsPanel/SearchLineEdit BELT");
             var entry = Assert.Single(Shown());

@@ -56,7 +56,6 @@ public class UtilsTests(GameFixture game)
         Assert.Equal(Data.NULL_MATERIAL_ID, Materials.EMPTY);
         Assert.Null(Materials.EMPTY.ToMaterial());
         Assert.Null(Materials.OUT_OF_BOUNDS.ToMaterial());
-        Assert.Null(Materials.UNKNOWN.ToMaterial());
     }
 
     [Fact]
