@@ -172,11 +172,17 @@ public class WorldSimulationTests(GameFixture game)
                 burned = Materials.IsBurningMaterial(Field.Get(log));
             }
             Assert.True(burned, "the hot wood did not catch fire");
-            SimWorld.Hold(game, 30);
+            // Air drifts back to ambient quickly, so its warmest moment counts.
+            short airHeat = short.MinValue;
+            for (int i = 0; i < 30; i++)
+            {
+                SimWorld.Hold(game, 1);
+                airHeat = Math.Max(airHeat, Field.GetHeatmap(hot + Vector2I.Up));
+            }
 
             Assert.True(Field.GetHeatmap(hot) < 2000, "the hot cell kept all its heat");
             Assert.True(Field.GetHeatmap(hot + Vector2I.Right) > ambient + 5, "no heat reached the granite beside it");
-            Assert.True(Field.GetHeatmap(hot + Vector2I.Up) > ambient + 5, "no heat reached the air above it");
+            Assert.True(airHeat > ambient + 5, "no heat reached the air above it");
             Assert.True(Field.GetHeatmap(heater) > 950, "the heating element cooled down");
             Assert.True(Field.GetHeatmap(heater + Vector2I.Right) > ambient + 5, "the heating element heated nothing");
         }
