@@ -52,7 +52,10 @@ public class ServerMsg_WorldHeader : NetMsg
         SaveData_World worldSaveData = new SaveData_World();
         worldSaveData.PlanetTypeBaseName = planetType.BaseName;
         worldSaveData.PlanetsDiscovered = new System.Collections.Generic.List<string>() { worldSaveData.PlanetTypeBaseName };
+        // The local player's save data lives in the header, as on the host.
+        worldSaveData.Players = new System.Collections.Generic.List<SaveData_Player>() { new SaveData_Player() { PlayerName = Game.LocalProfile.PlayerName } };
 
+        Game.LoadWorldHeaderData(worldSaveData);
         FileManager.SaveWorldHeader(worldSaveData);
 
         int worldWidth = planetType.WidthInCells;

@@ -151,6 +151,8 @@ namespace Atomcraft
                     Game.UI.OnClientBeginsSyncing(thisMsg.Username);
                     Game.ClientIsSyncing = true;
                     Game.Server.SetPaused(true);
+                    //send header first: the client builds its world from it before the players arrive
+                    ServerMsg_WorldHeader.SendMessage(Game.SaveData_World, connectionID);
                     ServerMsg_OnJoinGame.SendMessage(connectionID);
                     if (Game.LOG_NETMSGS)
                     {
@@ -161,8 +163,6 @@ namespace Atomcraft
                     {
                         GD.Print("ClientMsg_JoinGame->Receive: sent ServerMsg_PlayerJoined to all clients for " + thisMsg.Username);
                     }
-                    //send header
-                    ServerMsg_WorldHeader.SendMessage(Game.SaveData_World, connectionID);
                 }
 
                 Avatars.LocalAvatar.SetJetpackMode(playerData.IsJetpackOn ? JetpackMode.Hover : JetpackMode.Impulse);

@@ -41,7 +41,9 @@ public static class Program
     public static SceneTree StartGame()
     {
         var tree = new SceneTree();
-        tree.Root.AddChild(new Atomcraft.Game { Name = "Game" });
+        // The main scene's root processes always: its _Process keeps pumping the UI and the network
+        // while the game pauses the tree (Server.SetPaused).
+        tree.Root.AddChild(new Atomcraft.Game { Name = "Game", ProcessMode = Node.ProcessModeEnum.Always });
         return tree;
     }
 }
@@ -59,6 +61,7 @@ public sealed class Driver(SceneTree tree, TextWriter output)
         {
             case "wait": Frames(arg == "" ? 1 : int.Parse(arg)); break;
             case "press": Press(Find(arg)); Frames(1); break;
+            case "press-hidden": Press(Find(arg), hidden: true); Frames(1); break;
             case "tap": Input.ActionPress(arg); Frames(1); Input.ActionRelease(arg); Frames(1); break;
             case "hold": Input.ActionPress(arg); break;
             case "release": Input.ActionRelease(arg); break;
@@ -73,7 +76,7 @@ public sealed class Driver(SceneTree tree, TextWriter output)
                 break;
             case "screen": Screen(arg == "" ? tree.Root : Find(arg)); break;
             case "quit": tree.CloseRequest(); Quitting = true; break;
-            default: output.WriteLine("host: unknown command (wait N, press PATH, tap|hold|release ACTION, mouse X Y, type PATH TEXT, screen [PATH], quit)"); break;
+            default: output.WriteLine("host: unknown command (wait N, press PATH, press-hidden PATH, tap|hold|release ACTION, mouse X Y, type PATH TEXT, screen [PATH], quit)"); break;
         }
     }
 
@@ -96,11 +99,14 @@ public sealed class Driver(SceneTree tree, TextWriter output)
         return node;
     }
 
-    /// <summary>A left click on the control: press and release, as the mouse would give them.</summary>
-    private static void Press(Node node)
+    /// <summary>
+    /// A left click on the control: press and release, as the mouse would give them. Only press-hidden
+    /// clicks a control that is not visible (no player could: it reaches buttons the code keeps but hides).
+    /// </summary>
+    private static void Press(Node node, bool hidden = false)
     {
         if (node is not Control control) throw new ArgumentException($"{node.GetPath()} is not a control");
-        if (!control.IsVisibleInTree()) throw new ArgumentException($"{node.GetPath()} is not visible");
+        if (!hidden && !control.IsVisibleInTree()) throw new ArgumentException($"{node.GetPath()} is not visible");
         foreach (bool pressed in new[] { true, false })
         {
             var click = new InputEventMouseButton { ButtonIndex = MouseButton.Left, Pressed = pressed, Position = control.GetGlobalRect().GetCenter() };
