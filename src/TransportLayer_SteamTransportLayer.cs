@@ -105,18 +105,18 @@ public class SteamTransportClient : ITransportLayerClient
             else
             {
                 GD.Print("Client->TryJoinLobby: failed to join lobby");
-                PopUpMenu.Open("Failed to join lobby", PageId.MultiplayerMenu);
+                Callable.From(() => PopUpMenu.Open("Failed to join lobby", PageId.MultiplayerMenu)).CallDeferred();
             }
         }
         catch (FormatException ex)
         {
             GD.PrintErr($"Client->TryJoinLobby: Invalid lobby ID format: {ex.Message}");
-            PopUpMenu.Open($"Invalid lobby ID format\nlobbyIdStr: {lobbyIdStr}\n{ex.Message}", PageId.MultiplayerMenu);
+            Callable.From(() => PopUpMenu.Open($"Invalid lobby ID format\nlobbyIdStr: {lobbyIdStr}\n{ex.Message}", PageId.MultiplayerMenu)).CallDeferred();
         }
         catch (Exception ex)
         {
             GD.PrintErr($"Client->TryJoinLobby: Error joining lobby: {ex.Message}");
-            PopUpMenu.Open($"Error joining lobby\n{ex.Message}", PageId.MultiplayerMenu);
+            Callable.From(() => PopUpMenu.Open($"Error joining lobby\n{ex.Message}", PageId.MultiplayerMenu)).CallDeferred();
         }
     }
 

@@ -605,6 +605,7 @@ namespace Atomcraft
         public override void Init(ActorType type)
         {
             base.Init(type);
+            RingBuffer = new RingBuffer<AvatarState>(MAX_SNAPSHOT_BUFFER_SIZE);
 
             this.Helmet = GetNode<AnimatedSprite2D>("Helmet");
             this.Visor = GetNode<AnimatedSprite2D>("Visor");

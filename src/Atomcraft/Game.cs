@@ -94,6 +94,32 @@ public partial class Game : Node2D
         Session.Start();
     }
 
+    /// <summary>
+    /// A lobby that Steam asked to join (command line or join request) before a profile was chosen;
+    /// JoinGameMenu joins it once the player has picked one.
+    /// </summary>
+    public static string PendingLobbyId;
+
+    /// <summary>
+    /// Joins a lobby by the path JoinGameMenu takes: with no profile loaded, the player picks one first
+    /// (past the start notices, as their OK leads to the main menu, then as MultiplayerMenu's Join).
+    /// </summary>
+    public static void JoinLobby(string lobbyId)
+    {
+        if (LocalProfile == null)
+        {
+            PendingLobbyId = lobbyId;
+            UI.SetUIPage(PageId.MainMenu);
+            UI.SetFrontEndFlow(FrontEndFlow.MultiplayerJoinGame);
+            UI.SetUIPage(PageId.SelectPlayerMenu);
+            return;
+        }
+
+        if (InSession)
+            StopSession();
+        StartClientSession(lobbyId);
+    }
+
     public static void StartClientSession(string lobbyId, string password = "")
     {
         var sessionSettings = new SessionSettings(SessionType.Client, TransportLayer.SteamWorks, password, lobbyId);
@@ -562,7 +588,7 @@ public partial class Game : Node2D
                 if (connect.StartsWith("+connect_lobby "))
                 {
                     string lobbyId = connect.Substring("+connect_lobby ".Length);
-                    Client.Start(lobbyId);
+                    JoinLobby(lobbyId);
                 }
             };
 
@@ -573,7 +599,7 @@ public partial class Game : Node2D
             {
                 if (args[i] == "+connect_lobby")
                 {
-                    Client.Start(args[i + 1]);
+                    JoinLobby(args[i + 1]);
                 }
             }
         }

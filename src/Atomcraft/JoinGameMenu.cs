@@ -48,6 +48,15 @@ public partial class JoinGameMenu : UIPage
 
 	public override void OnOpen()
 	{
+		// A lobby Steam asked to join before a profile was chosen is joined now that one is.
+		if (Game.PendingLobbyId != null)
+		{
+			string lobbyId = Game.PendingLobbyId;
+			Game.PendingLobbyId = null;
+			Game.JoinLobby(lobbyId);
+			return;
+		}
+
 		// Get open sessions
 		IEnumerable<Steamworks.Friend> friends = Steamworks.SteamFriends.GetFriends();
 

@@ -74,9 +74,14 @@ namespace Steamworks
             }
         }
 
-        /// <summary>Raises the callbacks queued by the network threads, on the calling thread.</summary>
+        /// <summary>
+        /// Raises the callbacks queued by the network threads, and a join request asked for (see
+        /// SteamFriends), on the calling thread.
+        /// </summary>
         public static void RunCallbacks()
         {
+            if (IsValid)
+                SteamFriends.RaiseJoinRequest();
             while (callbacks.TryDequeue(out Action callback))
             {
                 try
