@@ -29,6 +29,9 @@ namespace Atomcraft
             }
             ServerMsg_LoggedIn.SendMessage(connectionID);
             ServerMsg_Unpause.SendMessage(connectionID);
+            // The server starts the ping handshake with the player now logged in.
+            if (Players.GetByConnectionId(connectionID, out Player player))
+                ServerMsg_Pong.SendMessage(connectionID, true, player.PlayerId);
             Game.Server.SetPaused(false);
             Game.ClientIsSyncing = false;
         }

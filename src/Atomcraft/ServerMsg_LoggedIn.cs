@@ -52,5 +52,8 @@ public class ServerMsg_LoggedIn : NetMsg
 
         // Go to the gameplay page
         Game.UI.SetUIPage(PageId.Gameplay);
+
+        // The client's session is active from here, as a host's is once started (Session.Start).
+        Game.SessionActive = true;
     }
 }
