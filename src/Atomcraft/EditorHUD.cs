@@ -59,6 +59,8 @@ namespace Atomcraft
             // are assigned.
             LoadMaterials();
             RefreshPauseButton();
+            // Hidden, as the scene holds it, until ToggleEditor shows it.
+            Close();
             return this;
         }
 

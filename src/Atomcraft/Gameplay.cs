@@ -353,6 +353,8 @@ public partial class Gameplay : UIPage
 			UIWindow win = GetNode<UIWindow>(nodeNames[w]).Init();
 			if (win != null)
 			{
+				// Every window starts hidden, as the scene holds them, until SetCurrentWindowId opens it.
+				win.Visible = false;
 				Windows.Add(win);
 			}
 			else
