@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Godot;
 using MessagePack;
 
@@ -80,6 +81,9 @@ public class ServerMsg_ChunkData : NetMsg
                 Simulation.CurrentState.Field.SetHeatmap(globalX, globalY, message.Heatmap[x, y]);
             }
         }
+
+        // The syncing banner shows the share of chunks received so far.
+        Game.ClientSyncPercentage = Simulation.HasValidChunkData.Values.Count(valid => valid) * 100 / Simulation.HasValidChunkData.Count;
 
         // The acknowledgement is sent as soon as every registered chunk is marked valid. Receiving
         // another chunk after that sends it again.
