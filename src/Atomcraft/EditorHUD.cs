@@ -59,7 +59,7 @@ namespace Atomcraft
             // are assigned.
             LoadMaterials();
             RefreshPauseButton();
-            // Hidden, as the scene holds it, until ToggleEditor shows it.
+            // Starts closed: the game starts with collision on and out of the editor (IsInEditor).
             Close();
             return this;
         }
