@@ -475,6 +475,11 @@ namespace Atomcraft
                 OnHealed(new HealingEvent(healthChange.Cause, healthChange.Amount, this, healthChange.MaterialTypeId));
             }
 
+            // A drink makes the avatar drunk for the minute the drunken view (World) is timed for.
+            if (healthChange.Cause == CauseOfHealthChange.Drank) {
+                StatusEffectState.AddTimedEffect(StatusEffectEnum.Drunkenness, 60f);
+            }
+
             if (IsLocalAvatar) {
                 Audio.Play(AudioCueTypes.EAT);
             }
@@ -604,6 +609,10 @@ namespace Atomcraft
         /// </summary>
         public override void Init(ActorType type)
         {
+            // The collision box the avatar scene sets (scenes are not in the repository): 7 by 9
+            // cells, the box Actor's fixed immersion scan (28 and 36 units from the centre) is for.
+            PixelWidth = 7;
+            PixelHeight = 9;
             base.Init(type);
             RingBuffer = new RingBuffer<AvatarState>(MAX_SNAPSHOT_BUFFER_SIZE);
 

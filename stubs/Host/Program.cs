@@ -64,9 +64,9 @@ public sealed class Driver(SceneTree tree, TextWriter output)
             case "wait": Frames(arg == "" ? 1 : int.Parse(arg)); break;
             case "press": Press(Find(arg)); Frames(1); break;
             case "press-hidden": Press(Find(arg), hidden: true); Frames(1); break;
-            case "tap": Input.ActionPress(arg); Frames(1); Input.ActionRelease(arg); Frames(1); break;
-            case "hold": Input.ActionPress(arg); break;
-            case "release": Input.ActionRelease(arg); break;
+            case "tap": Hold(arg, true); Frames(1); Hold(arg, false); Frames(1); break;
+            case "hold": Hold(arg, true); break;
+            case "release": Hold(arg, false); break;
             case "hover": Hover(arg == "" ? null : Find(arg)); Frames(1); break;
             case "mouse":
                 Hover(null);
@@ -80,9 +80,14 @@ public sealed class Driver(SceneTree tree, TextWriter output)
                 Type(target, text);
                 Frames(1);
                 break;
+            case "select":
+                var pathValue = arg.Split(' ', 2);
+                Select(Find(pathValue[0]), pathValue.Length > 1 ? pathValue[1].Trim() : "");
+                Frames(1);
+                break;
             case "screen": Screen(arg == "" ? tree.Root : Find(arg)); break;
             case "quit": tree.CloseRequest(); Quitting = true; break;
-            default: output.WriteLine("host: unknown command (wait N, press PATH, press-hidden PATH, tap|hold|release ACTION, mouse X Y, hover [PATH], type PATH TEXT, screen [PATH], quit)"); break;
+            default: output.WriteLine("host: unknown command (wait N, press PATH, press-hidden PATH, tap|hold|release ACTION, mouse X Y, hover [PATH], type PATH TEXT, select PATH VALUE, screen [PATH], quit)"); break;
         }
     }
 
@@ -90,6 +95,21 @@ public sealed class Driver(SceneTree tree, TextWriter output)
     {
         for (int i = 0; i < count && !Quitting; i++)
             if (!tree.ProcessFrame(Program.FrameTime)) Quitting = true;
+    }
+
+    /// <summary>
+    /// Presses or releases an input action, or one of the modifier keys Shift, Ctrl and Alt, which the game
+    /// also reads as keys; a key, as from the keyboard, also presses the actions bound to it.
+    /// </summary>
+    private static void Hold(string name, bool pressed)
+    {
+        if (name is "Shift" or "Ctrl" or "Alt")
+        {
+            var key = Enum.Parse<Key>(name);
+            Input.ParseInputEvent(new InputEventKey { Keycode = key, PhysicalKeycode = key, Pressed = pressed });
+        }
+        else if (pressed) Input.ActionPress(name);
+        else Input.ActionRelease(name);
     }
 
     /// <summary>Finds an existing node by path (absolute, or relative to /root/Game), creating none.</summary>
@@ -172,6 +192,27 @@ public sealed class Driver(SceneTree tree, TextWriter output)
         foreach (char c in text)
             tree.Root.PushInput(new InputEventKey { Pressed = true, Unicode = c, Keycode = c is >= ' ' and <= '~' ? (Key)char.ToUpperInvariant(c) : Key.None });
         tree.Root.PushInput(new InputEventKey { Pressed = true, Keycode = Key.Enter });
+    }
+
+    /// <summary>
+    /// Picks a value in the popup of the control, as the player would: an item (by index) of an
+    /// option button, or a colour (e.g. #00ff00) of a colour picker button.
+    /// </summary>
+    private static void Select(Node node, string value)
+    {
+        switch (node)
+        {
+            case OptionButton option:
+                int index = int.Parse(value, CultureInfo.InvariantCulture);
+                option.Select(index);
+                option.EmitSignal(OptionButton.SignalName.ItemSelected, (long)index);
+                break;
+            case ColorPickerButton picker:
+                picker.Color = new Color(value);
+                picker.EmitSignal(ColorPickerButton.SignalName.ColorChanged, picker.Color);
+                break;
+            default: throw new ArgumentException($"{node.GetPath()} is not an option button or a colour picker button");
+        }
     }
 
     /// <summary>Prints the visible nodes under the node that show a text or a value.</summary>
