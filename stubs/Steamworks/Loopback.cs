@@ -3,7 +3,8 @@
 // little-endian. Each process sends to a peer over one connection it opens on demand and reuses;
 // it reads frames from every connection. Packets from a sender with no accepted session are held
 // (and OnP2PSessionRequest queued) until AcceptP2PSessionWithUser; a lost connection to a peer with
-// a session queues OnP2PConnectionFailed.
+// a session queues OnP2PConnectionFailed. A peer that closes its session with us says so on each
+// connection first, so that is not taken for a loss (the real relay tells the other side nothing).
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;
@@ -21,6 +22,7 @@ namespace Steamworks
     {
         const byte KindPacket = 1;
         const byte KindLobbyJoin = 2;
+        const byte KindClose = 3;
         const int HeaderSize = 17;
 
         sealed class Conn
@@ -148,12 +150,18 @@ namespace Steamworks
             }
         }
 
-        /// <summary>Ends the session: drops its packets and closes the connections with that user.</summary>
+        /// <summary>
+        /// Ends the session: drops its packets and closes the connections with that user (telling it on
+        /// each, so it does not take them for lost).
+        /// </summary>
         public bool CloseSession(ulong peer)
         {
+            List<Conn> closing;
+            SendSlot slot;
+            bool had;
             lock (gate)
             {
-                bool had = sessions.Remove(peer);
+                had = sessions.Remove(peer);
                 foreach (Queue<P2Packet> q in inbox.Values)
                 {
                     if (q.Any(p => p.SteamId == peer))
@@ -163,14 +171,30 @@ namespace Steamworks
                         keep.ForEach(q.Enqueue);
                     }
                 }
-                foreach (Conn c in conns.Where(c => c.Peer == peer).ToList())
-                {
-                    Drop(c);
-                    conns.Remove(c);
-                    had = true;
-                }
-                return had;
+                closing = conns.Where(c => c.Peer == peer).ToList();
+                closing.ForEach(c => conns.Remove(c));
+                slots.TryGetValue(peer, out slot);
             }
+            foreach (Conn c in closing)
+            {
+                // The send slot's lock keeps this frame from cutting into a packet being written.
+                lock ((object)slot ?? c)
+                {
+                    try
+                    {
+                        byte[] header = new byte[HeaderSize];
+                        header[4] = KindClose;
+                        BinaryPrimitives.WriteUInt64LittleEndian(header.AsSpan(5), self);
+                        c.Stream.Write(header, 0, HeaderSize);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    Drop(c);
+                }
+                had = true;
+            }
+            return had;
         }
 
         // ---- inside ----
@@ -310,6 +334,14 @@ namespace Steamworks
                     int channel = BinaryPrimitives.ReadInt32LittleEndian(header.AsSpan(13));
                     if (length < 0)
                         break;
+                    if (kind == KindClose)
+                    {
+                        // The peer closed its session with us: this connection ends, nothing is lost.
+                        lock (gate)
+                            conns.Remove(conn);
+                        Drop(conn);
+                        return;
+                    }
                     byte[] data = new byte[length];
                     conn.Stream.ReadExactly(data);
                     lock (gate)

@@ -108,7 +108,9 @@ public class MultiplayerTests(GameFixture game)
         Assert.Contains("Client 1 disconnected.", s.HostAfterClientLeft);
         Assert.Contains("Avatars->Remove: avatar with playerId 1 removed", s.HostAfterClientLeft);
         Assert.Contains("Player Bob has disconnected", s.HostEventlogAfterClientLeft);
+        // The client stays in the main menu: the host closing its side is no "Session Ended" for it.
         Assert.Contains("MainMenu/", s.ClientScreenAfterLeave);
+        Assert.DoesNotContain("PopUpMenu/", s.ClientScreenAfterLeave);
         // The host's exit ends the session for the client.
         Assert.Contains("PopUpMenu/LabelMsg: Session Ended", s.ClientScreenAfterHostLeft);
     }
@@ -252,10 +254,10 @@ public class MultiplayerTests(GameFixture game)
                 // Leave by the in-game menu, back to the main menu.
                 CloseWindows(Client);
                 ClientLeave = Client.Run("tap Escape", "screen CanvasLayer/UI/InGameMenu", "press CanvasLayer/UI/InGameMenu/ButtonExitToMenu");
-                ClientScreenAfterLeave = Client.Run("screen CanvasLayer/UI");
                 int hostLeaveStart = Host.Output.Length;
                 GameProcess.RunTogether(30, Host, Client);
                 HostAfterClientLeft = Host.Output.Substring(hostLeaveStart);
+                ClientScreenAfterLeave = Client.Run("screen CanvasLayer/UI");
                 HostEventlogAfterClientLeft = Host.Run("screen CanvasLayer/UI/Gameplay/Eventlog");
 
                 // Back by Steam's "Join Game" on the host (the profile is still loaded).
