@@ -1081,6 +1081,7 @@ namespace Atomcraft
 		
 			// Remove player from client's roster
 			Players.Remove(playerId);
+			Simulation.CurrentState.PlayerSnapshots.RemoveAll(snapshot => snapshot.PlayerId == playerId);
 		
 			// Add to event log
 			Eventlog.AddToHistory($"Player {player.Name} has disconnected");

@@ -332,8 +332,8 @@ public partial class Server : Node
 	}
 
 	/// <summary>
-	/// Order matters: others are told first, then the player record, avatar and cursor are removed,
-	/// and the transport connection is released last.
+	/// Order matters: others are told first, then the player record, simulated state, avatar and
+	/// cursor are removed, and the transport connection is released last.
 	/// </summary>
 	public static void OnClientDisconnected(int connectionId)
 	{
@@ -353,6 +353,15 @@ public partial class Server : Node
 
 		Players.Remove(playerId);
 		Eventlog.AddToHistory("Player " + player.Name + " has disconnected");
+
+		// Their simulated state goes too, kept in the world header (with where they were) for the next save.
+		if (Simulation.CurrentState.GetPlayerSnapshot(playerId, out SimPlayerSnapshot snapshot))
+		{
+			SaveData_Player saved = Game.SaveData_World.AddOrUpdatePlayer(snapshot);
+			if (Avatars.GetAvatar(playerId) is Avatar avatar)
+				saved.PlayerGlobalPosition = avatar.GlobalPosition;
+			Simulation.CurrentState.PlayerSnapshots.Remove(snapshot);
+		}
 
 		Avatars.Remove(playerId); // Destroy their avatar
 		Game.Cursors.Remove(playerId); // Destroy their cursor

@@ -123,6 +123,9 @@ public class MultiplayerTests(GameFixture game)
         Assert.Contains("OnGameRichPresenceJoinRequested: +connect_lobby " + (string)s.HostPresence["lobby_id"], s.ClientRejoined);
         Assert.Contains("Starting online client", s.ClientRejoined);
         Assert.Contains("Setting login step to LoggedIn", s.ClientRejoined);
+        // The host has dropped Bob's earlier state, so Bob is one player again.
+        Assert.Contains("ServerMsg_OnJoinGame->Receive: Current planet type set to 'primora'", s.ClientRejoined);
+        Assert.DoesNotContain("same key", s.ClientRejoined);
         Assert.Contains("Bob joined the game with ID 1", s.HostAfterRejoin);
     }
 
