@@ -26,7 +26,8 @@ public partial class RoomLabel : Label
             Game.SaveData_World.DiscoverRoom(roomCoords);
         }
 
-        if (Game.SaveData_Map.RoomMatrix == null) {
+        // A joining client gets no map from the host, so it shows the coordinates only.
+        if (Game.SaveData_Map?.RoomMatrix == null) {
             Text = $"({tilepos.X},{tilepos.Y}) [{roomX},{roomY}]";
             return;
         }

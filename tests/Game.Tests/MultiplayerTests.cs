@@ -90,9 +90,10 @@ public class MultiplayerTests(GameFixture game)
         Assert.Contains("ServerMsg_Helmet->Receive", s.ClientPlay);
         // The client's walk reaches the host, which saved where it saw Bob.
         Assert.True(s.BobSavedX > s.BobStartX, $"Bob went from x {s.BobStartX} to {s.BobSavedX}");
-        // No message failed on either side.
+        // No message or frame failed on either side.
         foreach (var output in new[] { s.Host.Output, s.Client.Output })
         {
+            Assert.DoesNotContain("ERROR: ", output);
             Assert.DoesNotContain("EXCEPTION ON MESSAGE", output);
             Assert.DoesNotContain("COULDN'T DESERIALIZE", output);
         }
