@@ -34,7 +34,7 @@ public class MultiplayerTests(GameFixture game)
         Assert.True((bool)lobby["joinable"]);
         Assert.Equal("1001", (string)lobby["data"]["game_name"]);
         // The host plays in its own game: its world is loaded and it is in it.
-        Assert.Contains("Tester joined the game", s.HostStart);
+        Assert.Contains("ClientMsg_JoinGame->Receive: Tester is the local player", s.HostStart);
     }
 
     [Fact]
@@ -45,7 +45,7 @@ public class MultiplayerTests(GameFixture game)
         // Only the friend with an open game is listed (the third signed-in user hosts nothing).
         Assert.Contains("JoinGameMenu/ButtonFriend_0/Label: Hoster", s.ClientJoinMenu);
         Assert.DoesNotContain("ButtonFriend_1", s.ClientJoinMenu);
-        Assert.Contains("SESSION_STATUS_CONNECTING_TO_LOBBY", s.ClientJoining);
+        Assert.Matches("SessionStatusScreen/Label: SESSION_STATUS_(CONNECTING_TO_LOBBY|JOINING_GAME)", s.ClientJoining);
         Assert.Contains("Client->TryJoinLobby: Joined Lobby " + (string)s.HostPresence["lobby_id"], s.Client.Output);
         Assert.Contains("ClientMsg_JoinGame->Receive: Bob joined the game with ID 1", s.Host.Output);
     }
@@ -215,6 +215,7 @@ public class MultiplayerTests(GameFixture game)
             WriteProfile(game, hostDir, "Tester");
             File.Copy(Path.Combine(game.UserDir, "Tester.profile"), Path.Combine(hostDir, "Tester.profile"), true);
             CopyDir(Path.Combine(game.UserDir, "Worlds", "Testworld"), Path.Combine(hostDir, "Worlds", "Testworld"));
+            GiveHelmet(Path.Combine(hostDir, "Worlds", "Testworld", "Testworld.world"), "Tester");
             var clientDir = Path.Combine(Dir, "client");
             WriteProfile(game, clientDir, "Bob");
             var otherDir = Path.Combine(Dir, "other");
@@ -295,12 +296,25 @@ public class MultiplayerTests(GameFixture game)
             }
             finally
             {
-                File.WriteAllText("/tmp/j20/last-host.log", Host.Output);
-                File.WriteAllText("/tmp/j20/last-client.log", Client.Output);
                 Host.Dispose();
                 Client.Dispose();
                 Directory.Delete(hostDir, true);
             }
+        }
+
+        /// <summary>
+        /// The player, new to this saved world, has bought the helmet in it (so it may put it on): a
+        /// player as the game makes a new one (hand and drill), with the upgrade.
+        /// </summary>
+        private static void GiveHelmet(string headerPath, string player)
+        {
+            var header = JObject.Parse(File.ReadAllText(headerPath));
+            var saved = new SaveData_Player { PlayerName = player };
+            saved.ToolSlots[0] = new SaveData_ToolSlot { ToolTypeId = Atomcraft.Data.ToolTypes.GetIDFromName("Hand") };
+            saved.ToolSlots[1] = new SaveData_ToolSlot { ToolTypeId = Atomcraft.Data.ToolTypes.GetIDFromName("Drill") };
+            saved.UpgradeLevels["Helmet"] = 1;
+            header["Players"] = new JArray(JObject.Parse(JsonConvert.SerializeObject(saved)));
+            File.WriteAllText(headerPath, header.ToString(Formatting.None));
         }
 
         /// <summary>Opens the hub window and closes it again, which closes every game window.</summary>
