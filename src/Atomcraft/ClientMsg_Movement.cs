@@ -28,7 +28,8 @@ namespace Atomcraft
 
         public static void SendMessage(InputFrame inputFrame, Vector2 globalPosition)
         {
-            Client.SendMessage(new ClientMsg_Movement(Avatars.LocalPlayerId, inputFrame, globalPosition));
+            // A client's copy moves its own avatar (Receive leaves the position to the host).
+            Client.SendMessage(new ClientMsg_Movement(Avatars.LocalPlayerId, inputFrame, globalPosition), true);
         }
 
         //Can be received by server and clients

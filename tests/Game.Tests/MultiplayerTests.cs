@@ -88,8 +88,8 @@ public class MultiplayerTests(GameFixture game)
         Assert.Contains("ClientMsg_Ping->Receive: ping from player 1 on connection 1", s.Host.Output);
         // The host's helmet reaches the client.
         Assert.Contains("ServerMsg_Helmet->Receive", s.ClientPlay);
-        // The client's walk reaches the host, which saved where it saw Bob.
-        Assert.True(s.BobSavedX > s.BobStartX, $"Bob went from x {s.BobStartX} to {s.BobSavedX}");
+        // Bob walks on his own screen for a second, and the host, which saved where it saw him, follows.
+        Assert.True(s.BobSavedX > s.BobStartX + 100, $"Bob went from x {s.BobStartX} to {s.BobSavedX}");
         // No message or frame failed on either side.
         foreach (var output in new[] { s.Host.Output, s.Client.Output })
         {
