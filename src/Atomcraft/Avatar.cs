@@ -614,6 +614,7 @@ namespace Atomcraft
             PixelWidth = 7;
             PixelHeight = 9;
             base.Init(type);
+            RingBuffer = new RingBuffer<AvatarState>(MAX_SNAPSHOT_BUFFER_SIZE);
 
             this.Helmet = GetNode<AnimatedSprite2D>("Helmet");
             this.Visor = GetNode<AnimatedSprite2D>("Visor");

@@ -63,6 +63,7 @@ public sealed class Driver(SceneTree tree, TextWriter output)
         {
             case "wait": Frames(arg == "" ? 1 : int.Parse(arg)); break;
             case "press": Press(Find(arg)); Frames(1); break;
+            case "press-hidden": Press(Find(arg), hidden: true); Frames(1); break;
             case "tap": Hold(arg, true); Frames(1); Hold(arg, false); Frames(1); break;
             case "hold": Hold(arg, true); break;
             case "release": Hold(arg, false); break;
@@ -86,7 +87,7 @@ public sealed class Driver(SceneTree tree, TextWriter output)
                 break;
             case "screen": Screen(arg == "" ? tree.Root : Find(arg)); break;
             case "quit": tree.CloseRequest(); Quitting = true; break;
-            default: output.WriteLine("host: unknown command (wait N, press PATH, tap|hold|release ACTION, mouse X Y, hover [PATH], type PATH TEXT, select PATH VALUE, screen [PATH], quit)"); break;
+            default: output.WriteLine("host: unknown command (wait N, press PATH, press-hidden PATH, tap|hold|release ACTION, mouse X Y, hover [PATH], type PATH TEXT, select PATH VALUE, screen [PATH], quit)"); break;
         }
     }
 
@@ -152,11 +153,14 @@ public sealed class Driver(SceneTree tree, TextWriter output)
         control?.EmitSignal(Control.SignalName.MouseEntered);
     }
 
-    /// <summary>A left click on the control: press and release, as the mouse would give them.</summary>
-    private static void Press(Node node)
+    /// <summary>
+    /// A left click on the control: press and release, as the mouse would give them. Only press-hidden
+    /// clicks a control that is not visible (no player could: it reaches buttons the code keeps but hides).
+    /// </summary>
+    private static void Press(Node node, bool hidden = false)
     {
         if (node is not Control control) throw new ArgumentException($"{node.GetPath()} is not a control");
-        if (!control.IsVisibleInTree()) throw new ArgumentException($"{node.GetPath()} is not visible");
+        if (!hidden && !control.IsVisibleInTree()) throw new ArgumentException($"{node.GetPath()} is not visible");
         foreach (bool pressed in new[] { true, false })
         {
             var click = new InputEventMouseButton { ButtonIndex = MouseButton.Left, Pressed = pressed, Position = control.GetGlobalRect().GetCenter() };
