@@ -28,7 +28,8 @@ public class CreatureTests(GameFixture game)
 
         var spawned = Entities.GetActorsOfType("Chicken").Where(GodotObject.IsInstanceValid).ToList();
         Assert.Single(spawned);
-        Assert.Contains(outOfView, p => p.DistanceTo(spawned[0].TilePos) < 4);
+        // At a candidate out of view (the candidates are found again that frame, as the world moves).
+        Assert.False(Utils.IsTilePosSeen(spawned[0].TilePos));
         Assert.Equal(0f, chicken.SpawnTimer, 1);
 
         // Down in the caves the slime rules apply: none in a world without enemies, one with
