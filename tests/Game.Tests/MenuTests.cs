@@ -407,15 +407,21 @@ internal sealed class HostProcess : IDisposable
 
     public HostProcess(string userDir)
     {
-        var host = typeof(global::Host.Program).Assembly.Location;
-        var info = new ProcessStartInfo("dotnet", $"\"{host}\"") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
-        info.Environment["GODOT_USER_DIR"] = userDir;
-        info.Environment["STEAM_STANDIN_DIR"] = Path.Combine(userDir, "steam");
-        _process = Process.Start(info)!;
+        _process = Process.Start(StartInfo(userDir))!;
         _process.OutputDataReceived += (_, e) => { lock (_output) _output.AppendLine(e.Data); };
         _process.ErrorDataReceived += (_, e) => { lock (_output) _output.AppendLine(e.Data); };
         _process.BeginOutputReadLine();
         _process.BeginErrorReadLine();
+    }
+
+    /// <summary>The start program with a user folder (and Steam folder) of its own, its input and output redirected.</summary>
+    public static ProcessStartInfo StartInfo(string userDir)
+    {
+        var host = typeof(global::Host.Program).Assembly.Location;
+        var info = new ProcessStartInfo("dotnet", $"\"{host}\"") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+        info.Environment["GODOT_USER_DIR"] = userDir;
+        info.Environment["STEAM_STANDIN_DIR"] = Path.Combine(userDir, "steam");
+        return info;
     }
 
     public void Send(params string[] commands)

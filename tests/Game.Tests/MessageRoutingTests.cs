@@ -79,7 +79,7 @@ public class MessageRoutingTests(GameFixture game)
 
         // Bytes that are no message are dropped with an error, uncounted.
         int total = Server.RecvMessageCounts.Sum();
-        var errors = CaptureErrors(() => Server.ReceiveMessage(new byte[] { 0x93, 1, 2, 3 }, 0));
+        var errors = SimCommandTests.CaptureErrors(() => Server.ReceiveMessage(new byte[] { 0x93, 1, 2, 3 }, 0));
         Assert.Contains("SV ", errors);
         Assert.Equal(total, Server.RecvMessageCounts.Sum());
     }
@@ -93,7 +93,7 @@ public class MessageRoutingTests(GameFixture game)
     {
         byte[] bytes = NetUtils.SerializeEvent(new Probe { OP = op });
         Exception thrown = null;
-        string errors = CaptureErrors(() =>
+        string errors = SimCommandTests.CaptureErrors(() =>
         {
             try
             {
@@ -111,22 +111,6 @@ public class MessageRoutingTests(GameFixture game)
         }
         var match = Regex.Match(errors, @"(\w+Msg_\w+)->Receive");
         return match.Success ? match.Groups[1].Value : null;
-    }
-
-    private static string CaptureErrors(Action action)
-    {
-        var previous = System.Console.Error;
-        var errors = new StringWriter();
-        System.Console.SetError(errors);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            System.Console.SetError(previous);
-        }
-        return errors.ToString();
     }
 
     private static bool IsMessage(Type type) =>

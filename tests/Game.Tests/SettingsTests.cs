@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using Atomcraft;
 using Godot;
 using Xunit;
@@ -184,7 +183,7 @@ public class SettingsTests(GameFixture game)
         const string gameplay = Menu + "/Gameplay/ScrollContainer/VBoxContainer";
         const string firstRow = Menu + "/Controls/ScrollContainer/VBoxContainer/ControlRebindingUIElement";
 
-        Start(userDir,
+        StartTests.Start(userDir,
             "press CanvasLayer/UI/LocalizationIntro/ButtonOk", "press CanvasLayer/UI/SafetyNotice/ButtonOK",
             "press CanvasLayer/UI/MainMenu/FullGame/ButtonSettings",
             $"press {Menu}/ButtonGameplay", $"press {gameplay}/HardAttachCamera/CheckBox", $"press {Menu}/Gameplay/ButtonApplyChanges",
@@ -199,7 +198,7 @@ public class SettingsTests(GameFixture game)
         Assert.Contains("\"MasterVolume\":0.5,", saved);
         Assert.True(File.Exists(Path.Combine(userDir, "Keeper.profile")));
 
-        var second = Start(userDir,
+        var second = StartTests.Start(userDir,
             "press CanvasLayer/UI/SafetyNotice/ButtonOK",
             "press CanvasLayer/UI/MainMenu/FullGame/ButtonSettings",
             $"press {Menu}/ButtonGameplay", $"screen {gameplay}/HardAttachCamera",
@@ -242,21 +241,5 @@ public class SettingsTests(GameFixture game)
     private void Close()
     {
         if (UI.CurrentPageId == PageId.SettingsMenu) game.Run($"press {Menu}/TextureButtonClose");
-    }
-
-    /// <summary>Runs the start program in a process of its own, as a player would, and returns what it printed.</summary>
-    private static string Start(string userDir, params string[] commands)
-    {
-        var host = typeof(global::Host.Program).Assembly.Location;
-        var info = new ProcessStartInfo("dotnet", $"\"{host}\"") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
-        info.Environment["GODOT_USER_DIR"] = userDir;
-        info.Environment["STEAM_STANDIN_DIR"] = Path.Combine(userDir, "steam");
-        using var process = Process.Start(info)!;
-        var stderr = process.StandardError.ReadToEndAsync();
-        process.StandardInput.Write(string.Join("\n", commands));
-        process.StandardInput.Close();
-        var output = process.StandardOutput.ReadToEnd();
-        process.WaitForExit();
-        return output + stderr.Result;
     }
 }

@@ -268,7 +268,7 @@ public class SimCommandTests(GameFixture game)
         @case.Check(patch);
     }
 
-    private static string CaptureErrors(Action action)
+    internal static string CaptureErrors(Action action)
     {
         var previous = System.Console.Error;
         var errors = new StringWriter();

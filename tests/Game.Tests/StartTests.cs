@@ -40,13 +40,9 @@ public class StartTests
     }
 
     /// <summary>Runs the start program in a process of its own, as a player would, and returns what it printed.</summary>
-    private static string Start(string userDir, params string[] commands)
+    internal static string Start(string userDir, params string[] commands)
     {
-        var host = typeof(global::Host.Program).Assembly.Location;
-        var info = new ProcessStartInfo("dotnet", $"\"{host}\"") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
-        info.Environment["GODOT_USER_DIR"] = userDir;
-        info.Environment["STEAM_STANDIN_DIR"] = Path.Combine(userDir, "steam");
-        using var process = Process.Start(info)!;
+        using var process = Process.Start(HostProcess.StartInfo(userDir))!;
         var stderr = process.StandardError.ReadToEndAsync();
         process.StandardInput.Write(string.Join("\n", commands));
         process.StandardInput.Close();
