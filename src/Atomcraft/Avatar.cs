@@ -609,10 +609,6 @@ namespace Atomcraft
         /// </summary>
         public override void Init(ActorType type)
         {
-            // The collision box the avatar scene sets (scenes are not in the repository): 7 by 9
-            // cells, the box Actor's fixed immersion scan (28 and 36 units from the centre) is for.
-            PixelWidth = 7;
-            PixelHeight = 9;
             base.Init(type);
             RingBuffer = new RingBuffer<AvatarState>(MAX_SNAPSHOT_BUFFER_SIZE);
 

@@ -204,6 +204,14 @@ public partial class Actor : Entity
         MaxHP = Settings.MaxHP;
         HP = MaxHP;
 
+        // The collision box the actor scenes set (scenes are not in the repository): 7 by 9 cells,
+        // the box the fixed immersion scan (28 and 36 units from the centre) is for.
+        if (PixelWidth == 0)
+        {
+            PixelWidth = 7;
+            PixelHeight = 9;
+        }
+
         HalfWidth = PixelWidth / 2f;
         HalfHeight = PixelHeight / 2f;
 

@@ -104,19 +104,26 @@ public class CreatureTests(GameFixture game)
     }
 
     [Fact]
-    public void AnimalsKeptInTheWorldAreSavedWithIt()
+    public void AnimalsReleasedFromTheToolBeltComeToRestOnTheGroundAndAreSavedThere()
     {
-        SimWorld.Start(game, new Vector2I(0, 0));
-        var cow = SpawnManager.Spawn(new SpawnRequest(Avatars.LocalAvatar.GlobalPosition + new Vector2(100, -100), "Cow", true));
-        var loose = SpawnManager.Spawn(new SpawnRequest(Avatars.LocalAvatar.GlobalPosition + new Vector2(-100, -100), "Chicken", false));
+        var home = Arena.Prepare(game);
+        var snapshot = Atomcraft.Game.LocalPlayerSnapshot;
+        foreach (var (name, x) in new[] { ("Cow", 16), ("Chicken", -16) })
+        {
+            Play.Console(game, "give " + name);
+            int slot = Array.FindIndex(snapshot.ToolSlots, s => Data.ToolTypes.Get(s.ToolTypeId)?.Name == name);
+            ToolbarHUD.SetCurrentSlotIndex(slot);
+            game.Run(Arena.Aim(home + new Vector2I(x, -20)), "tap LMB", "wait");
+        }
+        var loose = SpawnManager.Spawn(new SpawnRequest(Utils.TileposToGlobal(home + new Vector2I(30, 0)), "Chicken", false));
+        game.Run("wait 120");
 
         FileManager.SaveGame(Simulation.CurrentState);
 
-        var saved = Atomcraft.Game.SaveData_World.ActorSpawns;
-        Assert.Contains(saved, s => s.ActorTypeName == "Cow" && s.TilePosition == cow.TilePos);
-        Assert.DoesNotContain(saved, s => s.ActorTypeName == "Chicken");
-        cow.QueueFree();
-        loose.QueueFree();
+        var saved = Atomcraft.Game.SaveData_World.ActorSpawns.Where(s => (s.TilePosition - home).Length() < 40).ToList();
+        Assert.Equal(["Chicken", "Cow"], saved.Select(s => s.ActorTypeName).Order());
+        Assert.All(saved, s => Assert.Equal(home.Y, s.TilePosition.Y));
+        foreach (var actor in Entities.GetActorsOfType("Cow").Concat(Entities.GetActorsOfType("Chicken"))) actor.QueueFree();
     }
 
     [Fact]
