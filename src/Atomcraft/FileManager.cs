@@ -398,9 +398,16 @@ public static class FileManager {
 			// with the worldgen algorithm for this planet type.
 			WorldGenerationDelegate lambda = GetWorldGenerationDelegate(world.PlanetTypeBaseName);
 
-			(savedata_map, state.Field.MaterialTypeIdMap, state.Field.HeatMap,
-				Dictionary<string, Vector2I?> artifacts_to_save,
-				List<SaveData_NPCState> npcs_to_save) = await lambda(Utils.StringToSeed(world.Name));
+			// The maps are assigned under the loading flag, as the load branch assigns them.
+			Dictionary<string, Vector2I?> artifacts_to_save;
+			List<SaveData_NPCState> npcs_to_save;
+			Simulation.SetIsWorldLoading(true);
+			try {
+				(savedata_map, state.Field.MaterialTypeIdMap, state.Field.HeatMap,
+					artifacts_to_save, npcs_to_save) = await lambda(Utils.StringToSeed(world.Name));
+			} finally {
+				Simulation.SetIsWorldLoading(false);
+			}
 
 			world.ArtifactLocations = artifacts_to_save;
 			world.NPCStates = npcs_to_save;

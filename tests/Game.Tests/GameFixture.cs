@@ -15,6 +15,9 @@ public sealed class GameFixture
     private readonly global::Host.Driver _driver;
     private bool _inSession;
 
+    /// <summary>What the game printed as errors while the first session started.</summary>
+    public string SessionStartErrors { get; private set; }
+
     public GameFixture()
     {
         System.Environment.SetEnvironmentVariable("GODOT_USER_DIR", UserDir);
@@ -45,13 +48,16 @@ public sealed class GameFixture
             return;
         }
         Atomcraft.Game.UI.SetUIPage(PageId.MainMenu);
-        Run("press CanvasLayer/UI/MainMenu/FullGame/ButtonSinglePlayer",
-            "type CanvasLayer/UI/NewPlayerMenu/LineEdit Tester",
-            "press CanvasLayer/UI/NewPlayerMenu/ButtonCreate",
-            "type CanvasLayer/UI/NewWorldMenu/Name/LineEdit Testworld",
-            "press CanvasLayer/UI/NewWorldMenu/ButtonCreate",
-            "press CanvasLayer/UI/SelectWorldMenu/ScrollContainer/MarginContainer/VBoxContainer/WorldButton");
-        for (int i = 0; i < 600 && !Atomcraft.Game.SessionActive; i++) Run("wait");
+        SessionStartErrors = SimCommandTests.CaptureErrors(() =>
+        {
+            Run("press CanvasLayer/UI/MainMenu/FullGame/ButtonSinglePlayer",
+                "type CanvasLayer/UI/NewPlayerMenu/LineEdit Tester",
+                "press CanvasLayer/UI/NewPlayerMenu/ButtonCreate",
+                "type CanvasLayer/UI/NewWorldMenu/Name/LineEdit Testworld",
+                "press CanvasLayer/UI/NewWorldMenu/ButtonCreate",
+                "press CanvasLayer/UI/SelectWorldMenu/ScrollContainer/MarginContainer/VBoxContainer/WorldButton");
+            for (int i = 0; i < 600 && !Atomcraft.Game.SessionActive; i++) Run("wait");
+        });
         Assert.True(Atomcraft.Game.SessionActive, "the session did not start");
         Run("wait 10");
         _inSession = true;

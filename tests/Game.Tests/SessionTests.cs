@@ -104,6 +104,7 @@ public class SessionTests(GameFixture game)
         var planetDir = Path.Combine(game.UserDir, "Worlds", "Testworld", "primora");
         Assert.True(File.Exists(Path.Combine(planetDir, "Map.json")));
         Assert.NotEmpty(Directory.GetFiles(planetDir, "*.segment"));
+        Assert.DoesNotContain("reassigned outside a protected load", game.SessionStartErrors);
     }
 
     [Fact]
