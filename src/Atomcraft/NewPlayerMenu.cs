@@ -549,10 +549,19 @@ public partial class NewPlayerMenu : UIPage {
 			return;
 		}
 
-		// When this is the only profile, it is loaded at once and the flow goes on to worlds. It
-		// opens world creation when no worlds exist, and world selection otherwise.
+		// When this is the only profile, it is loaded at once and the flow goes on as a picked
+		// profile's does: joining to the join page, hosting to world selection, and single player
+		// to world creation when no worlds exist, and world selection otherwise.
 		if (profiles.Count == 1) {
 			Game.LoadLocalProfile(profile);
+			if (UI.FrontEndFlow == FrontEndFlow.MultiplayerJoinGame) {
+				Game.UI.SetUIPage(PageId.JoinGameMenu);
+				return;
+			}
+			if (UI.FrontEndFlow == FrontEndFlow.MultiplayerHostAndPlay) {
+				Game.UI.SetUIPage(PageId.SelectWorldMenu);
+				return;
+			}
 			List<SaveData_World> worlds = FileManager.GetWorlds();
 			if (worlds == null || worlds.Count == 0) {
 				Game.UI.SetUIPage(PageId.NewWorldMenu);

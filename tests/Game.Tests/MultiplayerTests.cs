@@ -134,6 +134,8 @@ public class MultiplayerTests(GameFixture game)
     public void JoiningFromTheCommandLineAsksForTheProfileAndABadLobbyIdShowsItsPopUp()
     {
         var s = Session.Get(game);
+        // A player with no profile yet makes one and joins the lobby it was started with.
+        Assert.Contains("Eve joined the game with ID 2", s.HostAfterNewcomer);
         var userDir = Path.Combine(s.Dir, "cmdline");
         Session.WriteProfile(game, userDir, "Dora");
         using var player = new GameProcess(userDir, s.SteamDir, 1004, "Dora", "+connect_lobby", "not-a-lobby");
@@ -167,7 +169,7 @@ public class MultiplayerTests(GameFixture game)
         public string HostStart, ClientJoinMenu, ClientJoining, ClientJoined, ClientScreenAfterJoin, HostScreenAfterJoin;
         public string HostBannerWhileSyncing, HostBannerAfterJoin, HostEventlogAfterJoin;
         public string ClientLeave, HostAfterClientLeft, HostEventlogAfterClientLeft, ClientScreenAfterLeave;
-        public string ClientRejoined, HostAfterRejoin, ClientPlay, ClientScreenAfterHostLeft;
+        public string ClientRejoined, HostAfterRejoin, ClientPlay, HostAfterNewcomer, ClientScreenAfterHostLeft;
         public float BobStartX, BobSavedX;
 
         public static Session Get(GameFixture game)
@@ -285,6 +287,16 @@ public class MultiplayerTests(GameFixture game)
                 Client.Run("release KB_Right");
                 GameProcess.RunTogether(10, Host, Client);
                 ClientPlay = Client.Output.Substring(playStart);
+
+                // A new player, started with the host's lobby on its command line, makes its profile and joins.
+                int newcomerStart = Host.Output.Length;
+                using (var newcomer = new GameProcess(Path.Combine(Dir, "newcomer"), SteamDir, 1005, "Eve", "+connect_lobby", (string)HostPresence["lobby_id"]))
+                {
+                    newcomer.Run("press CanvasLayer/UI/SelectPlayerMenu/ButtonNew", "type CanvasLayer/UI/NewPlayerMenu/LineEdit Eve", "press CanvasLayer/UI/NewPlayerMenu/ButtonCreate");
+                    Assert.True(newcomer.RunUntil("Setting login step to LoggedIn", 6000, Host, Client), newcomer.Output);
+                    newcomer.Quit();
+                }
+                HostAfterNewcomer = Host.Output.Substring(newcomerStart);
 
                 // The host quits; the client is told.
                 Host.Quit();
