@@ -211,7 +211,11 @@ public sealed class Driver(SceneTree tree, TextWriter output)
                 picker.Color = new Color(value);
                 picker.EmitSignal(ColorPickerButton.SignalName.ColorChanged, picker.Color);
                 break;
-            default: throw new ArgumentException($"{node.GetPath()} is not an option button or a colour picker button");
+            case Godot.Range range:
+                // As a drag does: a changed value emits value_changed.
+                range.Value = double.Parse(value, CultureInfo.InvariantCulture);
+                break;
+            default: throw new ArgumentException($"{node.GetPath()} is not an option button, a colour picker button or a range");
         }
     }
 

@@ -60,7 +60,7 @@ public class SettingsTests(GameFixture game)
             Assert.Equal(0.35f, Settings.MasterVolume, 3);
             Assert.Equal(0.5f, Settings.MusicVolume, 3);
 
-            Node<HSlider>($"{page}/Music/HSlider").Value = 0.8;
+            game.Run($"select {page}/Music/HSlider 0.8");
             Assert.Equal(0.8f, Settings.MusicVolume, 3);
             game.Run($"press {page}/MuteDrippingSounds/CheckBox");
             Assert.Equal(!dripping, Settings.MuteDrippingSounds);
@@ -187,7 +187,7 @@ public class SettingsTests(GameFixture game)
             "press CanvasLayer/UI/LocalizationIntro/ButtonOk", "press CanvasLayer/UI/SafetyNotice/ButtonOK",
             "press CanvasLayer/UI/MainMenu/FullGame/ButtonSettings",
             $"press {Menu}/ButtonGameplay", $"press {gameplay}/HardAttachCamera/CheckBox", $"press {Menu}/Gameplay/ButtonApplyChanges",
-            $"press {Menu}/ButtonAudio",
+            $"press {Menu}/ButtonAudio", $"select {Menu}/Audio/ScrollContainer/VBoxContainer/MasterVolume/HSlider 0.3",
             $"press {Menu}/ButtonControls", $"press {firstRow}/ButtonRebind", $"type {firstRow}/ButtonRebind k", $"press {Menu}/Controls/ButtonApplyChanges",
             $"press {Menu}/TextureButtonClose",
             "press CanvasLayer/UI/MainMenu/FullGame/ButtonSinglePlayer",
@@ -195,7 +195,7 @@ public class SettingsTests(GameFixture game)
             "quit");
         var saved = File.ReadAllText(Path.Combine(userDir, "DeviceSettings.json"));
         Assert.Contains("\"HardAttachCamera\":true", saved);
-        Assert.Contains("\"MasterVolume\":0.5,", saved);
+        Assert.Contains("\"MasterVolume\":0.3,", saved);
         Assert.True(File.Exists(Path.Combine(userDir, "Keeper.profile")));
 
         var second = StartTests.Start(userDir,
@@ -208,7 +208,7 @@ public class SettingsTests(GameFixture game)
             "press CanvasLayer/UI/MainMenu/FullGame/ButtonSinglePlayer", "screen CanvasLayer/UI/SelectPlayerMenu",
             "quit");
         Assert.Contains("CheckBox:  [x]", second);
-        Assert.Contains("HSlider: 0.5", second);
+        Assert.Contains("HSlider: 0.3", second);
         Assert.Contains("LabelBoundInputEvent: K", second);
         Assert.Contains("Keeper", second[second.IndexOf("> screen CanvasLayer/UI/SelectPlayerMenu")..]);
     }
