@@ -38,7 +38,6 @@ namespace Atomcraft
                 GD.PrintErr("ClientMsg_Ping->Receive: couldn't deserialize!");
                 return;
             }
-            GD.Print($"ClientMsg_Ping->Receive: ping from player {thisMsg.ServerPlayerID} on connection {connectionID}");
         }
 
     }

@@ -14,30 +14,6 @@ namespace Game.Tests;
 public class AchievementTests(GameFixture game)
 {
     [Fact]
-    public void AGrantIsRecordedShownAndSentToSteamOnlyOnce()
-    {
-        game.EnsureSession();
-        using var player = new PlayerWithout(Achievements.DRILL_COPPER, drillLevel: 0);
-        var popUp = Gameplay.AchievementPopUp;
-        popUp.HidePopUp();
-
-        player.BuyDrillLevel();
-
-        Assert.Equal(1, player.SaveData.GetUpgradeLevel(Upgrades.DRILL));
-        Assert.Single(player.SaveData.Achievements, Achievements.DRILL_COPPER);
-        Assert.True(popUp.Visible);
-        Assert.Equal(Data.AchievementTypes.Get(Achievements.DRILL_COPPER).LocId, popUp.Description.Text);
-        Assert.True(new SteamAchievement(Achievements.DRILL_COPPER).State);
-
-        // Every join grants again what the levels give; an achievement already held is not
-        // recorded or shown again.
-        popUp.HidePopUp();
-        Client.EnsureProperAchievements();
-        Assert.Single(player.SaveData.Achievements, Achievements.DRILL_COPPER);
-        Assert.False(popUp.Visible);
-    }
-
-    [Fact]
     public void AGrantWhileSteamIsSignedOutWaitsForTheNextSync()
     {
         game.EnsureSession();

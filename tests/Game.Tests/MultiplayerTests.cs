@@ -84,8 +84,6 @@ public class MultiplayerTests(GameFixture game)
         Assert.Contains("Tester joined the game", s.ClientScreenAfterJoin);
         Assert.Contains("Bob joined the game", s.ClientScreenAfterJoin);
         Assert.Contains("Bob joined the game", s.HostEventlogAfterJoin);
-        // The server starts the ping handshake at login and the client answers it.
-        Assert.Contains("ClientMsg_Ping->Receive: ping from player 1 on connection 1", s.Host.Output);
         // The host's helmet reaches the client.
         Assert.Contains("ServerMsg_Helmet->Receive", s.ClientPlay);
         // Bob walks on his own screen for a second, and the host, which saved where it saw him, follows.

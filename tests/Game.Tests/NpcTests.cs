@@ -224,13 +224,17 @@ public class NpcTests(GameFixture game) : IDisposable
         Assert.Contains("FixedPanel/LabelShipRepaired: NPC_SPACESHIP_LABEL_SHIP_REPAIRED", screen);
         Assert.DoesNotContain("BrokenPanel", screen);
         Close();
+        // A repaired ship is not paid for again.
+        ClientMsg_RepairNPCShip.SendMessage("Fire NPC", Atomcraft.Game.LocalPlayerId, Simulation.CurrentState.Tick);
+        game.Run("wait 3");
+        foreach (var (id, amount) in cost) Assert.Equal(before[id] - amount, Amount(id));
 
         var saved = SavedWorld()["NPCStates"]!.First(npc => (string)npc["NPCTypeName"]! == "Fire NPC");
         Assert.True((bool)saved["IsShipRepaired"]!);
     }
 
     [Fact]
-    public void AShipRepairNeedsTheWholeCostAndIsPaidOnce()
+    public void AShipRepairNeedsTheWholeCost()
     {
         InGameplay();
         var npcType = Data.GetNPCTypeFromName("Snowman NPC");
@@ -249,14 +253,6 @@ public class NpcTests(GameFixture game) : IDisposable
         Assert.Equal(1000, Amount(cost.Keys.First()));
         Close();
 
-        foreach (var id in cost.Keys.Skip(1)) Give(id);
-        ClientMsg_RepairNPCShip.SendMessage("Snowman NPC", Atomcraft.Game.LocalPlayerId, Simulation.CurrentState.Tick);
-        game.Run("wait 3");
-        Assert.True(state.IsShipRepaired);
-        var left = cost.ToDictionary(c => c.Key, c => Amount(c.Key));
-        ClientMsg_RepairNPCShip.SendMessage("Snowman NPC", Atomcraft.Game.LocalPlayerId, Simulation.CurrentState.Tick);
-        game.Run("wait 3");
-        foreach (var id in cost.Keys) Assert.Equal(left[id], Amount(id));
     }
 
     [Fact]

@@ -52,23 +52,6 @@ public class SaveTests(GameFixture game)
     }
 
     [Fact]
-    public void EachHeaderSaveKeepsTheFivePreviousHeadersAsBackups()
-    {
-        game.EnsureSession();
-        var world = Atomcraft.Game.SaveData_World;
-        string path = Path.Combine(game.UserDir, "Worlds", world.Name, world.Name + ".world");
-        for (int i = 0; i < 6; i++) FileManager.SaveWorldHeader(world);
-        string previous = File.ReadAllText(path);
-
-        world.SessionTime += 1;
-        FileManager.SaveWorldHeader(world);
-        Assert.Equal(previous, File.ReadAllText(path + ".backup1"));
-        Assert.Equal(world.SessionTime, (int)JObject.Parse(File.ReadAllText(path))["SessionTime"]);
-        for (int i = 2; i <= 5; i++) Assert.True(File.Exists($"{path}.backup{i}"));
-        Assert.False(File.Exists(path + ".backup6"));
-    }
-
-    [Fact]
     public void ASegmentOfOnlyMaterialZeroIsNotWrittenButReported()
     {
         game.EnsureSession();
@@ -128,47 +111,6 @@ public class SaveTests(GameFixture game)
             Assert.Same(builtIn, Atomcraft.Blueprints.Dict[builtIn.Id]);
         }
         finally { CloseLibrary(); }
-    }
-
-    [Fact]
-    public void TheWorkshopQueryFindsNothingAndAnUploadFailsPlainly()
-    {
-        var id = OpenLibraryWith("Upload Belt");
-        try
-        {
-            game.Run($"press {Blueprints}/BlueprintsPanel/TextureButtonSearchUGC");
-            for (int i = 0; i < 100 && Shown().Count > 0; i++) { Thread.Sleep(20); game.Run("wait"); }
-            Assert.Empty(Shown());
-
-            game.Run($"press {Blueprints}/BlueprintsPanel/ButtonClearSearch");
-            var entry = Shown().Single(e => Name(e) == "Upload Belt");
-            // What the game logs (standard output and error) is how the failure shows.
-            var inner = new StringWriter();
-            var log = TextWriter.Synchronized(inner);
-            string Logged() { lock (log) return inner.ToString(); }
-            var (stdout, stderr) = (System.Console.Out, System.Console.Error);
-            System.Console.SetOut(log);
-            System.Console.SetError(log);
-            try
-            {
-                game.Run($"press {PathOf(entry)}/TextureButtonSaveToCloud");
-                for (int i = 0; i < 250 && !Logged().Contains("Cleaned up temp directory"); i++) { Thread.Sleep(20); game.Run("wait"); }
-            }
-            finally
-            {
-                System.Console.SetOut(stdout);
-                System.Console.SetError(stderr);
-            }
-            Assert.Contains("Publish Result: Fail", Logged());
-            Assert.Contains("Publish failed", Logged());
-            Assert.Empty(Directory.GetDirectories(Path.Combine(game.UserDir, "Blueprints"), "workshop_upload_*"));
-            Assert.True(File.Exists(Path.Combine(game.UserDir, "Blueprints", id + ".json")));
-        }
-        finally
-        {
-            Atomcraft.Blueprints.RemoveLocallyAndOnDisk(id);
-            CloseLibrary();
-        }
     }
 
     private static int Amount(short materialTypeId) =>

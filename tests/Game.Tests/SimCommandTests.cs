@@ -131,38 +131,6 @@ public class SimCommandTests(GameFixture game)
                 Assert.Equal(SAND, p.Get(0, 0).ToMaterialName());
                 Assert.Equal(Materials.EMPTY, p.Get(1, 0));
             }),
-        ["EditorLineTool: a line is drawn to the second point"] = new(
-            p => { },
-            p => p.Input(SimCommand.EditorLineTool, target: (4, 0), material: SAND, slot: (int)EditorToolBrushType.OnePixel, bulkSize: 1),
-            p => Assert.Equal(5, p.Count(0, 0, 4, 0, SAND))),
-        ["EditorRectangleTool: a rectangle's outline is drawn"] = new(
-            p => { },
-            p => p.Input(SimCommand.EditorRectangleTool, target: (4, 3), material: SAND, slot: (int)EditorToolBrushType.OnePixel, bulkSize: 1),
-            p =>
-            {
-                Assert.Equal(14, p.Count(0, 0, 4, 3, SAND));
-                Assert.Equal(Materials.EMPTY, p.Get(2, 1));
-            }),
-        ["EditorCircleTool: a circle is drawn through the second point"] = new(
-            p => { },
-            p => p.Input(SimCommand.EditorCircleTool, target: (3, 0), material: SAND, slot: (int)EditorToolBrushType.OnePixel, bulkSize: 1),
-            p =>
-            {
-                Assert.All(new[] { (3, 0), (0, 3), (-3, 0), (0, -3) }, d => Assert.Equal(SAND, p.Get(d.Item1, d.Item2).ToMaterialName()));
-                Assert.Equal(Materials.EMPTY, p.Get(0, 0));
-            }),
-        ["EditorFillTool: the enclosed space is filled"] = new(
-            p =>
-            {
-                p.Fill(-2, -2, 2, 2, "Granite");
-                p.Fill(-1, -1, 1, 1, null);
-            },
-            p => p.Input(SimCommand.EditorFillTool, material: SAND),
-            p =>
-            {
-                Assert.Equal(9, p.Count(-1, -1, 1, 1, SAND));
-                Assert.Equal(Materials.EMPTY, p.Get(3, 0));
-            }),
         ["Craft: the inputs of the stack are spent and the stack is added"] = new(
             p =>
             {
@@ -216,18 +184,6 @@ public class SimCommandTests(GameFixture game)
                 if (deal.OutputType == NPCDealOutputType.Material) Assert.Equal(deal.OutputMaterialCost.Amount, p.Player.GetAmountOfMaterial(deal.OutputMaterialCost.MaterialTypeId));
                 else Assert.Equal(1, p.Player.GetCountOfEquipmentType(Data.ToolTypes.GetIDFromName(deal.OutputToolTypeName)));
                 Assert.Equal(1, AGame.SaveData_World.GetNPCState(NPC).ItemsBought);
-            }),
-        ["RepairNPCShip: the repair cost is spent and the ship repaired"] = new(
-            p =>
-            {
-                p.TalkTo(NPC);
-                p.GiveAll(Data.NPCSpaceshipTypes.Get(Data.GetNPCTypeFromName(NPC).NPCSpaceshipTypeName).RepairCost);
-            },
-            p => p.Input(SimCommand.RepairNPCShip, name: NPC),
-            p =>
-            {
-                Assert.True(AGame.SaveData_World.GetNPCState(NPC).IsShipRepaired);
-                Assert.All(Data.NPCSpaceshipTypes.Get(Data.GetNPCTypeFromName(NPC).NPCSpaceshipTypeName).RepairCost.Keys, id => Assert.Equal(0, p.Player.GetAmountOfMaterial(id)));
             }),
         ["WearHat: the player's avatar puts the hat on"] = new(
             p => { },

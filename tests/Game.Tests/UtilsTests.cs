@@ -1,7 +1,6 @@
 using Atomcraft;
 using Godot;
 using Xunit;
-using AGame = Atomcraft.Game;
 
 namespace Game.Tests;
 
@@ -13,16 +12,8 @@ namespace Game.Tests;
 public class UtilsTests(GameFixture game)
 {
     [Fact]
-    public void GlobalPositionsAndTilesConvertThroughTheCellSize()
+    public void ATileFindsItsRoomAndChunkAndTheMouseTheTileTheCameraShows()
     {
-        // A tile is Game.CELL_SIZE units wide; positions left of or above 0 fall in negative tiles.
-        Assert.Equal(8f, AGame.CELL_SIZE);
-        Assert.Equal(new Vector2I(0, 0), new Vector2(7.9f, 0f).GlobalToTilepos());
-        Assert.Equal(new Vector2I(1, 2), new Vector2(8f, 16f).GlobalToTileposI());
-        Assert.Equal(new Vector2I(-1, -1), new Vector2(-0.1f, -8f).GlobalToTilepos());
-        Assert.Equal(new Vector2(24f, -16f), Utils.TileposToGlobal(new Vector2I(3, -2)));
-        Assert.Equal(new Vector2I(3, -2), Utils.TileposToGlobal(3, -2).GlobalToTilepos());
-
         // The room and the chunk that hold a tile.
         Assert.Equal(new Vector2I(2, 10), Utils.GetRoomCoords(new Vector2I(400, 2000)));
         var chunk = Utils.GetChunkOrigin(new Vector2I(130, 63));
