@@ -107,6 +107,7 @@ public class CreatureTests(GameFixture game)
     public void AnimalsReleasedFromTheToolBeltComeToRestOnTheGroundAndAreSavedThere()
     {
         var home = Arena.Prepare(game);
+        foreach (var actor in Animals()) actor.QueueFree();
         var snapshot = Atomcraft.Game.LocalPlayerSnapshot;
         foreach (var (name, x) in new[] { ("Cow", 16), ("Chicken", -16) })
         {
@@ -115,16 +116,21 @@ public class CreatureTests(GameFixture game)
             ToolbarHUD.SetCurrentSlotIndex(slot);
             game.Run(Arena.Aim(home + new Vector2I(x, -20)), "tap LMB", "wait");
         }
+        var released = Animals().ToList();
         var loose = SpawnManager.Spawn(new SpawnRequest(Utils.TileposToGlobal(home + new Vector2I(30, 0)), "Chicken", false));
-        game.Run("wait 120");
+        // They fall and land; as they may walk and hop, until both stand on the ground.
+        for (int i = 0; i < 300 && !released.All(a => a.TilePos.Y == home.Y); i++) game.Run("wait");
 
         FileManager.SaveGame(Simulation.CurrentState);
 
-        var saved = Atomcraft.Game.SaveData_World.ActorSpawns.Where(s => (s.TilePosition - home).Length() < 40).ToList();
+        var saved = Atomcraft.Game.SaveData_World.ActorSpawns.Where(s => s.ActorTypeName is "Cow" or "Chicken").ToList();
         Assert.Equal(["Chicken", "Cow"], saved.Select(s => s.ActorTypeName).Order());
         Assert.All(saved, s => Assert.Equal(home.Y, s.TilePosition.Y));
-        foreach (var actor in Entities.GetActorsOfType("Cow").Concat(Entities.GetActorsOfType("Chicken"))) actor.QueueFree();
+        foreach (var actor in Animals()) actor.QueueFree();
     }
+
+    private static IEnumerable<Actor> Animals() =>
+        Entities.GetActorsOfType("Cow").Concat(Entities.GetActorsOfType("Chicken")).Where(GodotObject.IsInstanceValid);
 
     [Fact]
     public void TheAvatarDiesRespawnsWithTheKeyAndIsSparedInGodMode()

@@ -260,7 +260,7 @@ public class MultiplayerTests(GameFixture game)
                 CloseWindows(Client);
                 ClientLeave = Client.Run("tap Escape", "screen CanvasLayer/UI/InGameMenu", "press CanvasLayer/UI/InGameMenu/ButtonExitToMenu");
                 int hostLeaveStart = Host.Output.Length;
-                GameProcess.RunTogether(30, Host, Client);
+                Host.RunUntil("Avatars->Remove: avatar with playerId 1 removed", 600, Client);
                 HostAfterClientLeft = Host.Output.Substring(hostLeaveStart);
                 ClientScreenAfterLeave = Client.Run("screen CanvasLayer/UI");
                 HostEventlogAfterClientLeft = Host.Run("screen CanvasLayer/UI/Gameplay/Eventlog");
@@ -298,8 +298,8 @@ public class MultiplayerTests(GameFixture game)
 
                 // The host quits; the client is told.
                 Host.Quit();
-                Client.Run("wait 30");
-                ClientScreenAfterHostLeft = Client.Run("screen CanvasLayer/UI");
+                for (int i = 0; i < 60 && !(ClientScreenAfterHostLeft ?? "").Contains("PopUpMenu/"); i++)
+                    ClientScreenAfterHostLeft = Client.Run("wait 5", "screen CanvasLayer/UI");
                 Client.Quit();
                 other.Quit();
                 BobSavedX = SavedX(hostDir, "Bob");
