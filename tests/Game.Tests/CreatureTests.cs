@@ -117,7 +117,8 @@ public class CreatureTests(GameFixture game)
             game.Run(Arena.Aim(home + new Vector2I(x, -20)), "tap LMB", "wait");
         }
         var released = Animals().ToList();
-        var loose = SpawnManager.Spawn(new SpawnRequest(Utils.TileposToGlobal(home + new Vector2I(30, 0)), "Chicken", false));
+        // A loose chicken (not kept) is not saved.
+        SpawnManager.Spawn(new SpawnRequest(Utils.TileposToGlobal(home + new Vector2I(30, 0)), "Chicken", false));
         // They fall and land; as they may walk and hop, until both stand on the ground.
         for (int i = 0; i < 300 && !released.All(a => a.TilePos.Y == home.Y); i++) game.Run("wait");
 
