@@ -1,4 +1,5 @@
 using Atomcraft;
+using System.Text.RegularExpressions;
 using Godot;
 using Xunit;
 
@@ -24,12 +25,15 @@ public class CreatureTests(GameFixture game)
         var outOfView = SpawnManager.GetValidSpawnPositions();
         Assert.All(outOfView, p => Assert.False(Utils.IsTilePosSeen(p)));
 
-        SimWorld.Hold(game, 1);
+        var log = Play.Log(() => SimWorld.Hold(game, 1));
 
         var spawned = Entities.GetActorsOfType("Chicken").Where(GodotObject.IsInstanceValid).ToList();
         Assert.Single(spawned);
-        // At a candidate out of view (the candidates are found again that frame, as the world moves).
-        Assert.False(Utils.IsTilePosSeen(spawned[0].TilePos));
+        // At a candidate out of view (the candidates are found again that frame, as the world moves);
+        // where it was put, as the chicken may step into view in the same frame.
+        var at = Regex.Match(log, @"Spawning Chicken at position: \(([-\d.]+), ([-\d.]+)\)");
+        float Read(int group) => float.Parse(at.Groups[group].Value, System.Globalization.CultureInfo.InvariantCulture);
+        Assert.False(Utils.IsTilePosSeen(Utils.GlobalToTileposI(new Vector2(Read(1), Read(2)))));
         Assert.Equal(0f, chicken.SpawnTimer, 1);
 
         // Down in the caves the slime rules apply: none in a world without enemies, one with
