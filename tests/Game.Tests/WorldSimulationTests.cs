@@ -350,8 +350,6 @@ internal static class SimWorld
         if (Atomcraft.Game.IsInEditor) Atomcraft.Game.EditorHUD.Close();
         Home ??= Atomcraft.Game.World.Spaceship.GlobalPosition;
         Anchor = Home.Value;
-        // The camera is where it follows the avatar to, so what is in view stays put.
-        Client.FollowCam.GlobalPosition = Anchor;
         Hold(game, 1);
         return Avatars.LocalAvatar.TilePos + offset;
     }
