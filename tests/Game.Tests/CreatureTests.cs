@@ -142,6 +142,11 @@ public class CreatureTests(GameFixture game)
     {
         SimWorld.Start(game, new Vector2I(0, 0));
         var avatar = Avatars.LocalAvatar;
+        // The world's monsters hurt the avatar on contact (a ghost from the deep follows it to the ship),
+        // and a hurt avatar can't be hurt again for a moment: they go, and the moment passes.
+        foreach (var rule in Atomcraft.Game.CurrentPlanetType.AmbientSpawnRules.Where(r => r.IsMonster))
+            foreach (var monster in Entities.GetActorsOfType(rule.ActorTypeName)) monster.QueueFree();
+        for (int i = 0; i < 120 && !avatar.CanTakeDamage(); i++) SimWorld.Hold(game, 1);
 
         int hp = avatar.HP;
         SimWorld.Console(game, "god");
