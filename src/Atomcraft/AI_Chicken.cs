@@ -30,6 +30,7 @@ public partial class AI_Chicken : Actor
 
 
 		MovementComponent = new ChickenMovementComponent(this);
+		DisplayString = "Chicken";
 
 		base.Init(type);
 	}
