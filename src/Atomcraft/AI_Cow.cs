@@ -46,6 +46,7 @@ public partial class AI_Cow : Actor
 
 
 		MovementComponent = new CowMovementComponent(this);
+		DisplayString = "Cow";
 
 		// These hooks make the cow interactable and must be set before base.Init.
 		IsInteractableDelegate = CanMilk;
