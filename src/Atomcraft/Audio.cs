@@ -133,6 +133,11 @@ public partial class Audio : Node2D
 		{
 			AudioStreamPlayer2D audioStreamPlayer = new AudioStreamPlayer2D();
 			audioStreamPlayer.Name = $"AudioStreamPlayer2D_{i}";
+			audioStreamPlayer.Finished += () =>
+			{
+				audioStreamPlayer.Name = " "; // Reset name when done
+				audioStreamPlayer.Stop();
+			};
 			audioPlayers.AddChild(audioStreamPlayer);
 			AudioStreamPlayers.Add(audioStreamPlayer);
 		}
@@ -351,11 +356,6 @@ public partial class Audio : Node2D
 		// IsPlaying and GetPlayingAudioStreamPlayer all depend on this exact format.
 		audioStreamPlayer.Name = $"SoundEffect_{index}"; // Track for stopping later
 		audioStreamPlayer.Play(0f);
-		audioStreamPlayer.Finished += () =>
-		{
-			audioStreamPlayer.Name = " "; // Reset name when done
-			audioStreamPlayer.Stop();
-		};
 
 		return audioStreamPlayer;
 	}
