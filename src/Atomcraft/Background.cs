@@ -252,7 +252,7 @@ public partial class Background : Sprite2D
 		{
 			TryUnlockBiomeMusicTracks();
 		}
-		if (isTimeForNightSky || isInBiome)
+		if ((isTimeForNightSky || isInBiome) && GetTargetStrata(globalPositionY) >= 0)
 		{
 			// Snapshot the spotlight values before switching bands so the spotlight blends from
 			// the old band's values to the new one's, driven by TransitionProgress.
@@ -260,8 +260,8 @@ public partial class Background : Sprite2D
 			PrevSpotlightRadius = CurrentStrata.GetSpotlightRadius(FracThroughCurrentStrata);
 			var futureTargetBioemIndex = GetTargetStrata(globalPositionY);
 			// The old target becomes side A so the blend starts from what is on screen.
-			// GetTargetStrata may return -1 between bands; SetTransition then falls back to index
-			// 0.
+			// Between bands no transition starts and the current band stays, so the index is
+			// never -1 here.
 			SetTransition(Background_B_Index, futureTargetBioemIndex);
 			if (isInBiome)
 				TransitionRate = 1f;

@@ -311,6 +311,29 @@ public class WorldSimulationTests(GameFixture game)
     }
 
     [Fact]
+    public void TheSkyKeepsItsBandWhereNoBandOfThePlanetMatches()
+    {
+        SimWorld.Start(game, Vector2I.Zero);
+        var camera = Client.FollowCam.GlobalPosition;
+        Assert.True(PlanetTypes.GetByBaseName("wacky", out var wacky));
+        try
+        {
+            // Wacky World's one band covers y 0 to 600, so below it no band matches
+            Client.FollowCam.GlobalPosition = new Vector2(camera.X, 1000);
+            Client.Background.Load(wacky);
+            Client.Background.Process(1f / 60);
+            Assert.Equal(0, Client.Background.CurrentStrataIndex);
+        }
+        finally
+        {
+            Client.FollowCam.GlobalPosition = camera;
+            PlanetTypes.GetByBaseName(Atomcraft.Game.SaveData_World.PlanetTypeBaseName, out var home);
+            Client.Background.Load(home);
+            Client.Background.InstantUpdate(camera.Y);
+        }
+    }
+
+    [Fact]
     public void TheWorldIsSavedAtSunriseOnlyWithAutosaveAtDawn()
     {
         SimWorld.Start(game, new Vector2I(0, 0));
