@@ -47,6 +47,11 @@ public partial class BlueprintsPanel : Control
 	private static bool IsUGCSearchInProgress = false;
 
 	/// <summary>
+	/// Search text captured on the main thread before the workshop task starts.
+	/// </summary>
+	private static string UGCSearchText = "";
+
+	/// <summary>
 	/// Always returns true, so it can be used inside an expression.
 	/// </summary>
 	public static bool MarkSearchResultsAsChanged()
@@ -145,6 +150,7 @@ public partial class BlueprintsPanel : Control
 	{
 		GD.Print($"Search UGC button pressed, Steam App Id: {Atomcraft.Game.SteamAppId}!");
 		IsUGCSearchInProgress = true;
+		UGCSearchText = LineEditSearch.Text;
 		Task.Run(GetWorkshopItemsForApp);
 	}
 
@@ -157,7 +163,7 @@ public partial class BlueprintsPanel : Control
 		var query = Steamworks.Ugc.Query.Items;
 		
 		// Filter by Search Text, if necessary
-		string searchText = LineEditSearch.Text;
+		string searchText = UGCSearchText;
 		// Whitespace-only text counts as no search, so results are ranked by trend instead.
 		if (!String.IsNullOrWhiteSpace(searchText))
 			query = query.WhereSearchText(searchText).RankedByTextSearch();
@@ -172,7 +178,7 @@ public partial class BlueprintsPanel : Control
 			return;
 		}
 		
-		SearchResults = new List<BlueprintResult>();
+		var workshopResults = new List<BlueprintResult>();
 
 		foreach (var item in result.Value.Entries)
 		{
@@ -183,7 +189,7 @@ public partial class BlueprintsPanel : Control
 			GD.Print($"Updated: {item.Updated}");
 			GD.Print("----");
 
-			SearchResults.Add(new BlueprintResult()
+			workshopResults.Add(new BlueprintResult()
 			{
 				Blueprint = null,
 				Status = UIBlueprintEntryStatus.WorkshopBrowsing,
@@ -191,8 +197,9 @@ public partial class BlueprintsPanel : Control
 			});
 		}
 
+		SearchResults = workshopResults;
 		SearchResultsHaveChanged = true;
-		GD.Print($"Finished fetching {SearchResults.Count} workshop items.");
+		GD.Print($"Finished fetching {workshopResults.Count} workshop items.");
 		IsUGCSearchInProgress = false;
 	}
 
