@@ -61,7 +61,10 @@ public partial class Burrower : Node2D
 
       IsDrillSpinning = true;
 
-      var hardnessOfHardestPixelInArea = Simulation.GetHardnessOfHardestPixelInArea(Simulation.CurrentState.Field, MINING_RADIUS, ProjectedDrillTarget);
+      var drillTarget = ProjectedDrillTarget;
+      var hardnessOfHardestPixelInArea = drillTarget == Vector2.Zero
+        ? 0
+        : Simulation.GetHardnessOfHardestPixelInArea(Simulation.CurrentState.Field, MINING_RADIUS, drillTarget);
 
       if (hardnessOfHardestPixelInArea == 0)
       {
@@ -84,9 +87,11 @@ public partial class Burrower : Node2D
       if (MiningRemainingDelay <= 0)
       {
         var id = Avatars.LocalPlayerId;
-        // Mines at both the avatar and the target, so the tunnel the avatar moves into is cleared.
+        // Mines at the avatar and, when there is one, the target, so the tunnel the avatar moves
+        // into is cleared.
         ClientMsg_Mine.SendMessage(avatar.TilePos, true, MINING_RADIUS, id, false, -1, Game.Tick);
-        ClientMsg_Mine.SendMessage(ProjectedDrillTarget, true, MINING_RADIUS, id, false, -1, Game.Tick);
+        if (drillTarget != Vector2.Zero)
+          ClientMsg_Mine.SendMessage(drillTarget, true, MINING_RADIUS, id, false, -1, Game.Tick);
         MiningRemainingDelay = 0.25f;
       }
 
