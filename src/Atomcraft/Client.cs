@@ -551,6 +551,7 @@ namespace Atomcraft
 						Game.SaveData_World.AddRestoredElement((AtomicNumber)atomicNumber, amount);
 					}
 				}
+				Game.SaveData_World.GatheredElements.Clear();
 			}
 
 			// Add all animals that aren't dead from save data to the world
