@@ -54,7 +54,18 @@ namespace Atomcraft
             Client.SendMessage(new ClientMsg_LaunchRocket(simInput, projectileType));
             if (Game.Session.SessionType == SessionType.Client)
             {
-                Rocket.Spawn(simInput);
+                if (projectileType == ProjectileType.Nuke)
+                {
+                    Nuke.Spawn(simInput);
+                }
+                else if (projectileType == ProjectileType.Rocket)
+                {
+                    Rocket.Spawn(simInput);
+                }
+                else if (projectileType == ProjectileType.WaterBalloon)
+                {
+                    WaterBalloon.Spawn(simInput);
+                }
             }
         }
 
