@@ -166,9 +166,9 @@ public class ClientMsg_SortInventory : NetMsg
             SimInventorySlot inventorySlot = playerSnapshot.InventorySlots[i];
             if (inventorySlot.MaterialTypeId != -1)
             {
-                var materialName = Materials.TryGetBaseMaterial(inventorySlot.MaterialTypeId)?.Name;
-                // A slot whose material has no base material is left out of the list, so the
-                // clearing loop below wipes its contents.
+                var materialName = Materials.TryGetBaseMaterial(inventorySlot.MaterialTypeId)?.Name ?? string.Empty;
+                // A slot whose material has no base material is kept and sorted under an empty
+                // name.
                 if (materialName != null)
                 {
                     alphabetList.Add((materialName, inventorySlot.GetContents()));
