@@ -91,10 +91,15 @@ public class Composition
         foreach (var element in Elements)
         {
             // Operator keys add no weight.
-            if (element.Key is "+" or "*")
+            if (element.Key is "+" or "*" or "+H2O")
                 continue;
 
             var material = Materials.Get(element.Key);
+            if (material == null)
+            {
+                GD.PrintErr($"Material {element.Key} not found in Materials singleton.");
+                continue;
+            }
             // Weight sources in order: a nested composition (recursive), the material's own
             // weight, then its type's weight. For example, a count of 3 with a weight of 16 adds
             // 48. A material with none of these adds 0.
