@@ -36,7 +36,7 @@ public partial class ConsoleLineEdit : LineEdit
     public override void _GuiInput(InputEvent @event)
     {
         // Keys with no Unicode, such as arrows and backspace, skip the filter.
-        if (@event is InputEventKey { Echo: false, Unicode: > 0 } keyEvent)
+        if (@event is InputEventKey { Unicode: > 0 } keyEvent)
         {
             var c = (char)keyEvent.Unicode;
             if (!_allowedChars.Contains(c))
