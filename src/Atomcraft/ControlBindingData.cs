@@ -71,11 +71,12 @@ public class ControlBindingData_Serializable
 
         if (inputEventKey != null)
         {
-            // Keycode is saved as int. The physical keycode is reduced to whether it was nonzero.
+            // Keycode is saved as int, or the physical keycode when the keycode is zero. The
+            // physical keycode is otherwise reduced to whether it was nonzero.
             BoundInputEvent = new Dictionary<string, object>
             {
                 ["type"] = "key",
-                ["keycode"] = (int)inputEventKey.Keycode,
+                ["keycode"] = inputEventKey.Keycode != Key.None ? (int)inputEventKey.Keycode : (int)inputEventKey.PhysicalKeycode,
                 ["physical"] = (ulong)(long)inputEventKey.PhysicalKeycode != 0,
                 ["ctrl"] = inputEventKey.CtrlPressed,
                 ["alt"] = inputEventKey.AltPressed,
