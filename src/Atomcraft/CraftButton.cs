@@ -79,7 +79,7 @@ public partial class CraftButton : Button
             }
         }
 
-        if (IsHovered())
+        if (IsHovered() && CurrentCraftablePanel.CurrentCraftable != null)
         {
             (int maxAmount, short materialTypeId) = CurrentCraftablePanel.CurrentCraftable.GetMaxCraftableAmount(Game.LocalPlayerSnapshot);
             // A max of zero means not even one can be made, so the amount tooltip would say
