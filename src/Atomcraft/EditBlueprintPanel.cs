@@ -65,10 +65,14 @@ namespace Atomcraft
             // object.
             Blueprint = blueprint;
             TextureRect.Texture = (Texture2D)Blueprint.CreateTexture();
-            // Setting Text in code may fire TextChanged and mark the blueprint edited just by
-            // opening it.
+            // The change handlers are detached while Text is set in code so that opening the
+            // blueprint does not mark it edited.
+            TitleLineEdit.TextChanged -= OnTitleLineEditTextChanged;
+            DescriptionTextEdit.TextChanged -= OnDescriptionTextEditTextChanged;
             TitleLineEdit.Text = Blueprint.Name;
             DescriptionTextEdit.Text = Blueprint.Description;
+            TitleLineEdit.TextChanged += OnTitleLineEditTextChanged;
+            DescriptionTextEdit.TextChanged += OnDescriptionTextEditTextChanged;
             TextureRectStatus.Texture = Blueprint.GetStatusTexture();
         }
 
