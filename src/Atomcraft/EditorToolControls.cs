@@ -422,8 +422,8 @@ public partial class EditorToolControls : Control
                     return;
                 }
 
-                // Only an LMB release captures. An RMB drag updates the rectangle, but its release
-                // never stops the drag here.
+                // Only an LMB release captures. An RMB drag updates the rectangle, and its release
+                // ends the drag without capturing.
                 if (Input.IsActionJustReleased("LMB"))
                 {
                     if (!mouseIsOverHUD)
@@ -444,6 +444,11 @@ public partial class EditorToolControls : Control
                             InputManager.OpenSaveBlueprintDialog();
                         }
                     }
+                    InputManager.StopDrawingLine();
+                }
+                else
+                if (Input.IsActionJustReleased("RMB"))
+                {
                     InputManager.StopDrawingLine();
                 }
                 else
