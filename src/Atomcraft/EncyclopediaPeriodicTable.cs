@@ -118,17 +118,17 @@ public partial class EncyclopediaPeriodicTable : EncyclopediaPage
         {
             // Needs at least one nucleus cell; with zero, the range end is -1.
             Vector2I pos = NucleusPositions[NonDeterministicRNG.RandiRange(0, NucleusPositions.Count - 1)];
-            SubatomicTileMap.SetCell(pos, (int)EncyclopediaPeriodicTableTexture.Proton);
+            SubatomicTileMap.SetCell(pos, (int)EncyclopediaPeriodicTableTexture.Proton, Vector2I.Zero);
         }
         for (int i = 0; i < NeutronCount; i++)
         {
             Vector2I pos = NucleusPositions[NonDeterministicRNG.RandiRange(0, NucleusPositions.Count - 1)];
-            SubatomicTileMap.SetCell(pos, (int)EncyclopediaPeriodicTableTexture.Neutron);
+            SubatomicTileMap.SetCell(pos, (int)EncyclopediaPeriodicTableTexture.Neutron, Vector2I.Zero);
         }
         for (int i = 0; i < ElectronCount; i++)
         {
             Vector2I pos = ElectronPositions[NonDeterministicRNG.RandiRange(0, ElectronPositions.Count - 1)];
-            SubatomicTileMap.SetCell(pos, (int)EncyclopediaPeriodicTableTexture.Electron);
+            SubatomicTileMap.SetCell(pos, (int)EncyclopediaPeriodicTableTexture.Electron, Vector2I.Zero);
         }
     }
 }
