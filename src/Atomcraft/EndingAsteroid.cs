@@ -10,6 +10,8 @@ public partial class EndingAsteroid : Control
     private Sprite2D Intact;
     private Control Broken;
     private List<EndingAsteroidPiece> BrokenPieces;
+    private List<Vector2> PieceStartingPositions;
+    private List<float> PieceStartingRotations;
 
     // Movement Vars
     private Vector2 MovementDirection;
@@ -49,10 +51,14 @@ public partial class EndingAsteroid : Control
         Broken = GetNode<Control>("Broken");
 
         BrokenPieces = new List<EndingAsteroidPiece>();
+        PieceStartingPositions = new List<Vector2>();
+        PieceStartingRotations = new List<float>();
         for (int i = 1; i <= 4; i++)
         {
             EndingAsteroidPiece piece = Broken.GetNode<EndingAsteroidPiece>("Sprite2D" + i);
             BrokenPieces.Add(piece.Init(i));
+            PieceStartingPositions.Add(piece.Position);
+            PieceStartingRotations.Add(piece.Rotation);
         }
 
         StartingPosition = Position;
@@ -68,6 +74,11 @@ public partial class EndingAsteroid : Control
         Rotation = 0;
         Scale = Vector2.One;
         Modulate = Colors.White;
+        for (int i = 0; i < BrokenPieces.Count; i++)
+        {
+            BrokenPieces[i].Position = PieceStartingPositions[i];
+            BrokenPieces[i].Rotation = PieceStartingRotations[i];
+        }
         SetState(EndingAsteroidState.Intact);
     }
 
