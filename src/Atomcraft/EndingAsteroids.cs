@@ -67,6 +67,7 @@ public partial class EndingAsteroids : Node
 		foreach (EndingAsteroid asteroid in AsteroidRow)
 		{
 			asteroid.Reset();
+			asteroid.SetTrajectory(asteroid.Position.Normalized(), (float)GD.RandRange(2.0, 5.0), (float)GD.RandRange(0.05, 0.15));
 			asteroid.Show();
 		}
 		foreach (EndingAsteroid asteroid in AsteroidAttacks)
