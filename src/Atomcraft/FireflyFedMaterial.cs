@@ -39,7 +39,7 @@ namespace Atomcraft
                         
                     field.Set(posX, posY, Materials.FIREFLY_PREGNANT);
                     ret = Materials.FIREFLY_PREGNANT;
-                    break;
+                    continue;
                 }
             }
             
