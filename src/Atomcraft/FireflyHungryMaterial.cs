@@ -44,6 +44,7 @@ public class FireflyHungryMaterial : BaseMaterial
                 // Carries the fed variant into the move below, so a move cannot write the hungry
                 // variant back over it.
                 heldVariant = Materials.FIREFLY_FED;
+                hasOpenSpace = false;
                 break;
             }
         }
