@@ -76,6 +76,8 @@ public partial class FollowCam : Camera2D
 		Background.Scale = new Vector2(2.62f / CameraMinZoom, 2.82f / CameraMinZoom);
 
 		Instance.Zoom = new Vector2(CameraMinZoom, CameraMinZoom);
+		if (TargetZoom < CameraMinZoom)
+			TargetZoom = CameraMinZoom;
 	}
 
 	/// <summary> Camera smoothly zooms in. </summary>
