@@ -17,7 +17,7 @@ public class GhostMovementComponent
     /// ChargeCooldownRange.
     /// </summary>
     private float CurrentChargeTimeRemaining = 3f;
-    private float CurrentChargeDuration;
+    private float CurrentChargeDuration = 3f;
     private const float CHARGE_ACCELERATION = 800f;
     private const float CHARGE_DECELERATION = 128f;
 
@@ -58,7 +58,7 @@ public class GhostMovementComponent
         }
 
         // Samples the curve at the remaining fraction of the charge, running from 1 down to 0.
-        // Before the first charge ends, CurrentChargeDuration is still zero.
+        // Before the first charge ends, CurrentChargeDuration holds the first charge's 3 seconds.
         var factor = Curves.GhostAcceleration.Sample(CurrentChargeTimeRemaining / CurrentChargeDuration);
         if (factor < 0)
             factor = 0;
