@@ -141,6 +141,7 @@ public partial class HoveredMaterialHint : Control
             }
             Label.Text = DisplayStringBuilder.ToString();
             updateBackgroundSize();
+            Visible = true;
             return;
         }
 
