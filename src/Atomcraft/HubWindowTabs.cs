@@ -74,7 +74,7 @@ public partial class HubWindowTabs : Control
 	// ╭──────────────────────────────────────────────────╮
 	public void Refresh()
 	{
-		int visibleTabsCount = 6;
+		int visibleTabsCount = 8;
 
 		bool cookingTabVisible = Game.LocalPlayerSaveData.HasUpgrade(nameof(PlayerUpgrades.Cooking));
 		if (cookingTabVisible)
