@@ -183,8 +183,9 @@ public partial class InventoryWindowGrid : Control
 		}
 
 		// If no snapshot is found, snapshot is left at its default value and the swap calls below
-		// still receive it.
-		if ( Simulation.CurrentState.GetPlayerSnapshot( Avatars.LocalPlayerId, out var snapshot ) )
+		// are skipped.
+		bool hasSnapshot = Simulation.CurrentState.GetPlayerSnapshot( Avatars.LocalPlayerId, out var snapshot );
+		if ( hasSnapshot )
 		{
 			Update( snapshot );
 		}
@@ -214,7 +215,7 @@ public partial class InventoryWindowGrid : Control
 			}
 		}
 
-		if ( HoveredSlot != null )
+		if ( HoveredSlot != null && hasSnapshot )
 		{
 			int sourceSlotId = HoveredSlot.SlotId;
 			// Number keys move the hovered slot's stack into toolbar slots 0-8, merging or
@@ -266,7 +267,7 @@ public partial class InventoryWindowGrid : Control
 				HoveredSlot.OnPickUp();
 				HeldInventorySlotId = HoveredSlot.SlotId;
 			}
-			else if ( HeldInventorySlotId != -1 )
+			else if ( HeldInventorySlotId != -1 && hasSnapshot )
 			{
 				SwapHeldMaterialIntoSlotId( snapshot, HeldInventorySlotId, HoveredSlot.SlotId );
 				HeldInventorySlotId = -1;
