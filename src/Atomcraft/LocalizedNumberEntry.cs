@@ -68,7 +68,7 @@ public partial class LocalizedNumberEntry : TextEdit
 		}
 
 		// Block problematic keys that TextEdit handles internally
-		if (@event is InputEventKey keyEvent && !keyEvent.Echo)
+		if (@event is InputEventKey keyEvent)
 		{
 			// Explicitly block Enter keys
 			if (keyEvent.Keycode == Key.Enter || keyEvent.Keycode == Key.KpEnter)
@@ -122,7 +122,7 @@ public partial class LocalizedNumberEntry : TextEdit
 			   keycode == Key.End ||
 			   keycode == Key.Tab ||
 			   Input.IsKeyPressed(Key.Ctrl) ||  // Allow Ctrl combinations
-			   Input.IsKeyPressed(Key.Shift);   // Allow Shift combinations
+			   (Input.IsKeyPressed(Key.Shift) && keycode >= Key.Special);   // Allow Shift combinations
 	}
 	
 	private string SanitizeDigitsOnly(string input)
