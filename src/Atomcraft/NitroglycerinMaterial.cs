@@ -51,7 +51,7 @@ public class NitroglycerinMaterial : BaseMaterial
             return FallResult.None;
         }
 
-        int decision2 = RNG.Roll(posX, posY, tick);
+        int decision2 = RNG.Roll(posX, posY, tick + 1);
 
         // Bit 0 picks the diagonal order and bit 1 the horizontal order, so the two choices vary
         // independently.
