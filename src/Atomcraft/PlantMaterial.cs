@@ -41,21 +41,24 @@ public class PlantMaterial : BaseMaterial {
 				// neighbours finds dirt but never grows.
 				var adjacentPlantCount = GetAdjacentPlantCount(posX, posY, field, tick);
 				if (adjacentPlantCount <= 1) {
+					var blocked = false;
 					foreach (var offset in Utils.AdjacentOffsets) {
 						var adjacentCheckLoc = loc + offset;
 						var adjacentCheckPixel = field.Get(adjacentCheckLoc);
 						var isPlantPixel = adjacentCheckPixel == Materials.PLANT;
 						// Breaks out when a plant sits near the dirt on a row and column that both
 						// differ from this plant's.
-						if (adjacentCheckLoc.X != posX && adjacentCheckLoc.Y != posY && isPlantPixel) break;
-
-						// The roll's seed does not depend on the offset, so every try in the loop
-						// gives the same result.
-						if (RNG.RollPct(posX, posY, tick, 10)) {
-							field.Set(loc, Materials.PLANT);
-							field.SetUpdatedWithinCurrentTick(loc);
-							return true;
+						if (adjacentCheckLoc.X != posX && adjacentCheckLoc.Y != posY && isPlantPixel) {
+							blocked = true;
+							break;
 						}
+					}
+
+					// The roll is made once, after every neighbour of the dirt has been checked.
+					if (!blocked && RNG.RollPct(posX, posY, tick, 10)) {
+						field.Set(loc, Materials.PLANT);
+						field.SetUpdatedWithinCurrentTick(loc);
+						return true;
 					}
 				}
 			}
