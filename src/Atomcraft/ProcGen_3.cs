@@ -548,10 +548,16 @@ namespace Atomcraft
                 int targetY = randomUnfilledCaveRoom.Value.Y;
                 List<ProcGenRoom> validRoomsForThisLocation = FindValidCaveRoomsForTargetPosition(targetX, targetY, caveRoomTagArray, roomMatrix);
                 GD.Print($"Found {validRoomsForThisLocation.Count} candidate cave rooms for position ({targetX}, {targetY}). {string.Join(", ", validRoomsForThisLocation.Select(r => r.Name))}");
-                // If no candidate fits, the name becomes null. PlaceRoom then writes null, the
-                // cell stays empty, and the same cell is found again on the next pass.
+                // If no candidate fits, the name becomes null, and the cell is filled with
+                // EMPTY_ROOM so the next pass moves on to another cell.
                 string chosenCaveStartRoom = Utils.Random(validRoomsForThisLocation)?.Name;
                 GD.Print($"Chosen cave start room: {chosenCaveStartRoom} at ({targetX}, {targetY})");
+                if (chosenCaveStartRoom == null)
+                {
+                    GD.PrintErr($"No fitting cave room for ({targetX}, {targetY}), placing '{EMPTY_ROOM}'.");
+                    PlaceRoom(targetX, targetY, EMPTY_ROOM, roomMatrix);
+                    continue;
+                }
 
                 // This cannot be true for a cell FindRandomUnfilledRoomInStrata just returned,
                 // except when the cell holds an empty string.
@@ -1971,6 +1977,12 @@ namespace Atomcraft
                 GD.Print($"Found {validRoomsForThisLocation.Count} candidate cave rooms for position ({targetX}, {targetY}). {string.Join(", ", validRoomsForThisLocation.Select(r => r.Name))}");
                 string chosenCaveStartRoom = Utils.Random(validRoomsForThisLocation)?.Name;
                 GD.Print($"Chosen cave start room: {chosenCaveStartRoom} at ({targetX}, {targetY})");
+                if (chosenCaveStartRoom == null)
+                {
+                    GD.PrintErr($"No fitting cave room for ({targetX}, {targetY}), placing '{EMPTY_ROOM}'.");
+                    PlaceRoom(targetX, targetY, EMPTY_ROOM, roomMatrix);
+                    continue;
+                }
 
                 if (roomMatrix[targetY, targetX] != null)
                 // Room already placed in that position, skip that position
