@@ -64,7 +64,7 @@ public class ReactionType {
     foreach (var kvp in Catalysts) {
       // Falls back to the raw key when the material has no formula.
       BaseMaterial material = Utils.ToMaterial(kvp.Key);
-      string n = material.Formula;
+      string n = material?.Formula;
 
       if (n == null || n == "") {
         n = kvp.Key;
@@ -86,7 +86,7 @@ public class ReactionType {
 
     foreach (var kvp in Inputs) {
       BaseMaterial material = Utils.ToMaterial(kvp.Key);
-      string n = material.Formula;
+      string n = material?.Formula;
       
       if (n == null || n == "") {
         n = kvp.Key;
@@ -98,7 +98,7 @@ public class ReactionType {
 
     foreach (var kvp in Outputs) {
       BaseMaterial material = Utils.ToMaterial(kvp.Key);
-      string n = material.Formula;
+      string n = material?.Formula;
       
       if (n == null || n == "") {
         n = kvp.Key;
