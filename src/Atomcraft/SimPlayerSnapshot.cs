@@ -240,7 +240,7 @@ namespace Atomcraft
             {
                 // In this branch the loops run over the saved array lengths while the target
                 // arrays are fixed at 8, 3 and 32. A save with longer arrays throws, and entries
-                // beyond the saved length are not assigned here.
+                // beyond the saved length are filled with empty slots.
                 ToolSlots = new SimToolSlot[8];
                 for (int equipSlotIndex = 0; equipSlotIndex < saveData.ToolSlots.Length; equipSlotIndex++)
                 {
@@ -281,6 +281,11 @@ namespace Atomcraft
                     }
                 }
 
+                for (int equipSlotIndex = saveData.ToolSlots.Length; equipSlotIndex < ToolSlots.Length; equipSlotIndex++)
+                {
+                    ToolSlots[equipSlotIndex] = new SimToolSlot();
+                }
+
                 // Gear ids missing from the lookup table are always emptied; there is no direct-id
                 // fallback here.
                 GearSlots = new SimToolSlot[3];
@@ -308,6 +313,11 @@ namespace Atomcraft
                 }
 
 
+                for (int equipSlotIndex = saveData.GearSlots.Length; equipSlotIndex < GearSlots.Length; equipSlotIndex++)
+                {
+                    GearSlots[equipSlotIndex] = new SimToolSlot();
+                }
+
                 // Same rule as gear: an id that is not in the table leaves the slot empty.
                 EquipmentSlots = new SimToolSlot[32];
                 for (int equipSlotIndex = 0; equipSlotIndex < saveData.EquipmentSlots.Length; equipSlotIndex++)
@@ -331,6 +341,10 @@ namespace Atomcraft
 
                         EquipmentSlots[equipSlotIndex] = new SimToolSlot();
                     }
+                }
+                for (int equipSlotIndex = saveData.EquipmentSlots.Length; equipSlotIndex < EquipmentSlots.Length; equipSlotIndex++)
+                {
+                    EquipmentSlots[equipSlotIndex] = new SimToolSlot();
                 }
             }
 
@@ -401,7 +415,7 @@ namespace Atomcraft
                 string materialName = Materials.ToMaterialName(slot.MaterialTypeId);
 
                 if (materialName == null)
-                    return;
+                    continue;
 
                 //if its an element add it to the discovery
                 if (Atoms.ElementNameToAtomicNumber.TryGetValue(materialName, out int atomicNumber))
@@ -558,6 +572,8 @@ namespace Atomcraft
             {
                 EquipmentSlots[i] = new SimToolSlot(netPlayerFullState.EquipmentSlots[i]);
             }
+
+            ElementDiscovery = new HashSet<int>();
         }
 
         /// <summary>
@@ -915,6 +931,7 @@ namespace Atomcraft
             if (currentContainerSlotIndex != -1)
             {
                 result = InventorySlots[currentContainerSlotIndex].AddMaterial(materialTypeId, amount);
+                amount -= result.AmountAdded;
 
                 //if that is the case then we are done
                 if (result.Type == InventorySlotAddResultType.Success)
@@ -930,6 +947,7 @@ namespace Atomcraft
             {
                 //then add the material to that position if possible
                 result = InventorySlots[selectedInventorySlotId].AddMaterial(materialTypeId, amount);
+                amount -= result.AmountAdded;
 
                 //if that is the case then we are done
                 if (result.Type == InventorySlotAddResultType.Success)
@@ -949,6 +967,7 @@ namespace Atomcraft
 
                 //otherwise try to add to the slot
                 result = InventorySlots[i].AddMaterial(materialTypeId, amount);
+                amount -= result.AmountAdded;
 
                 if (result.Type == InventorySlotAddResultType.Success)
                 {

@@ -52,6 +52,25 @@ public class SaveTests(GameFixture game)
     }
 
     [Fact]
+    public void APlayerLoadedFromItsSaveOrTheHostsStateKeepsDiscoveringElements()
+    {
+        game.EnsureSession();
+        short lithium = Materials.GetBaseMaterialId("Lithium");
+        // An empty first slot, then two stacks of one element
+        var save = new SaveData_Player { PlayerName = "Loaded" };
+        save.InventorySlots[1] = new SaveData_InventorySlot { MaterialTypeId = lithium, Amount = 5 };
+        save.InventorySlots[2] = new SaveData_InventorySlot { MaterialTypeId = lithium, Amount = 7 };
+        var loaded = new SimPlayerSnapshot(save, 999);
+        Assert.Contains(3, loaded.ElementDiscovery);
+        Assert.Equal(12, Assert.Single(loaded.InventorySlots, s => s.MaterialTypeId == lithium).Amount);
+
+        // A client builds the other players from the host's state, then they pick up and are copied
+        var fromHost = new SimPlayerSnapshot(new NetPlayerFullState(Atomcraft.Game.LocalPlayerSnapshot) { Username = "Remote", PlayerID = 998 });
+        fromHost.AddMaterialPrioritizingExistingStacks(lithium, 1);
+        Assert.Contains(3, new SimPlayerSnapshot(fromHost).ElementDiscovery);
+    }
+
+    [Fact]
     public void ASegmentOfOnlyMaterialZeroIsNotWrittenButReported()
     {
         game.EnsureSession();
