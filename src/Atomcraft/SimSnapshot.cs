@@ -15,7 +15,7 @@ namespace Atomcraft
         public SimSpaceshipSnapshot SpaceshipSnapshot;  
         public List<SimPlayerSnapshot> PlayerSnapshots;
 
-        private readonly static int CHECKSUM_MOD = (int)Mathf.Pow(2, 64) - 1;
+        private readonly static int CHECKSUM_MOD = unchecked((int)ulong.MaxValue);
         private const int CHECKSUM_BASE = 257;
 
         public bool GetPlayerSnapshot(int playerId, out SimPlayerSnapshot playerSnapshot)
@@ -74,9 +74,9 @@ namespace Atomcraft
         {
             int checksum = 0;
 
-            for (int sampleX = 0; sampleX <= 64; sampleX++)
+            for (int sampleX = 0; sampleX < 64; sampleX++)
             {
-                for (int sampleY = 0; sampleY <= 64; sampleY++)
+                for (int sampleY = 0; sampleY < 64; sampleY++)
                 {
                     short pixel = Field.Get(x + sampleX, y + sampleY);
                     // Pixel and heat are added into a short, so different pairs with the same sum
@@ -121,13 +121,15 @@ namespace Atomcraft
         }
 
         /// <summary>
-        /// The field is created at the source's size. Players and the spaceship are deep-copied
-        /// through their own copy constructors.
+        /// The field is copied at the source's size, cells and heat. Players and the spaceship are
+        /// deep-copied through their own copy constructors.
         /// </summary>
         public SimSnapshot(SimSnapshot snapshot)
         {
             Tick = snapshot.Tick;
             Field = new SimField(snapshot.Field.Width, snapshot.Field.Height, true);
+            System.Array.Copy(snapshot.Field.MaterialTypeIdMap, Field.MaterialTypeIdMap, Field.MaterialTypeIdMap.Length);
+            System.Array.Copy(snapshot.Field.HeatMap, Field.HeatMap, Field.HeatMap.Length);
 
             PlayerSnapshots = new List<SimPlayerSnapshot>(snapshot.PlayerSnapshots.Count);
             for (int i = 0; i < snapshot.PlayerSnapshots.Count; i += 1)
