@@ -39,7 +39,7 @@ namespace Atomcraft
             {
                 for (int x = 0; x < width; x++)
                 {
-                    short mat = field.Get(x, y);
+                    short mat = field.Get(posX + x, posY + y);
                     if (mat != Materials.EMPTY)
                     {
                         BaseMaterial baseMat = Utils.ToMaterial(mat);
