@@ -136,6 +136,11 @@ public partial class SpecificTransferDialogue : Control
             GD.PrintErr("No material to transfer to player.");
             return;
         }
+        if (Amount <= 0)
+        {
+            GD.PrintErr("Transfer amount must be positive.");
+            return;
+        }
         // The transfer is capped at what the ship holds, so an amount of 50 against 12 in storage
         // moves 12.
         var transferAmount = Mathf.Min(Amount, amountShip);
@@ -152,6 +157,11 @@ public partial class SpecificTransferDialogue : Control
         if (amountPlayer <= 0)
         {
             GD.PrintErr("No material to transfer to ship.");
+            return;
+        }
+        if (Amount <= 0)
+        {
+            GD.PrintErr("Transfer amount must be positive.");
             return;
         }
         // The transfer is capped at what the player holds, so an amount of 50 against 12 in the
