@@ -51,7 +51,7 @@ public partial class Tooltip : Control
 		}
 		else
 		{
-			return new Vector2(textWidth + 16f, Label.GetMinimumSize().Y + 16f);
+			return new Vector2(16f, Label.GetMinimumSize().Y + 16f);
 		}
 	}
 
