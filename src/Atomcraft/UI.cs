@@ -230,7 +230,7 @@ namespace Atomcraft
                         ((InterplanetaryTravel)uiPage).OnOpen(Game.UpcomingPlanetID);
                     }
                 }
-                if (entry.Key == oldID)
+                if (entry.Key == oldID && oldID != pageId)
                 {
                     uiPage.OnClose();
                 }
