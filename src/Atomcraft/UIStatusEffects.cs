@@ -36,6 +36,7 @@ public partial class UIStatusEffects : Control
 			}
 		}
 		UIStatusEffect statusEffectDisp = Prefabs.UIStatusEffect.Instantiate<UIStatusEffect>();
+		statusEffectDisp.Init();
 		statusEffectDisp.SetStatusEffect(statusEffect);
 		HBoxContainer.AddChild(statusEffectDisp);
 		StatusEffectDisplays.Add(statusEffectDisp);
