@@ -13,7 +13,7 @@ public partial class UIUpgradeCost : Control
 		get
 		{
 			// Only the price region counts as hover, tested in its local coordinates.
-			return Price.Region.GetRect().HasPoint(Price.Region.GetLocalMousePosition());
+			return new Rect2(Vector2.Zero, Price.Region.Size).HasPoint(Price.Region.GetLocalMousePosition());
 		}
 	}
 
