@@ -202,7 +202,7 @@ public partial class UpgradeTooltip : Control
         {
             // Costs react only while the tooltip is visible; a click opens the guide and hides the
             // tooltip, and the early return skips outline updates for the rest of this frame.
-            if (Visible && cost.IsHovered && Game.LocalPlayerSaveData.HasUpgrade("MaterialGuide"))
+            if (Visible && cost.Visible && cost.IsHovered && Game.LocalPlayerSaveData.HasUpgrade("MaterialGuide"))
             {
                 if (Input.IsActionJustPressed("LMB"))
                 {
