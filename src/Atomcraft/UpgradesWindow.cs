@@ -283,7 +283,7 @@ public partial class UpgradesWindow : Control, IHubTabWindow
 
 	public void Process(float delta)
 	{
-		if (Game.LocalPlayerSaveData.UpgradeLevels == null) return;
+		if (Game.LocalPlayerSaveData?.UpgradeLevels == null) return;
 
 		// Only the visible category is tested, so hovering never reaches rows of a hidden tab.
 		if (CurrentCategory == UpgradeSubCategories.Tools)
