@@ -71,7 +71,7 @@ public class WormHeadMaterial(short materialIndex, MaterialType materialType) : 
             // The pick is taken among all adjacent soil cells, but only those with fewer than two
             // worm neighbours decrement it. If the pick falls on a rejected cell, no move is made
             // and the empty-space search runs next.
-            var randomPick = rng % numberOfAdjacentDirt;
+            var randomPick = rng / 64 % numberOfAdjacentDirt;
             foreach (var adjacent in fourWayAdj)
             {
                 var dirtSpace = DoesSpaceCountAsDirt(adjacent, field);
@@ -92,7 +92,7 @@ public class WormHeadMaterial(short materialIndex, MaterialType materialType) : 
 
         if (numberOfAdjacentEmpty > 0)
         {
-            var randomPick = rng % numberOfAdjacentEmpty;
+            var randomPick = rng / 64 % numberOfAdjacentEmpty;
             foreach (var adjacent in fourWayAdj)
             {
                 var spaceIsEmpty = field.Get(adjacent) == Materials.EMPTY;
