@@ -156,7 +156,7 @@ public static class EditorUtils
 				// leave where the curve is steep. Points near the axis tips are drawn twice.
 				for (int x = x0; x <= x1; x++)
 				{
-					float normalized_x = (float)(x - x0) / (x1 - x0);
+					float normalized_x = x1 == x0 ? 0.5f : (float)(x - x0) / (x1 - x0);
 					float yy_pos = 0.5f + Mathf.Sqrt(0.25f - ((normalized_x - 0.5f) * (normalized_x - 0.5f)));
 					float yy_neg = 0.5f - Mathf.Sqrt(0.25f - ((normalized_x - 0.5f) * (normalized_x - 0.5f)));
 					int yy_posi = Mathf.RoundToInt(y0 + yy_pos * (y1 - y0));
@@ -165,7 +165,7 @@ public static class EditorUtils
 				}
 				for (int y = y0; y <= y1; y++)
 				{
-					float normalized_y = (float)(y - y0) / (y1 - y0);
+					float normalized_y = y1 == y0 ? 0.5f : (float)(y - y0) / (y1 - y0);
 					float xx_pos = 0.5f - Mathf.Sqrt(0.25f - ((normalized_y - 0.5f) * (normalized_y - 0.5f)));
 					float xx_neg = 0.5f + Mathf.Sqrt(0.25f - ((normalized_y - 0.5f) * (normalized_y - 0.5f)));
 					int xx_posi = Mathf.RoundToInt(x0 + xx_pos * (x1 - x0));
