@@ -70,8 +70,8 @@ public static class Heat
         for (int i = 0; i < validCount; i++)
         {
             var adjHeat = adjacentHeat[i];
-            // heatmap is read once before the loop, so every neighbour's exchange uses the
-            // origin's starting heat; each write to the origin replaces the one before it.
+            // heatmap is read once before the loop and carried through it, so every neighbour's
+            // exchange uses the origin's current heat; each write to the origin builds on the last.
             var heatDiff = ShortMath.Subtract(adjHeat, heatmap);
             
             // Bein lazy
@@ -107,6 +107,7 @@ public static class Heat
             }
 
             field.SetHeatmap(posX, posY, newHeatValue);
+            heatmap = newHeatValue;
         }
     }
 

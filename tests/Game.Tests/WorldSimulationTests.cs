@@ -54,10 +54,16 @@ public class WorldSimulationTests(GameFixture game)
         var hot1 = SimWorld.Pocket(Field, at + new Vector2I(20, 20), 900, h2, o2);
         var cold2 = SimWorld.Pocket(Field, at + new Vector2I(30, 20), 300, h2, h2, o2);
 
-        SimWorld.Hold(game, 6);
+        // The steam's heat is read in the frame it forms, before conduction shares it with the walls
+        short steamHeat = 0;
+        for (int i = 0; i < 6; i++)
+        {
+            SimWorld.Hold(game, 1);
+            if (steamHeat == 0 && hot2.Any(p => Field.Get(p) == Materials.STEAM)) steamHeat = Field.GetHeatmap(hot2.Find(p => Field.Get(p) == Materials.STEAM));
+        }
 
         Assert.Equal(new short[] { Materials.EMPTY, Materials.STEAM, Materials.STEAM }, SimWorld.Sorted(Field, hot2));
-        Assert.True(Field.GetHeatmap(hot2.Find(p => Field.Get(p) == Materials.STEAM)) > 1000, "the steam did not take the reaction's heat");
+        Assert.True(steamHeat > 1000, "the steam did not take the reaction's heat");
         Assert.Equal(new short[] { h2, o2 }.OrderBy(x => x), SimWorld.Sorted(Field, hot1));
         Assert.Equal(new short[] { h2, h2, o2 }.OrderBy(x => x), SimWorld.Sorted(Field, cold2));
     }
@@ -162,6 +168,14 @@ public class WorldSimulationTests(GameFixture game)
         for (int x = -1; x <= 1; x++) Field.Set(log + new Vector2I(x, 1), Materials.GRANITE);
         Field.SetHeatmap(log, 1500);
         short ambient = Utils.GetAmbientTemperatureHeatmapValue(hot.Y);
+        // A cell that shares its heat with all eight neighbours loses what they gain
+        var block = at + new Vector2I(10, 2);
+        for (int x = 0; x < 3; x++) for (int y = 0; y < 3; y++) Field.Set(block + new Vector2I(x, y), Materials.GRANITE);
+        Field.SetHeatmap(block + Vector2I.One, 2000);
+        int BlockHeat() => Enumerable.Range(0, 9).Sum(i => (int)Field.GetHeatmap(block + new Vector2I(i % 3, i / 3)));
+        int blockHeat = BlockHeat();
+        Heat.Conductance(block.X + 1, block.Y + 1, 0, Field);
+        Assert.Equal(blockHeat, BlockHeat());
 
         try
         {
