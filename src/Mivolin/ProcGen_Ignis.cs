@@ -611,9 +611,9 @@ public static class ProcGen_Ignis
 			List<ProcGenRoom> validCandidateRooms = FindValidCaveRoomsForTargetPosition(targetX, targetY, cavesRoomNames, roomMatrix);
 			Godot.GD.Print($"Found {validCandidateRooms.Count} candidate cave rooms for position ({targetX}, {targetY}). {string.Join(", ", validCandidateRooms.Select(r => r.Name))}");
 
-			// With no valid candidate this gives null. PlaceRoom then writes null and the cell
-			// stays empty, so the next pass selects the same position again.
-			string chosenCaveStartRoom = Utils.Random(validCandidateRooms)?.Name;
+			// With no valid candidate the cell is filled with EMPTY_ROOM, so the next pass moves
+			// on to another position.
+			string chosenCaveStartRoom = Utils.Random(validCandidateRooms)?.Name ?? EMPTY_ROOM;
 			Godot.GD.Print($"Chosen cave start room: {chosenCaveStartRoom} at ({targetX}, {targetY})");
 
 			// The finder only returns empty cells, so this branch is never taken; the continue
