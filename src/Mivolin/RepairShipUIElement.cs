@@ -73,7 +73,8 @@ namespace Atomcraft
 
             ButtonRepairLabel.Text = Tr("SHIP_REPAIR_UI_BUTTON");
 
-            MaterialCostUIElement.Show(Costs);
+            if (!IsRepaired)
+                MaterialCostUIElement.Show(Costs);
         }
     }
 }
