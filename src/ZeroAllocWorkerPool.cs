@@ -58,21 +58,22 @@ public class ZeroAllocWorkerPool {
 		if (work.Count == 0)
 			return;
 
-		// Only the first min(work.Count, thread count) items run; with 4 threads and 6 items,
-		// items 4 and 5 are never executed.
-		workCount = Math.Min(work.Count, workers.Length);
-		// Reset before any worker is signalled, so a worker's increment can't race with the reset
-		// and be lost.
-		completedCount = 0;
-		allDoneEvent.Reset();
+		// Items run in batches of at most the thread count; each batch completes before the next starts.
+		for (int start = 0; start < work.Count; start += workers.Length) {
+			workCount = Math.Min(work.Count - start, workers.Length);
+			// Reset before any worker is signalled, so a worker's increment can't race with the reset
+			// and be lost.
+			completedCount = 0;
+			allDoneEvent.Reset();
 
-		// Assign work items
-		for (int i = 0; i < workCount; i++) {
-			workItems[i] = work[i];
-			workEvents[i].Set();
+			// Assign work items
+			for (int i = 0; i < workCount; i++) {
+				workItems[i] = work[start + i];
+				workEvents[i].Set();
+			}
+
+			allDoneEvent.Wait();
 		}
-
-		allDoneEvent.Wait();
 	}
 
 	public void Shutdown() {
