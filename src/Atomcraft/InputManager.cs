@@ -2055,7 +2055,8 @@ public static class InputManager
                     Audio.Play(AudioCueTypes.DRILL_LOOP_1);
                     IsDrillSpinning = true;
 
-                    var maxDurability = Simulation.GetHardnessOfHardestPixelInArea(Simulation.CurrentState.Field, MINING_RADIUS_ROUND, ProjectedDrillTarget);
+                    var drillTarget = ProjectedDrillTarget;
+                    var maxDurability = drillTarget == Vector2.Zero ? 0 : Simulation.GetHardnessOfHardestPixelInArea(Simulation.CurrentState.Field, MINING_RADIUS_ROUND, drillTarget);
 
                     // If the area holds nothing with hardness, the next pulse fires immediately.
                     if (maxDurability is 0)
@@ -2104,10 +2105,11 @@ public static class InputManager
                             specificMaterialTypeId: specificTypeId,
                             tick: Game.Tick);
 
-                        // Mine tile in front of avatar
+                        // Mine tile in front of avatar, when the stick points somewhere
 
+                        if (drillTarget != Vector2.Zero)
                         ClientMsg_Mine.SendMessage(
-                            InputManager.ProjectedDrillTarget,
+                            drillTarget,
                             precision,
                             radius,
                             playerId,
