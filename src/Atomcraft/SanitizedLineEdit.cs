@@ -45,9 +45,8 @@ public partial class SanitizedLineEdit : LineEdit
 
     public override void _GuiInput(InputEvent @event)
     {
-        // Echo is excluded, so a held disallowed key is blocked only on its first press;
-        // characters not typed as keys, such as pasted text, skip this filter.
-        if (@event is InputEventKey { Echo: false, Unicode: > 0 } keyEvent) {
+        // Characters not typed as keys, such as pasted text, skip this filter.
+        if (@event is InputEventKey { Unicode: > 0 } keyEvent) {
             var eventCharacter = (char)keyEvent.Unicode;
 
             if (_disallowedChars.Contains(eventCharacter)) {
