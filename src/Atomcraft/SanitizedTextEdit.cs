@@ -45,8 +45,8 @@ public partial class SanitizedTextEdit : TextEdit
 
     public override void _GuiInput(InputEvent @event)
     {
-        // Echo repeats are not filtered, and characters from paste bypass this key check.
-        if (@event is InputEventKey { Echo: false, Unicode: > 0 } keyEvent) {
+        // Characters from paste bypass this key check.
+        if (@event is InputEventKey { Unicode: > 0 } keyEvent) {
             var eventCharacter = (char)keyEvent.Unicode;
 
             if (_disallowedChars.Contains(eventCharacter)) {
