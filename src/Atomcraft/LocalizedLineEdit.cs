@@ -54,8 +54,7 @@ public partial class LocalizedLineEdit : global::Godot.LineEdit
 
     public override void _GuiInput(InputEvent @event)
     {
-        // Only the first press is checked; echo repeats go to the base handler unchecked.
-        if (@event is InputEventKey { Echo: false } keyEvent)
+        if (@event is InputEventKey keyEvent)
         {
             // Zero Unicode means a non-character key such as arrows or backspace, which must reach
             // the base handler.
