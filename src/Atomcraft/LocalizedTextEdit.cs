@@ -55,8 +55,8 @@ public partial class LocalizedTextEdit : TextEdit {
 	}
 
 	public override void _GuiInput(InputEvent @event) {
-		// Echo (key repeat) and keys with Unicode 0 (non-printing keys) pass through unfiltered.
-		if (@event is InputEventKey key && !key.Echo && key.Unicode > 0) {
+		// Keys with Unicode 0 (non-printing keys) pass through unfiltered.
+		if (@event is InputEventKey key && key.Unicode > 0) {
 			char typedChar = (char)key.Unicode;
 
 			if (_disallowedChars.Contains(typedChar)) {
