@@ -6,8 +6,8 @@ using Xunit;
 namespace Game.Tests;
 
 /// <summary>
-/// The avatar in a single-player session: moving, jumping, hovering, getting unstuck and zooming
-/// (job 15), picking the material and tool slots (job 16) and the gear toggles (job 27).
+/// The avatar in a single-player session: moving, jumping, hovering, getting unstuck and zooming,
+/// picking the material and tool slots and the gear toggles.
 /// </summary>
 [Collection("Game")]
 public class AvatarTests(GameFixture game)

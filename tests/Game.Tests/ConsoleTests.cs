@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests;
 
-/// <summary>The developer console in a session (job 59).</summary>
+/// <summary>The developer console in a session.</summary>
 [Collection("Game")]
 public class ConsoleTests(GameFixture game)
 {

@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests;
 
 /// <summary>
-/// Creatures, combat, health, death and respawn (job 49): the spawn manager and the actors run in
+/// Creatures, combat, health, death and respawn: the spawn manager and the actors run in
 /// World.Process every frame, the avatar in Client.Process.
 /// </summary>
 [Collection("Game")]

@@ -7,8 +7,8 @@ using Xunit;
 namespace Game.Tests;
 
 /// <summary>
-/// Editor mode (job 60), its painting tools (61), blueprints saved as JSON (62), procgen rooms and
-/// hot-reloaded materials (63).
+/// Editor mode, its painting tools, blueprints saved as JSON, procgen rooms and hot-reloaded
+/// materials.
 /// </summary>
 [Collection("Game")]
 public class EditorTests(GameFixture game)

@@ -74,7 +74,7 @@ internal static class Play
     }
 }
 
-/// <summary>The hub window and its tabs (jobs 29–33, 40, 42).</summary>
+/// <summary>The hub window and its tabs.</summary>
 [Collection("Game")]
 public class HubTests(GameFixture game)
 {

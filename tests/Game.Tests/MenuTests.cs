@@ -7,13 +7,13 @@ using Xunit;
 
 namespace Game.Tests;
 
-/// <summary>The front end: language, safety notice, main menu, profiles and quitting (jobs 2–9).</summary>
+/// <summary>The front end: language, safety notice, main menu, profiles and quitting.</summary>
 [Collection("Game")]
 public class MenuTests(GameFixture game)
 {
     private const string Ui = "CanvasLayer/UI";
 
-    // ---- job 2: language ---------------------------------------------------------------------------
+    // ---- language -----------------------------------------------------------------------------------
 
     [Fact]
     public void ChoosingALanguageSetsTheLocaleRelabelsThePagesAndKeepsItInTheSettings()
@@ -74,7 +74,7 @@ public class MenuTests(GameFixture game)
         Assert.False(game.Tree.Paused);
     }
 
-    // ---- job 3: safety notice ----------------------------------------------------------------------
+    // ---- safety notice ------------------------------------------------------------------------------
 
     [Fact]
     public void TheSafetyNoticeLeadsToTheMainMenuByItsButtonOrByEscape()
@@ -89,7 +89,7 @@ public class MenuTests(GameFixture game)
         Leave();
     }
 
-    // ---- job 4: main menu --------------------------------------------------------------------------
+    // ---- main menu ----------------------------------------------------------------------------------
 
     [Fact]
     public void TheMainMenuOpensThePlayerPagesTheSettingsAndTheDiscordInvite()
@@ -147,7 +147,7 @@ public class MenuTests(GameFixture game)
         Leave();
     }
 
-    // ---- job 5: credits and demo completion ------------------------------------------------------
+    // ---- credits and demo completion ----------------------------------------------------------------
 
     [Fact]
     public void TheCreditsGoBackToTheMainMenuAndTheDemoCompletionScreenPausesUntilContinue()
@@ -170,7 +170,7 @@ public class MenuTests(GameFixture game)
         Assert.True(Atomcraft.Game.Tick > tick);
     }
 
-    // ---- job 6: quitting -------------------------------------------------------------------------
+    // ---- quitting -----------------------------------------------------------------------------------
 
     [Fact]
     public void ExitingFromTheMainMenuSavesTheDeviceSettingsAndTheProfile()
@@ -226,7 +226,7 @@ public class MenuTests(GameFixture game)
         Directory.Delete(userDir, true);
     }
 
-    // ---- job 7: create a profile -----------------------------------------------------------------
+    // ---- create a profile ---------------------------------------------------------------------------
 
     [Fact]
     public void CreatingAProfileWritesItsFileWithTheChosenNameAndLook()
@@ -297,7 +297,7 @@ public class MenuTests(GameFixture game)
         }
     }
 
-    // ---- job 8: select a profile -----------------------------------------------------------------
+    // ---- select a profile ---------------------------------------------------------------------------
 
     [Fact]
     public void SelectingAProfileLoadsItAndGoesOnByTheFrontEndFlow()
@@ -328,7 +328,7 @@ public class MenuTests(GameFixture game)
         }
     }
 
-    // ---- job 9: delete a profile -----------------------------------------------------------------
+    // ---- delete a profile ---------------------------------------------------------------------------
 
     [Fact]
     public void DeletingAProfileAfterConfirmingRemovesItsFileAndKeepsTheWorlds()
@@ -359,7 +359,7 @@ public class MenuTests(GameFixture game)
         }
     }
 
-    // ---- helpers ---------------------------------------------------------------------------------
+    // ---- helpers ------------------------------------------------------------------------------------
 
     /// <summary>
     /// Leaves the menus as the other tests expect them: in the running session, if any. A few frames

@@ -7,7 +7,7 @@ using Xunit;
 namespace Game.Tests;
 
 /// <summary>
-/// Multiplayer (jobs 72–77): two games on this machine, each started as a player starts it with a user
+/// Multiplayer: two games on this machine, each started as a player starts it with a user
 /// folder and a Steam user of its own, talking through the Steam stand-in. One session is played once
 /// for all these tests (see Session); each test checks what its job left in it.
 /// </summary>

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests;
 
-/// <summary>NPCs: talking, deals, repairing their ships; artifacts and the detector (jobs 50–52, 56).</summary>
+/// <summary>NPCs: talking, deals, repairing their ships; artifacts and the detector.</summary>
 [Collection("Game")]
 public class NpcTests(GameFixture game) : IDisposable
 {

@@ -4,7 +4,7 @@ using AGame = Atomcraft.Game;
 
 namespace Game.Tests;
 
-/// <summary>Platform services (jobs 79–80): the chat service's rich presence and the platform's sign-in.</summary>
+/// <summary>Platform services: the chat service's rich presence and the platform's sign-in.</summary>
 [Collection("Game")]
 public class PlatformTests(GameFixture game)
 {

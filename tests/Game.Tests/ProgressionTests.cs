@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests;
 
-/// <summary>Upgrades, elements, discoveries, the guide, help, achievements and the tutorial (jobs 34–39, 41).</summary>
+/// <summary>Upgrades, elements, discoveries, the guide, help, achievements and the tutorial.</summary>
 [Collection("Game")]
 public class ProgressionTests(GameFixture game)
 {

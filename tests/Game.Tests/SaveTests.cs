@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests;
 
-/// <summary>Worlds saved and loaded back (job 70) and the blueprint library (job 71).</summary>
+/// <summary>Worlds saved and loaded back and the blueprint library.</summary>
 [Collection("Game")]
 public class SaveTests(GameFixture game)
 {

@@ -6,13 +6,13 @@ using Xunit;
 
 namespace Game.Tests;
 
-/// <summary>Worlds and sessions (jobs 10–14).</summary>
+/// <summary>Worlds and sessions.</summary>
 [Collection("Game")]
 public class SessionTests(GameFixture game)
 {
     private const string Ui = "CanvasLayer/UI";
 
-    // ---- job 10: create a world ------------------------------------------------------------------
+    // ---- create a world -----------------------------------------------------------------------------
 
     [Fact]
     public void CreatingAWorldWritesItsHeaderWithTheChosenSettings()
@@ -91,7 +91,7 @@ public class SessionTests(GameFixture game)
         }
     }
 
-    // ---- jobs 11 and 12: load a new world, its planet generated ----------------------------------
+    // ---- load a new world, its planet generated -----------------------------------------------------
 
     [Fact]
     public void LoadingANewWorldGeneratesItsPlanetAndStartsTheSession()
@@ -131,7 +131,7 @@ public class SessionTests(GameFixture game)
         }
     }
 
-    // ---- job 13: delete a world ------------------------------------------------------------------
+    // ---- delete a world -----------------------------------------------------------------------------
 
     [Fact]
     public void DeletingAWorldAfterConfirmingRemovesItsFolder()
@@ -160,7 +160,7 @@ public class SessionTests(GameFixture game)
         }
     }
 
-    // ---- job 14: pause, resume, exit to the main menu --------------------------------------------
+    // ---- pause, resume, exit to the main menu -------------------------------------------------------
 
     [Fact]
     public void TheInGameMenuStopsTheWorldUntilStartEscapeOrBackClosesIt()
@@ -240,7 +240,7 @@ public class SessionTests(GameFixture game)
         Assert.True(position.DistanceTo(Avatars.LocalAvatar.GlobalPosition) < 32, $"the avatar is at {Avatars.LocalAvatar.GlobalPosition}, saved at {position}");
     }
 
-    // ---- helpers ---------------------------------------------------------------------------------
+    // ---- helpers ------------------------------------------------------------------------------------
 
     /// <summary>
     /// Leaves the menus as the other tests expect them: in the running session, if any. A few frames

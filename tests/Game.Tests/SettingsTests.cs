@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests;
 
-/// <summary>The settings pages (jobs 64–68) and what persists across starts (job 69).</summary>
+/// <summary>The settings pages and what persists across starts.</summary>
 [Collection("Game")]
 public class SettingsTests(GameFixture game)
 {

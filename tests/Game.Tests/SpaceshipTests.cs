@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests;
 
-/// <summary>The spaceship: its interior, hold, piloting and teleports, the scanner's quest, travel and the endings (jobs 53–58).</summary>
+/// <summary>The spaceship: its interior, hold, piloting and teleports, the scanner's quest, travel and the endings.</summary>
 [Collection("Game")]
 public class SpaceshipTests(GameFixture game) : IDisposable
 {

@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests;
 
 /// <summary>
-/// The avatar's tools, aimed with the mouse and used with the input actions (jobs 17–26, 28):
+/// The avatar's tools, aimed with the mouse and used with the input actions:
 /// their inputs reach the simulation on the next tick and change the cells, the inventory and the
 /// avatar.
 /// </summary>

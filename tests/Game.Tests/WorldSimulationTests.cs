@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests;
 
 /// <summary>
-/// The simulated world (jobs 43–48): cells set in an empty part of the field near the avatar, then
+/// The simulated world: cells set in an empty part of the field near the avatar, then
 /// frames run through Server.Process and Simulation.Process as the host runs them.
 /// </summary>
 [Collection("Game")]
