@@ -136,11 +136,11 @@ public partial class Background : Sprite2D
 	{
 		for (int i = 0; i < Strata.Count; i++)
 		{
-			var coinStrata = Strata[i];
+			var strata = Strata[i];
 			// MinY is inclusive and MaxY exclusive, so bands that share an edge do not both match.
 			// The first matching band in list order wins.
-			var isWithinBounds = coinStrata.MinY <= y && coinStrata.MaxY > y;
-			var isBiomeDayTime = coinStrata.IsDay == Simulation.IsDayTime;
+			var isWithinBounds = strata.MinY <= y && strata.MaxY > y;
+			var isBiomeDayTime = strata.IsDay == Simulation.IsDayTime;
 			if (isWithinBounds && isBiomeDayTime)
 				return i;
 		}
@@ -245,25 +245,24 @@ public partial class Background : Sprite2D
 		// A band is tagged for day or night, so a day/night flip while standing still also starts
 		// a transition.
 		bool isTimeForNightSky = CurrentStrata.IsDay != Simulation.IsDayTime;
-		// The name reads inverted: this is true when the camera has left the current band, which
-		// is what triggers a transition and a music unlock.
-		bool isInBiome = !CurrentStrata.ContainsY(globalPositionY);
-		if (isInBiome)
+		// Leaving the current band is what triggers a transition and a music unlock.
+		bool hasLeftStrata = !CurrentStrata.ContainsY(globalPositionY);
+		if (hasLeftStrata)
 		{
 			TryUnlockBiomeMusicTracks();
 		}
-		if ((isTimeForNightSky || isInBiome) && GetTargetStrata(globalPositionY) >= 0)
+		if ((isTimeForNightSky || hasLeftStrata) && GetTargetStrata(globalPositionY) >= 0)
 		{
 			// Snapshot the spotlight values before switching bands so the spotlight blends from
 			// the old band's values to the new one's, driven by TransitionProgress.
 			PrevSpotlightDimColor = CurrentStrata.GetDimColor(FracThroughCurrentStrata);
 			PrevSpotlightRadius = CurrentStrata.GetSpotlightRadius(FracThroughCurrentStrata);
-			var futureTargetBioemIndex = GetTargetStrata(globalPositionY);
+			var futureTargetStrataIndex = GetTargetStrata(globalPositionY);
 			// The old target becomes side A so the blend starts from what is on screen.
 			// Between bands no transition starts and the current band stays, so the index is
 			// never -1 here.
-			SetTransition(Background_B_Index, futureTargetBioemIndex);
-			if (isInBiome)
+			SetTransition(Background_B_Index, futureTargetStrataIndex);
+			if (hasLeftStrata)
 				TransitionRate = 1f;
 			else
 				TransitionRate = 0.2f;
