@@ -251,13 +251,12 @@ public partial class Background : Sprite2D
 		{
 			TryUnlockBiomeMusicTracks();
 		}
-		if ((isTimeForNightSky || hasLeftStrata) && GetTargetStrata(globalPositionY) >= 0)
+		if ((isTimeForNightSky || hasLeftStrata) && GetTargetStrata(globalPositionY) is int futureTargetStrataIndex and >= 0)
 		{
 			// Snapshot the spotlight values before switching bands so the spotlight blends from
 			// the old band's values to the new one's, driven by TransitionProgress.
 			PrevSpotlightDimColor = CurrentStrata.GetDimColor(FracThroughCurrentStrata);
 			PrevSpotlightRadius = CurrentStrata.GetSpotlightRadius(FracThroughCurrentStrata);
-			var futureTargetStrataIndex = GetTargetStrata(globalPositionY);
 			// The old target becomes side A so the blend starts from what is on screen.
 			// Between bands no transition starts and the current band stays, so the index is
 			// never -1 here.
