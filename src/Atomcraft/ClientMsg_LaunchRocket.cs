@@ -54,18 +54,7 @@ namespace Atomcraft
             Client.SendMessage(new ClientMsg_LaunchRocket(simInput, projectileType));
             if (Game.Session.SessionType == SessionType.Client)
             {
-                if (projectileType == ProjectileType.Nuke)
-                {
-                    Nuke.Spawn(simInput);
-                }
-                else if (projectileType == ProjectileType.Rocket)
-                {
-                    Rocket.Spawn(simInput);
-                }
-                else if (projectileType == ProjectileType.WaterBalloon)
-                {
-                    WaterBalloon.Spawn(simInput);
-                }
+                Spawn(projectileType, simInput);
             }
         }
 
@@ -115,24 +104,33 @@ namespace Atomcraft
                 }
             }
 
-            if (thisMsg.ProjectileType == ProjectileType.Nuke)
+            Spawn(thisMsg.ProjectileType, thisMsg.SimInput);
+
+            ServerMsg_RocketSpawned.SendMessageToClients(thisMsg.SimInput, connectionID);
+        }
+
+        /// <summary>
+        /// Spawns the projectile of the given type, as the server does on receiving the launch and
+        /// the launching client does at once.
+        /// </summary>
+        private static void Spawn(ProjectileType projectileType, SimInput simInput)
+        {
+            if (projectileType == ProjectileType.Nuke)
             {
-                Nuke.Spawn(thisMsg.SimInput);
+                Nuke.Spawn(simInput);
             }
-            else if (thisMsg.ProjectileType == ProjectileType.Rocket)
+            else if (projectileType == ProjectileType.Rocket)
             {
-                Rocket.Spawn(thisMsg.SimInput);
+                Rocket.Spawn(simInput);
             }
-            else if (thisMsg.ProjectileType == ProjectileType.WaterBalloon)
+            else if (projectileType == ProjectileType.WaterBalloon)
             {
-                WaterBalloon.Spawn(thisMsg.SimInput);
+                WaterBalloon.Spawn(simInput);
             }
             else
             {
-                GD.PrintErr($"ClientMsg_LaunchRocket->Receive: unknown projectile type {thisMsg.ProjectileType}!");
+                GD.PrintErr($"ClientMsg_LaunchRocket->Spawn: unknown projectile type {projectileType}!");
             }
-
-            ServerMsg_RocketSpawned.SendMessageToClients(thisMsg.SimInput, connectionID);
         }
     }
 }
