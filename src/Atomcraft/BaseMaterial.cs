@@ -1151,8 +1151,8 @@ namespace Atomcraft
 			bool upFirst = (hash & 1) == 0;
 			bool horizLeftFirst = ((hash >> 1) & 1) == 0;
 
-			var mid = upFirst ? EightWayDirection.UpLeft : EightWayDirection.Up;
-			var right = upFirst ? EightWayDirection.Up : EightWayDirection.UpLeft;
+			var mid = upFirst ? EightWayDirection.UpLeft : EightWayDirection.UpRight;
+			var right = upFirst ? EightWayDirection.UpRight : EightWayDirection.UpLeft;
 
 			var left = horizLeftFirst ? EightWayDirection.Right : EightWayDirection.Left;
 			var right3 = horizLeftFirst ? EightWayDirection.Left : EightWayDirection.Right;

@@ -42,6 +42,18 @@ public class WorldSimulationTests(GameFixture game)
         Assert.Equal(3, gas.Count);
         Assert.All(gas, p => Assert.True(p.Y <= 3, $"hydrogen not risen to the ceiling at {p}"));
         Assert.Equal(Materials.SAND, Field.Get(far.X, far.Y));
+
+        // A gas cell in a granite block, dirt to its right: its one way out is the cell up and to the right
+        var block = at + new Vector2I(-8, 10);
+        for (int tick = 0; tick < 4; tick++)
+        {
+            for (int x = 0; x < 4; x++) for (int y = 0; y < 4; y++) Field.Set(block.X + x, block.Y + y, Materials.GRANITE);
+            Field.Set(block.X + 1, block.Y + 2, Materials.HYDROGEN_GAS);
+            Field.Set(block.X + 2, block.Y + 2, Materials.DIRT);
+            Field.Set(block.X + 2, block.Y + 1, Materials.EMPTY);
+            Assert.True(Utils.ToMaterial(Materials.HYDROGEN_GAS).StepGas(block.X + 1, block.Y + 2, Field, tick));
+            Assert.Equal(Materials.HYDROGEN_GAS, Field.Get(block.X + 2, block.Y + 1));
+        }
     }
 
     [Fact]
