@@ -180,11 +180,9 @@ public static class RNG
     public static bool RollLowerThanChanceOutOf1024_TimeOnly(int chance, int tick)
     {
         if (RNGTimeOnly == null) return false;
-        ref int result = ref RNGTimeOnly[tick & TIME_ONLY_MASK];
-        // The &= writes the masked value back into the table through the ref, so later calls for
-        // the same slot read the 10-bit value. Result is 0..1023, so chance 1024 or more always
-        // succeeds and 0 or less never does.
-        return (result &= 0b111111_1111) < chance;
+        int result = RNGTimeOnly[tick & TIME_ONLY_MASK];
+        // Result is 0..1023, so chance 1024 or more always succeeds and 0 or less never does.
+        return (result & 0b111111_1111) < chance;
     }
 
     [MethodImpl(MethodImplOptions.AggressiveInlining)]

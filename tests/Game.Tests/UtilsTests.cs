@@ -77,4 +77,18 @@ public class UtilsTests(GameFixture game)
         Assert.NotEqual(Utils.StringToSeed("ab"), Utils.StringToSeed("ba"));
         Assert.NotEqual(Utils.StringToSeed("Testworld"), Utils.StringToSeed("testworld"));
     }
+
+    [Fact]
+    public void AChanceRollOfATickLeavesTheRangeRollsOfThatTickAsTheTableMadeThem()
+    {
+        game.EnsureSession();
+        // The table is the first values of Random(12345); the range rolls read its first 256.
+        var table = new Random(12345);
+        for (int tick = 0; tick < 256; tick++)
+        {
+            int value = table.Next();
+            RNG.RollLowerThanChanceOutOf1024_TimeOnly(512, tick);
+            Assert.Equal(value % 1000, RNG.RollIntWithinRange(tick, 0, 999));
+        }
+    }
 }
