@@ -59,7 +59,7 @@ public class MiteFedMaterial : BaseMaterial
             // a feeding mite that eats dirt leaves loam behind
             field.Set(posX, posY, Materials.LOAM);
             // occasionally the feeding mite will get hungry immediately once on loam
-            if (RNG.RollLowerThanChanceOutOf1024_TimeOnly(tick, 64))
+            if (RNG.RollLowerThanChanceOutOf1024_TimeOnly(64, tick))
             {
                 field.Set(target.X, target.Y, Materials.MITE_HUNGRY);
             }
