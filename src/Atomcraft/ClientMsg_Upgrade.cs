@@ -25,17 +25,22 @@ public class ClientMsg_Upgrade : NetMsg
     }
 
     /// <summary>
-    /// Applies the upgrade at once through the simulation and sends no message from here.
+    /// The host applies the upgrade at once through the simulation, so it also lands while a window
+    /// pauses the world; a client sends it to the server.
     /// </summary>
     public static void SendMessage(string upgradeName, int serverPlayerId, int tick)
     {
-        Simulation.ApplySimInputImmediate(new SimInput()
+        var simInput = new SimInput()
         {
             Command = SimCommand.Upgrade,
             PlayerID = serverPlayerId,
             Name = upgradeName,
             Tick = tick
-        });
+        };
+        if (Game.IsLocalHost)
+            Simulation.ApplySimInputImmediate(simInput);
+        else
+            Client.SendMessage(new ClientMsg_Upgrade(simInput), false);
     }
 
     /// <summary>

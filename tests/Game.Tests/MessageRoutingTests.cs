@@ -67,6 +67,13 @@ public class MessageRoutingTests(GameFixture game)
 
             Assert.Equal(1, player.GetUpgradeLevel(upgrade.Name));
             Assert.All(upgrade.UpgradeCosts[0].Costs, cost => Assert.Equal(before[cost.Key], snapshot.GetAmountOfMaterial(cost.Key)));
+
+            // On a client, the upgrade button's request is sent to the server.
+            int sent = Client.SentMessageCounts[NetOP.CL_Upgrade];
+            AGame.Session.Settings.SessionType = SessionType.Client;
+            try { ClientMsg_Upgrade.SendMessage(upgrade.Name, AGame.LocalPlayerId, Simulation.CurrentState.Tick); }
+            finally { AGame.Session.Settings.SessionType = SessionType.Host; }
+            Assert.Equal(sent + 1, Client.SentMessageCounts[NetOP.CL_Upgrade]);
         }
 
         // A code that no case handles reaches no handler; it is counted as received all the same.
