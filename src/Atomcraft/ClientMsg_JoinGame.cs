@@ -77,7 +77,7 @@ namespace Atomcraft
             playerData.EnsureExistenceOfAllUpgrades();
             playerData.EnsureCorrectToolsForUpgrades();
 
-            if (playerData.PinnedReactionTypeNames != null)
+            if (connectionID == 0 && playerData.PinnedReactionTypeNames != null)
             {
                 PinnedReactions.PinnedReactionTypes.Clear();
                 foreach (string name in playerData.PinnedReactionTypeNames)
@@ -94,7 +94,7 @@ namespace Atomcraft
                     }
                 }
             }
-            if (playerData.TrackedMaterialTypeNames != null)
+            if (connectionID == 0 && playerData.TrackedMaterialTypeNames != null)
             {
                 PinnedReactions.TrackedMaterialTypeIds.Clear();
                 foreach (string name in playerData.TrackedMaterialTypeNames)
@@ -142,6 +142,14 @@ namespace Atomcraft
                 {
                     GD.Print("ClientMsg_JoinGame->Receive: " + thisMsg.Username + " is the local player");
                     Client.OnLocalPlayerJoined(serverPlayerID, avatar, playerSnapshot);
+
+                    Avatars.LocalAvatar.SetJetpackMode(playerData.IsJetpackOn ? JetpackMode.Hover : JetpackMode.Impulse);
+                    Avatars.LocalAvatar.SetHelmetOn(playerData.IsHelmetOn);
+                    Avatars.LocalAvatar.SetWearingRadSuit(playerData.IsRadResistOn);
+                    Gameplay.SetVisionMode(playerData.CurrentVisionMode);
+
+                    InputManager.SetCompassOn(playerData.IsCompassOn);
+                    InputManager.SetFlashlightOn(playerData.IsFlashlightOn);
                 }
                 else //client is joining a game
                 {
@@ -164,14 +172,6 @@ namespace Atomcraft
                         GD.Print("ClientMsg_JoinGame->Receive: sent ServerMsg_PlayerJoined to all clients for " + thisMsg.Username);
                     }
                 }
-
-                Avatars.LocalAvatar.SetJetpackMode(playerData.IsJetpackOn ? JetpackMode.Hover : JetpackMode.Impulse);
-                Avatars.LocalAvatar.SetHelmetOn(playerData.IsHelmetOn);
-                Avatars.LocalAvatar.SetWearingRadSuit(playerData.IsRadResistOn);
-                Gameplay.SetVisionMode(playerData.CurrentVisionMode);
-
-                InputManager.SetCompassOn(playerData.IsCompassOn);
-                InputManager.SetFlashlightOn(playerData.IsFlashlightOn);
 
                 Eventlog.AddToHistory(thisMsg.Username + " joined the game");
             }

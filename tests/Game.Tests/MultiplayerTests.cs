@@ -86,6 +86,8 @@ public class MultiplayerTests(GameFixture game)
         Assert.Contains("Bob joined the game", s.HostEventlogAfterJoin);
         // The host's helmet reaches the client.
         Assert.Contains("ServerMsg_Helmet->Receive", s.ClientPlay);
+        // It keeps its helmet on when another player joins, and saves it so.
+        Assert.True(s.TesterHelmetSaved, "a joining player's settings took the host's helmet off");
         // Bob walks on his own screen for a second, and the host, which saved where it saw him, follows.
         Assert.True(s.BobSavedX > s.BobStartX + 100, $"Bob went from x {s.BobStartX} to {s.BobSavedX}");
         // No message or frame failed on either side.
@@ -169,6 +171,7 @@ public class MultiplayerTests(GameFixture game)
         public string ClientLeave, HostAfterClientLeft, HostEventlogAfterClientLeft, ClientScreenAfterLeave;
         public string ClientRejoined, HostAfterRejoin, ClientPlay, HostAfterNewcomer, ClientScreenAfterHostLeft;
         public float BobStartX, BobSavedX;
+        public bool TesterHelmetSaved;
 
         public static Session Get(GameFixture game)
         {
@@ -303,6 +306,8 @@ public class MultiplayerTests(GameFixture game)
                 Client.Quit();
                 other.Quit();
                 BobSavedX = SavedX(hostDir, "Bob");
+                var header = JObject.Parse(File.ReadAllText(Path.Combine(hostDir, "Worlds", "Testworld", "Testworld.world")));
+                TesterHelmetSaved = (bool)header["Players"].First(p => (string)p["PlayerName"] == "Tester")["IsHelmetOn"];
             }
             finally
             {
