@@ -62,7 +62,8 @@ public class ServerMsg_ChangeHat : NetMsg
         }
 
         avatar.SetHeadgear(hatType);
-        // The toolbox is updated for any player's hat change.
-        ToolboxWindow.SetHeadgear(hatType);
+        // The toolbox shows the local player's hat only.
+        if (avatar.IsLocalAvatar)
+            ToolboxWindow.SetHeadgear(hatType);
     }
 }

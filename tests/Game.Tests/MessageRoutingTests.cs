@@ -47,6 +47,30 @@ public class MessageRoutingTests(GameFixture game)
     }
 
     [Fact]
+    public void AnotherPlayersHatAndLookStayWithThatPlayer()
+    {
+        game.EnsureSession();
+        var toolboxAvatar = Play.Descendants(AGame.UI).OfType<ToolboxWindow>().Single().GetChildren().OfType<Avatar>().Single();
+        Assert.True(Avatars.Add(9, out var other));
+        try
+        {
+            // The server's word of its new hat is not put on the toolbox's avatar, which shows this player.
+            ServerMsg_ChangeHat.Receive(new ServerMsg_ChangeHat(9, "Cowboy Hat"));
+            Assert.DoesNotContain(Play.Descendants(toolboxAvatar), n => n is AnimatedSprite2D hat && hat.Name == "Hat" && hat.SpriteFrames == Data.HatTypes.Get("Cowboy Hat").SpriteFrames);
+
+            // It respawns with its own look, not this player's.
+            other.UpdateSettings(other.Settings with { HelmetColor = Colors.Green });
+            other.HP = 0;
+            ClientMsg_Respawn.Receive(new ClientMsg_Respawn(9, Simulation.CurrentState.Tick), 1);
+            Assert.Equal(Colors.Green, Avatars.GetAvatar(9).Settings.HelmetColor);
+        }
+        finally
+        {
+            Avatars.Remove(9);
+        }
+    }
+
+    [Fact]
     public void ARequestGoesThroughTheLocalServerAndItsAnswerBackWhileUnknownCodesReachNoHandler()
     {
         game.EnsureSession();
