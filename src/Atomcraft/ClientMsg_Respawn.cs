@@ -58,7 +58,7 @@ namespace Atomcraft
             var hasAdded = Avatars.Add(avatarId, out Avatar newAvatar);
             if (hasAdded) //successfully added avatar back to map
             {
-                newAvatar.UpdateSettings(Game.LocalProfile.AvatarSettings);
+                newAvatar.UpdateSettings(avatar.Settings);
 
                 if (Simulation.CurrentState.GetPlayerSnapshot(avatarId, out SimPlayerSnapshot playerSnapshot))
                 {
