@@ -38,9 +38,11 @@ public class ServerMsg_PlayerRespawned : NetMsg
         }
 
         // Removing before adding ensures the respawned player gets a fresh avatar instead of a
-        // second one.
+        // second one, with the look of the one before.
+        Avatar previous = Avatars.GetAvatar(message.PlayerId);
         Avatars.Remove(message.PlayerId);
         Avatars.Add(message.PlayerId, out Avatar avatar);
+        avatar.UpdateSettings(previous.Settings);
 
         if (Players.LocalPlayerId == message.PlayerId)
         {

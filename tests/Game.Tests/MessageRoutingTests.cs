@@ -63,6 +63,9 @@ public class MessageRoutingTests(GameFixture game)
             other.HP = 0;
             ClientMsg_Respawn.Receive(new ClientMsg_Respawn(9, Simulation.CurrentState.Tick), 1);
             Assert.Equal(Colors.Green, Avatars.GetAvatar(9).Settings.HelmetColor);
+            // And so it is rebuilt on the clients.
+            ServerMsg_PlayerRespawned.Receive(new ServerMsg_PlayerRespawned(9));
+            Assert.Equal(Colors.Green, Avatars.GetAvatar(9).Settings.HelmetColor);
         }
         finally
         {
