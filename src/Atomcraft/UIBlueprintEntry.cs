@@ -230,8 +230,8 @@ public partial class UIBlueprintEntry : Control
         GD.Print("Saving blueprint to cloud...");
 
         // The upload runs on a worker thread while the state is set to Uploading right away, so
-        // the cloud button hides before the submit finishes. Nothing here sets the state back
-        // after the upload ends.
+        // the cloud button hides before the submit finishes. OnPublishResult sets the state from
+        // the result on the main thread.
         Task.Run(UploadBlueprintToCloud);
 
         CloudStatus = BlueprintCloudStatus.Uploading;
@@ -251,6 +251,8 @@ public partial class UIBlueprintEntry : Control
         {
             GD.PrintErr($"Workshop publish failed: {result.Result}");
         }
+        CloudStatus = result.Result == Steamworks.Result.OK ? BlueprintCloudStatus.InCloud : BlueprintCloudStatus.NotInCloud;
+        Refresh();
     }
 
     private async void UploadBlueprintToCloud()
@@ -268,33 +270,32 @@ public partial class UIBlueprintEntry : Control
         // the same name share one folder.
         string tempDir = Path.Combine(blueprintsDir, "workshop_upload_" + BlueprintResult.Blueprint.Name);
 
-        Directory.CreateDirectory(tempDir);
-        GD.Print("Created temp directory for workshop upload: " + tempDir);
-
-        var fileName = Path.GetFileName(blueprintFilePath);
-        // The source is rebuilt from the file name inside the blueprints folder rather than taken
-        // from the full path returned by GetFilePath.
-        var sourcePath = Path.Combine(blueprintsDir, fileName);
-        var destPath = Path.Combine(tempDir, fileName);
-
-        GD.Print($"Copying blueprint file to temp directory for workshop upload. Source: {sourcePath}, Destination: {destPath}");
-        // Overwrite is allowed so a leftover copy from an earlier upload does not make the copy
-        // throw.
-        File.Copy(sourcePath, destPath, true);
-        GD.Print($"Copied blueprint file to temp directory for workshop upload: {destPath}");
-
-        Image texture = BlueprintResult.Blueprint.CreateTexture().GetImage();
-        // The thumbnail is converted to 8-bit RGBA before it is saved as PNG.
-        texture.Convert(Image.Format.Rgba8);
-
-        string thumbnailPath = Path.Combine(tempDir, "thumbnail.png");
-        texture.SavePng(thumbnailPath);
-        GD.Print($"Generated thumbnail for workshop upload at path: {thumbnailPath}");
-
-        // Everything before this point sits outside the try, so a failing copy or thumbnail step
-        // leaves the temp folder in place.
+        PublishResult result = default;
         try
         {
+            Directory.CreateDirectory(tempDir);
+            GD.Print("Created temp directory for workshop upload: " + tempDir);
+
+            var fileName = Path.GetFileName(blueprintFilePath);
+            // The source is rebuilt from the file name inside the blueprints folder rather than taken
+            // from the full path returned by GetFilePath.
+            var sourcePath = Path.Combine(blueprintsDir, fileName);
+            var destPath = Path.Combine(tempDir, fileName);
+
+            GD.Print($"Copying blueprint file to temp directory for workshop upload. Source: {sourcePath}, Destination: {destPath}");
+            // Overwrite is allowed so a leftover copy from an earlier upload does not make the copy
+            // throw.
+            File.Copy(sourcePath, destPath, true);
+            GD.Print($"Copied blueprint file to temp directory for workshop upload: {destPath}");
+
+            Image texture = BlueprintResult.Blueprint.CreateTexture().GetImage();
+            // The thumbnail is converted to 8-bit RGBA before it is saved as PNG.
+            texture.Convert(Image.Format.Rgba8);
+
+            string thumbnailPath = Path.Combine(tempDir, "thumbnail.png");
+            texture.SavePng(thumbnailPath);
+            GD.Print($"Generated thumbnail for workshop upload at path: {thumbnailPath}");
+
             GD.Print($"Submitting blueprint to Steam Workshop {Game.SteamAppId} with title: {BlueprintResult.Blueprint.Name}");
 
             var editor = Editor.NewCommunityFile
@@ -305,7 +306,7 @@ public partial class UIBlueprintEntry : Control
                 .WithContent(tempDir)
                 .WithPublicVisibility();
 
-            var result = await editor.SubmitAsync();
+            result = await editor.SubmitAsync();
 
             GD.Print($"Publish Result: {result.Result}");
             GD.Print($"FileId: {result.FileId}");
@@ -320,11 +321,16 @@ public partial class UIBlueprintEntry : Control
                 GD.PrintErr("Publish failed");
             }
         }
+        catch (System.Exception e)
+        {
+            GD.PrintErr($"Publish failed: {e.Message}");
+        }
         finally
         {
             // The temp folder is removed whether or not the submit succeeded.
-            Directory.Delete(tempDir, true);
+            if (Directory.Exists(tempDir)) Directory.Delete(tempDir, true);
             GD.Print($"Cleaned up temp directory: {tempDir}");
+            Callable.From(() => OnPublishResult(result)).CallDeferred();
         }
     }
 

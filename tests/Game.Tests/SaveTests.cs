@@ -117,6 +117,13 @@ public class SaveTests(GameFixture game)
             game.Run($"press {Blueprints}/EditBlueprintPanel/ButtonBack", $"type {Blueprints}/BlueprintsPanel/SearchLineEdit renamed");
             entry = Assert.Single(Shown());
 
+            // An upload to the cloud that fails (the workshop takes none here) can be tried again.
+            var cloud = entry.GetNode<TextureButton>("TextureButtonSaveToCloud");
+            Assert.True(cloud.Visible);
+            game.Run($"press {PathOf(entry)}/TextureButtonSaveToCloud");
+            for (int i = 0; i < 100 && !cloud.Visible; i++) { Thread.Sleep(10); game.Run("wait"); }
+            Assert.True(cloud.Visible);
+
             game.Run($"press {PathOf(entry)}/TextureButtonDelete");
             Assert.False(File.Exists(file));
             Assert.False(Atomcraft.Blueprints.Dict.ContainsKey(id));
