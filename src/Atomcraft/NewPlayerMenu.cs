@@ -408,60 +408,23 @@ public partial class NewPlayerMenu : UIPage {
 
 	void OnSetHelmetColor(Color color) {
 		HelmetColor = color;
-		// The carousel gets a full settings snapshot, not just the changed colour. Every field is
-		// copied from this page's current values.
-		AvatarCarousel.SetAvatarSettings(
-			new(){
-				HelmetColor = HelmetColor,
-				SpacesuitColor = SpacesuitColor,
-				HairColor = HairColor,
-				SkinColor = SkinColor,
-				HairId = HairId,
-				CharacterTypeIndex = CharacterTypeIndex
-			}
-		);
+		// Only the changed colour is replaced; the rest stays as the avatar the carousel shows has it.
+		AvatarCarousel.SetAvatarSettings(AvatarCarousel.SpotlightAvatarSettings with { HelmetColor = HelmetColor });
 	}
 
 	void OnSetSpacesuitColor(Color color) {
 		SpacesuitColor = color;
-		AvatarCarousel.SetAvatarSettings(
-			new(){
-				HelmetColor = HelmetColor,
-				SpacesuitColor = SpacesuitColor,
-				HairColor = HairColor,
-				SkinColor = SkinColor,
-				HairId = HairId,
-				CharacterTypeIndex = CharacterTypeIndex
-			}
-		);
+		AvatarCarousel.SetAvatarSettings(AvatarCarousel.SpotlightAvatarSettings with { SpacesuitColor = SpacesuitColor });
 	}
 
 	void OnSetHairColor(Color color) {
 		HairColor = color;
-		AvatarCarousel.SetAvatarSettings(
-			new(){
-				HelmetColor = HelmetColor,
-				SpacesuitColor = SpacesuitColor,
-				HairColor = HairColor,
-				SkinColor = SkinColor,
-				HairId = HairId,
-				CharacterTypeIndex = CharacterTypeIndex
-			}
-		);
+		AvatarCarousel.SetAvatarSettings(AvatarCarousel.SpotlightAvatarSettings with { HairColor = HairColor });
 	}
 
 	void OnSetSkinColor(Color color) {
 		SkinColor = color;
-		AvatarCarousel.SetAvatarSettings(
-			new(){
-				HelmetColor = HelmetColor,
-				SpacesuitColor = SpacesuitColor,
-				HairColor = HairColor,
-				SkinColor = SkinColor,
-				HairId = HairId,
-				CharacterTypeIndex = CharacterTypeIndex
-			}
-		);
+		AvatarCarousel.SetAvatarSettings(AvatarCarousel.SpotlightAvatarSettings with { SkinColor = SkinColor });
 	}
 
 	/// <summary>

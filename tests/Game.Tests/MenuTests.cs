@@ -257,6 +257,8 @@ public class MenuTests(GameFixture game)
             Assert.Equal(1, look["HairId"]!.Value<int>());
             Assert.Equal(1f, look["HelmetColor"]!["G"]!.Value<float>());
             Assert.Equal(0f, look["HelmetColor"]!["R"]!.Value<float>());
+            // The robot's other colours stay its own (a yellow suit).
+            Assert.Equal(1f, look["SpacesuitColor"]!["G"]!.Value<float>());
             Assert.NotEqual(PageId.NewPlayerMenu, UI.CurrentPageId);
         }
         finally
