@@ -217,13 +217,12 @@ namespace Atomcraft
         }
 
         /// <summary>
-        /// Spirals outward from the cell and collects same-colour slime pixels. At 44 pixels it
-        /// queues an NPC spawn and clears those pixels.
+        /// Spirals outward from the cell and collects same-colour slime pixels. At 44 pixels (176
+        /// for a big green slime) it queues an NPC spawn and clears those pixels.
         /// </summary>
         public bool TrySpawn(int posX, int posY, SimField field)
         {
-            // The buffer holds 176 entries, but the loop stops at 44. foundCount therefore never
-            // reaches the big count here.
+            // The buffer holds 176 entries; only green slime searches on past 44, for a big one.
             Span<Vector2I> sameTypeSlimes = stackalloc Vector2I[REQUIRED_SLIME_COUNT_BIG];
             int foundCount = 0;
 
@@ -269,7 +268,7 @@ namespace Atomcraft
                 {
                     sameTypeSlimes[foundCount] = new Vector2I(posX, posY);
                     foundCount++;
-                    if (foundCount >= REQUIRED_SLIME_COUNT)
+                    if (foundCount >= (MaterialTypeId == Materials.SLIME_GREEN ? REQUIRED_SLIME_COUNT_BIG : REQUIRED_SLIME_COUNT))
                     {
                         break;
                     }
@@ -313,6 +312,8 @@ namespace Atomcraft
                 else
                 {
                     enemyName = "Green Slime";
+                    // A normal green slime takes 44 pixels, as the other colours do.
+                    foundCount = REQUIRED_SLIME_COUNT;
                 }
             }
             else if (MaterialTypeId == Materials.SLIME_BLUE)

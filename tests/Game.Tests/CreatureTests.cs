@@ -105,6 +105,20 @@ public class CreatureTests(GameFixture game)
         Assert.False(GodotObject.IsInstanceValid(slime));
         Assert.Equal(44, SimWorld.Find(field, at - new Vector2I(20, 20), 80, 80, Materials.SLIME_RED).Count);
         SimWorld.Clear(field, at - new Vector2I(20, 20), 80, 80);
+
+        // A green blob of 176 pixels or more gives a big green slime, of 176 of them; a smaller one a green slime of 44.
+        var green = (SlimeMaterial)Utils.ToMaterial(Materials.SLIME_GREEN);
+        int big = Entities.GetActorCountOfType("Big Green Slime");
+        for (int x = 0; x < 17; x++) for (int y = 0; y < 17; y++) field.Set(at.X + x, at.Y - 20 + y, Materials.SLIME_GREEN);
+        Assert.True(green.TrySpawn(at.X + 8, at.Y - 12, field));
+        Assert.Equal(17 * 17 - 176, SimWorld.Find(field, at - new Vector2I(20, 20), 80, 80, Materials.SLIME_GREEN).Count);
+        for (int x = 0; x < 8; x++) for (int y = 0; y < 8; y++) field.Set(at.X + 30 + x, at.Y - 20 + y, Materials.SLIME_GREEN);
+        Assert.True(green.TrySpawn(at.X + 34, at.Y - 16, field));
+        Assert.Equal(17 * 17 - 176 + 64 - 44, SimWorld.Find(field, at - new Vector2I(20, 20), 80, 80, Materials.SLIME_GREEN).Count);
+        SimWorld.Hold(game, 1);
+        Assert.Equal(big + 1, Entities.GetActorCountOfType("Big Green Slime"));
+        foreach (var actor in Entities.GetActorsOfType("Big Green Slime").Concat(Entities.GetActorsOfType("Green Slime"))) actor.QueueFree();
+        SimWorld.Clear(field, at - new Vector2I(20, 20), 80, 80);
     }
 
     [Fact]
