@@ -166,7 +166,7 @@ public partial class MaterialIconSmall : Control
 			{
 				// Colour is sampled once at the current animation tick, so the icon is a still
 				// snapshot until set again.
-				if (MaterialColorIndex.TryGetColor(BaseMaterialTypeId, x, y, Gameplay.AnimTick, out var color))
+				if (GetMaskValueForPhase(x, y, BaseMaterial.State) && MaterialColorIndex.TryGetColor(BaseMaterialTypeId, x, y, Gameplay.AnimTick, out var color))
 				{
 					Image.SetPixel(x, y, color);
 				}

@@ -185,6 +185,11 @@ public class ProgressionTests(GameFixture game)
 
         GuideWindow.OpenToMaterial(water);
         Assert.Equal(HubTab.Guide, HubWindow.CurrentTab);
+        // Its small icons have a liquid's shape: a drop, clear at the corner, not a full square.
+        var icon = Play.Descendants(Play.Node<Node>(Play.Hub + "Guide/MaterialInfoPanel")).OfType<MaterialIconSmall>().First(i => i.BaseMaterialTypeId == water);
+        var drop = icon.GetNode<Sprite2D>("Icon").Texture.GetImage();
+        Assert.Equal(0f, drop.GetPixel(0, 0).A);
+        Assert.NotEqual(0f, drop.GetPixel(3, 0).A);
         game.Run("press " + Play.Hub + "Guide/MaterialInfoPanel/InfoIcons/TextureButtonTrackMaterial");
         Assert.Contains(water, PinnedReactions.TrackedMaterialTypeIds);
 
