@@ -313,7 +313,7 @@ namespace Atomcraft
                         new MaterialCost {MaterialTypeId = Materials.ToMaterialTypeId("Lithium"), Amount = 16 },
                         new MaterialCost {MaterialTypeId = Materials.ToMaterialTypeId("Titanium"), Amount = 8 }
                     },
-                    UpgradeName = "MaterialCategoryMovement"
+                    UpgradeName = "MaterialCategoryLasers"
                 },
                 new CraftableCategory
                 {
@@ -338,7 +338,7 @@ namespace Atomcraft
                         new MaterialCost {MaterialTypeId = Materials.ToMaterialTypeId("Lithium"), Amount = 16 },
                         new MaterialCost {MaterialTypeId = Materials.ToMaterialTypeId("Titanium"), Amount = 8 }
                     },
-                    UpgradeName = "MaterialCategoryMovement"
+                    UpgradeName = "MaterialCategoryExperimental"
                 }
             };
             #endregion
