@@ -17,7 +17,9 @@ public partial class SelectBitsOfCoolingElementTemperatureWindow
 		{ 2, 273 }
 	};
     static Dictionary<int, short> TemperatureIndexToMaterialTypeId = new Dictionary<int, short> {
-        { 0, Materials.BITS_OF_COOLING_ELEMENT }
+        { 0, Materials.COOLING_ELEMENT },
+        { 1, Materials.COOLING_ELEMENT_150 },
+        { 2, Materials.COOLING_ELEMENT_273 }
     };
     static List<LocalizedLabel> TemperatureLabels = new List<LocalizedLabel>();
     static LocalizedLabel LabelTitle;
