@@ -1994,15 +1994,15 @@ namespace Atomcraft {
 			if (material != null) {
 				if (material.State == MaterialState.Solid || material.State == MaterialState.Static) {
 					short heatmapValue = field.GetHeatmap(currentPos);
-					field.SetHeatmap(currentPos, (short) (heatmapValue + HEAT_INCREASE));
+					field.SetHeatmap(currentPos, ShortMath.Add(heatmapValue, (short)HEAT_INCREASE));
 					material.TryIgnite(field.Index(currentX, currentY), currentX, currentY, field, tick);
 				} else if (material.State == MaterialState.Liquid) {
 					short heatmapValue = field.GetHeatmap(currentPos);
-					field.SetHeatmap(currentPos, (short) (heatmapValue + HEAT_INCREASE));
+					field.SetHeatmap(currentPos, ShortMath.Add(heatmapValue, (short)HEAT_INCREASE));
 					material.TryIgnite(field.Index(currentX, currentY), currentX, currentY, field, tick);
 				} else if (material.State == MaterialState.Gas) {
 					short heatmapValue = field.GetHeatmap(currentPos);
-					field.SetHeatmap(currentPos, (short) (heatmapValue + HEAT_INCREASE));
+					field.SetHeatmap(currentPos, ShortMath.Add(heatmapValue, (short)HEAT_INCREASE));
 					material.TryIgnite(field.Index(currentX, currentY), currentX, currentY, field, tick);
 				}
 			}
@@ -2113,7 +2113,7 @@ namespace Atomcraft {
 					if (material != null && !material.DoNotBlockLaser) {
 						if (material.State == MaterialState.Solid || material.State == MaterialState.Static) {
 							short heatmapValue = field.GetHeatmap((int)x, (int)y);
-							field.SetHeatmap((int)x, (int)y, (short)(heatmapValue + HEAT_INCREASE_LAVA));
+							field.SetHeatmap((int)x, (int)y, ShortMath.Add(heatmapValue, (short)HEAT_INCREASE_LAVA));
 							int materialPos = field.Index((int)x, (int)y);
 							material.TryIgnite(materialPos, (int)x, (int)y, field, tick);
 							collided = true;
@@ -2121,11 +2121,11 @@ namespace Atomcraft {
 						}
 						else if (material.State == MaterialState.Liquid) {
 							short heatmapValue = field.GetHeatmap((int)x, (int)y);
-							field.SetHeatmap((int)x, (int)y, (short)(heatmapValue + HEAT_INCREASE_WATER));
+							field.SetHeatmap((int)x, (int)y, ShortMath.Add(heatmapValue, (short)HEAT_INCREASE_WATER));
 						}
 						else if (material.State == MaterialState.Gas) {
 							short heatmapValue = field.GetHeatmap((int)x, (int)y);
-							field.SetHeatmap((int)x, (int)y, (short)(heatmapValue + HEAT_INCREASE_OTHER));
+							field.SetHeatmap((int)x, (int)y, ShortMath.Add(heatmapValue, (short)HEAT_INCREASE_OTHER));
 						}
 					}
 

@@ -298,6 +298,17 @@ public class ToolTests(GameFixture game)
             game.Run(Arena.Aim(wall + new Vector2I(0, 2)), "hold LMB", "wait 5", "release LMB", "wait");
             Assert.True(Warmer() < -200, $"the freeze ray cools the rock: {Warmer()}");
 
+            // A cell the laser or the electrolyzer keeps on stops at the top of the heat scale instead of
+            // wrapping round to a cold one.
+            var hit = wall + new Vector2I(0, 2);
+            field.SetHeatmap(hit.X, hit.Y, short.MaxValue - 100);
+            Simulation.ShootLaser(Avatars.LocalAvatar, field, hit.X - 4, hit.Y, hit.X, hit.Y, 1, Atomcraft.Game.Tick, false, 1);
+            Assert.Equal(short.MaxValue, field.GetHeatmap(hit.X, hit.Y));
+            field.SetHeatmap(hit.X, hit.Y, short.MaxValue - 5);
+            Simulation.ProcessElectrolysisAtPosition(Avatars.LocalAvatar, field, hit.X - 4, hit.Y, hit.X, hit.Y, false, Atomcraft.Game.Tick);
+            Assert.Equal(short.MaxValue, field.GetHeatmap(hit.X, hit.Y));
+            Reset();
+
             // The electrolyzer splits water it reaches into hydrogen and oxygen.
             var pool = home + new Vector2I(-12, 2);
             Arena.HoldTool("Electrolyzer");
