@@ -865,7 +865,9 @@ namespace Atomcraft {
 			// Whatever mining left behind is picked up into the inventory before the new material
 			// is built.
 			PlayerGrabSingleCell(field, playerSnapshot, inventorySlotId, x, y, false, EMPTY, false, false);
-			PlayerBuildSinglePixel(field, playerSnapshot, inventorySlotId, x, y, lastMaterialTypeId, buildMaterialTypeId);
+			if (PlayerBuildSinglePixel(field, playerSnapshot, inventorySlotId, x, y, lastMaterialTypeId, buildMaterialTypeId) != BuildResultType.Success) {
+				return PlayerReplaceResultType.Failed_NoMaterialToPutDown;
+			}
 
 			return PlayerReplaceResultType.Success;
 		}

@@ -159,6 +159,12 @@ public class ToolTests(GameFixture game)
         game.Run("wait", Arena.Aim(cell), "tap LMB", "wait");
         Assert.Equal(Arena.Id("Button Off"), Arena.Cell(cell));
         Assert.Equal(9, Arena.Amount("Bits of Button"));
+
+        // With no build material left the rock is mined and picked up but not rebuilt: no success.
+        var rock = home + new Vector2I(8, -4);
+        Arena.Fill(rock, rock, Materials.GRANITE);
+        Atomcraft.Game.LocalPlayerSnapshot.Remove(Arena.Id("Bits of Button"), 9);
+        Assert.NotEqual(PlayerReplaceResultType.Success, Simulation.PlayerReplaceSingleCell(Simulation.CurrentState.Field, Atomcraft.Game.LocalPlayerSnapshot, 0, rock.X, rock.Y, Arena.Id("Bits of Button"), Arena.Id("Button Off")));
     }
 
     [Fact]
