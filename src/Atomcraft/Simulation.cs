@@ -787,7 +787,9 @@ namespace Atomcraft {
 			queue.Enqueue(new Vector2I(startX, startY));
 			int pixelsPlaced = 0;
 
-			while (queue.Count > 0) {
+			// Creative mode uses nothing up, so there the fill stops at a full slot as the HUD draws
+			// one instead of filling all the open air it reaches.
+			while (queue.Count > 0 && (!Game.IsInCreativeMode || pixelsPlaced < HUDInventorySlot.MAX_DISPLAY_PIXELS)) {
 				var current = queue.Dequeue();
 				if (visited.Contains(current))
 					continue;

@@ -62,6 +62,27 @@ public class ToolTests(GameFixture game)
         Arena.Fill(home + new Vector2I(-30, 3), home + new Vector2I(-12, 3), Arena.Id("Sand"));
         game.Run(Arena.Aim(home + new Vector2I(-12, 3)), "hold KB_Grab", "wait 1", "release KB_Grab", "wait");
         Assert.Equal(Simulation.EMPTY, Arena.Cell(home + new Vector2I(-30, 3)));
+
+        // Its force drops into the connected air; in creative mode, which uses nothing up, one full
+        // slot's worth (here into a closed pocket of 19 by 19).
+        Arena.Fill(home + new Vector2I(-36, -28), home + new Vector2I(-16, -8), Materials.GRANITE);
+        Arena.Fill(home + new Vector2I(-35, -27), home + new Vector2I(-17, -9), Simulation.EMPTY);
+        var world = Atomcraft.Game.SaveData_World;
+        var mode = world.Mode;
+        world.Mode = WorldMode.Creative;
+        try
+        {
+            Simulation.PlayerPut(Simulation.CurrentState.Field, Atomcraft.Game.LocalPlayerSnapshot, 0, home.X - 26, home.Y - 18, Arena.Id("Sand"), false, 0, true);
+        }
+        finally
+        {
+            world.Mode = mode;
+        }
+        int dropped = 0;
+        for (int x = -35; x <= -17; x++)
+            for (int y = -27; y <= -9; y++)
+                if (Arena.Cell(home + new Vector2I(x, y)) == Arena.Id("Sand")) dropped++;
+        Assert.Equal(HUDInventorySlot.MAX_DISPLAY_PIXELS, dropped);
     }
 
     [Fact]
