@@ -97,10 +97,10 @@ public class SteamTransportClient : ITransportLayerClient
                 ServerSteamId = lobby.Value.Owner.Id;
                 Game.UI.CallDeferred(nameof(UI.ShowJoiningGameScreen));
 
-                // Falls back to the Steam name when no profile exists.
+                // Falls back to the Steam name and the default look when no profile exists.
                 string playerName = Game.LocalProfile != null ? Game.LocalProfile.PlayerName : SteamClient.Name;
                 GD.Print($"Client->TryJoinLobby: playerName: {playerName}");
-                ClientMsg_JoinGame.SendMessage(playerName, null, Game.LocalProfile.AvatarSettings);
+                ClientMsg_JoinGame.SendMessage(playerName, null, Game.LocalProfile != null ? Game.LocalProfile.AvatarSettings : default);
             }
             else
             {
