@@ -1849,6 +1849,11 @@ namespace Atomcraft {
 				return BuildResultType.Failed_TargetIsOccupied;
 			}
 			
+			// With none of the material left, the cell is left as it is instead of being picked up.
+			if (!Game.IsInCreativeMode && playerSnapshot.GetSlotIndexContainingMaterial(lastMaterialTypeId) == EMPTY) {
+				return BuildResultType.Failed_NoMaterialToPutDown;
+			}
+			
 			// Check the pixel to be replaced, and add it to the inventory
 			short previousMaterialTypeId = field.Get(x, y);
 			if (previousMaterialTypeId != EMPTY) {

@@ -155,6 +155,15 @@ public class ToolTests(GameFixture game)
         Assert.Equal(switchOff, Arena.Cell(home + new Vector2I(10, -16)));
         Assert.Equal(switchOff, Arena.Cell(home + new Vector2I(14, -14)));
         Assert.Equal(Simulation.EMPTY, Arena.Cell(home + new Vector2I(12, -14)));
+
+        // With none of its material left, the hammer leaves a cell it would build over as it is.
+        var sand = home + new Vector2I(-12, 3);
+        Arena.Fill(sand, sand, Arena.Id("Sand"));
+        int bits = Arena.Amount("Bits of Switch");
+        Atomcraft.Game.LocalPlayerSnapshot.Remove(Arena.Id("Bits of Switch"), bits);
+        Simulation.PlayerBuildSinglePixel(Simulation.CurrentState.Field, Atomcraft.Game.LocalPlayerSnapshot, 0, sand.X, sand.Y, Arena.Id("Bits of Switch"), switchOff);
+        Assert.Equal(Arena.Id("Sand"), Arena.Cell(sand));
+        Arena.HoldMaterial("Bits of Switch", bits);
         while (Atomcraft.Game.LocalPlayerSaveData.HammerShape != HammerShape.Line)
             game.Run("press CanvasLayer/UI/Gameplay/ToolStateHUD/HammerStateHUD/ButtonShape");
     }
