@@ -78,11 +78,8 @@ public class ToolTests(GameFixture game)
         {
             world.Mode = mode;
         }
-        int dropped = 0;
-        for (int x = -35; x <= -17; x++)
-            for (int y = -27; y <= -9; y++)
-                if (Arena.Cell(home + new Vector2I(x, y)) == Arena.Id("Sand")) dropped++;
-        Assert.Equal(HUDInventorySlot.MAX_DISPLAY_PIXELS, dropped);
+        var dropped = SimWorld.Find(Simulation.CurrentState.Field, home + new Vector2I(-35, -27), 19, 19, Arena.Id("Sand"));
+        Assert.Equal(HUDInventorySlot.MAX_DISPLAY_PIXELS, dropped.Count);
     }
 
     [Fact]
